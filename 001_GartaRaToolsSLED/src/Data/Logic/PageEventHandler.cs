@@ -1,0 +1,7 @@
+namespace GartaRa.Tools.SLED.Data.Logic
+{
+	/// <summary>
+	/// Summary description for PageEventHandler.
+	/// </summary>
+	public delegate void PageEventHandler(object source, PageEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace GartaRa.Tools.SLED.Data
+{
+	public delegate void PLANTEventHandler(object sender, PLANTEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace GartaRa.Tools.SLED.Data
+{
+	/// <summary>
+	/// Summary description for TraitHolderEventHandler.
+	/// </summary>
+	public delegate void TraitHolderEventHandler(object source, TraitHolderEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace GartaRa.Tools.SLED.Data
+{
+	/// <summary>
+	/// Summary description for TraitHolderNameEventHandler.
+	/// </summary>
+	public delegate void TraitHolderNameEventHandler(object source, TraitHolderNameEventArgs e);
+}

@@ -1,0 +1,33 @@
+using NUnit.Framework;
+
+using GartaRa.Tools.SLED;
+using GartaRa.Tools.SLED.Data;
+using GartaRa.Tools.SLED.Schema;
+using GartaRa.Configuration;
+
+namespace GartaRa.Tools.SLED.Test
+{
+	/// <summary>
+	/// Tests the SLED Document.
+	/// </summary>
+	public class AllTests : TestCase
+	{
+		/// <summary>
+		/// Builds a new suite from the document tests and the save-and-load tests each time it is
+		/// read.
+		/// </summary>
+		public static NUnit.Framework.ITest Suite
+		{
+			get
+			{
+				TestSuite suite = new TestSuite();
+
+				suite.AddTest(SLEDDocTest.Suite);
+				suite.AddTest(SaveAndLoadTest.Suite);
+
+				return suite;
+			}
+		}
+
+	}
+}
