@@ -898,7 +898,7 @@ namespace GartaRa.Tools.SLED
 
 				kDoc.World.Cleanup();
 				// sockCleanup
-				ViewPanel.TeslaClient.Instance.Cleanup();
+				GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.Cleanup();
 
 				// Scan for opened views into the doc we are destroying
 				foreach (Form f in MdiChildren)

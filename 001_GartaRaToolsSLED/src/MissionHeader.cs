@@ -1,13 +1,11 @@
 using System.Xml;
 using System.Windows.Forms;
 
-using GartaRa.Tools.UI.Controls;
 using GartaRa.Common.Collections;
 using GartaRa.Common.Asset;
 using GartaRa.Common.Utils;
 using GartaRa.Tools.SLED.Schema;
 
-using GartaRa.Common.Logging;
 
 
 namespace GartaRa.Tools.SLED

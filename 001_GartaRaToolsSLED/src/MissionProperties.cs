@@ -4,11 +4,9 @@ using System.Drawing;
 
 using GartaRa.Common.Collections;
 using GartaRa.Common.Asset;
-using GartaRa.Common.Logging;
 using GartaRa.Common.Utils;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Schema;
-using GartaRa.Tools.SLED.Meta;
 
 
 namespace GartaRa.Tools.SLED

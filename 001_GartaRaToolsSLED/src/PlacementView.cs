@@ -12,7 +12,6 @@ using GartaRa.Tools.SLED.Dialogs;
 using GartaRa.Tools.SLED.Dialogs.Environment;
 using GartaRa.Tools.SLED.Tesla;
 using GartaRa.Tools.SLED.Schema;
-using TelveVik.Common.Utils;
 
 namespace GartaRa.Tools.SLED
 {
@@ -388,7 +387,7 @@ namespace GartaRa.Tools.SLED
         {
             // The Free and Top Down checks are kept mutually exclusive. The camera is updated
             // after its view type changes so the new view applies.
-            TeslaViewPanelSLED1.theCamera.ViewType = ViewPanel.ViewType.Free;
+            TeslaViewPanelSLED1.theCamera.ViewType = GartaRa.Common.Controls.ViewPanel.ViewType.Free;
             menuCameraFree.Checked = true;
             menuCameraTopDown.Checked = false;
             TeslaViewPanelSLED1.theCamera.Update();
@@ -402,7 +401,7 @@ namespace GartaRa.Tools.SLED
         /// <param name="e">The EventArgs of that event.</param>
         private void menuCameraTopDown_Click(object sender, EventArgs e)
         {
-            TeslaViewPanelSLED1.theCamera.ViewType = ViewPanel.ViewType.TopDown;
+            TeslaViewPanelSLED1.theCamera.ViewType = GartaRa.Common.Controls.ViewPanel.ViewType.TopDown;
             menuCameraFree.Checked = false;
             menuCameraTopDown.Checked = true;
             TeslaViewPanelSLED1.theCamera.Update();
@@ -582,7 +581,7 @@ namespace GartaRa.Tools.SLED
         {
             // Advances by the nominal interval, not by measured elapsed time. At 33 ms each tick
             // adds 0.033 s, so late ticks slow the animation relative to the wall clock.
-            ViewPanel.TeslaClient.Instance.AdvanceTime(AnimationTimer.Interval / 1000.0f);
+            GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.AdvanceTime(AnimationTimer.Interval / 1000.0f);
             this.Refresh();
         }
         

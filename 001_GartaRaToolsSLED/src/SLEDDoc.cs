@@ -12,7 +12,6 @@ using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
 using GartaRa.Tools.SLED.Diagnostics;
 using GartaRa.Tools.SLED.Tesla;
-using GartaRa.Tools.SLED.Utils;
 
 namespace GartaRa.Tools.SLED
 {

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 
 using GartaRa.Common.Utils;
-using DataLabel = GartaRa.Tools.SLED.Data.DataLabel;
 using GartaRa.Common.Collections;
 
 namespace GartaRa.Tools.SLED

@@ -8,7 +8,6 @@ using Belief.Math3D;
 using GartaRa.Common.Controls;
 using GartaRa.Common.Controls.ViewPanel;
 using GartaRa.Common.TypeEditors;
-using GartaRa.Common.Utility;
 
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Tesla;

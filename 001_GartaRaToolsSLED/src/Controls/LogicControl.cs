@@ -1084,6 +1084,14 @@ namespace GartaRa.Tools.SLED.Controls
             cm.Show(this, m_LastMousePos);
         }
 
+        private void HandleMiddleMouseButtonDown(MouseEventArgs e)
+        {
+            // Scrolling is measured from this point until the middle button goes up.
+            m_MoveMode = MouseMoveMode.Scroll;
+            m_MouseDownPos = new Point(e.X, e.Y);
+            Cursor = Cursors.SizeAll;
+        }
+
         private void HandleMiddleMouseButtonUp(MouseEventArgs e)
         {
             m_MoveMode = MouseMoveMode.None;

@@ -84,11 +84,11 @@ namespace GartaRa.Tools.SLED.Controls
             // The X line is created black but Update recolours it red straight away, so the colour
             // given here is never seen.
             XAxisLine = m_kLineGroup.AddLine(new Vector3D(-fRadius, 0, 0), new Vector3D(fRadius, 0, 0),
-                new Common.Utils.Color4(0, 0, 0), new Common.Utils.Color4(0, 0, 0));
+                new GartaRa.Common.Utils.Color4(0, 0, 0), new GartaRa.Common.Utils.Color4(0, 0, 0));
             YAxisLine = m_kLineGroup.AddLine(new Vector3D(0, -fRadius, 0), new Vector3D(0, fRadius, 0),
-                new Common.Utils.Color4(0, 255, 0), new Common.Utils.Color4(0, 255, 0));
+                new GartaRa.Common.Utils.Color4(0, 255, 0), new GartaRa.Common.Utils.Color4(0, 255, 0));
             ZAxisLine = m_kLineGroup.AddLine(new Vector3D(0, 0, -fRadius), new Vector3D(0, 0, fRadius),
-                new Common.Utils.Color4(0, 0, 255), new Common.Utils.Color4(0, 0, 255));
+                new GartaRa.Common.Utils.Color4(0, 0, 255), new GartaRa.Common.Utils.Color4(0, 0, 255));
             // Update reads SelectedComponent, so it must be set before Create or this call fails
             // on a null component.
             Update();
@@ -103,19 +103,19 @@ namespace GartaRa.Tools.SLED.Controls
         {
             // Every colour is reset first so the axis highlighted last time goes back to normal
             // before the current one is marked yellow.
-            XAxisLine.StartColor = XAxisLine.EndColor =  new Common.Utils.Color4(255, 0, 0);
-            YAxisLine.StartColor = YAxisLine.EndColor = new Common.Utils.Color4(0, 255, 0);
-            ZAxisLine.StartColor = ZAxisLine.EndColor = new Common.Utils.Color4(0, 0, 255);
+            XAxisLine.StartColor = XAxisLine.EndColor =  new GartaRa.Common.Utils.Color4(255, 0, 0);
+            YAxisLine.StartColor = YAxisLine.EndColor = new GartaRa.Common.Utils.Color4(0, 255, 0);
+            ZAxisLine.StartColor = ZAxisLine.EndColor = new GartaRa.Common.Utils.Color4(0, 0, 255);
             switch (SelectedAxis)
             {
                 case Axis.X:
-                    XAxisLine.StartColor = XAxisLine.EndColor =  new Common.Utils.Color4(255, 255, 0);
+                    XAxisLine.StartColor = XAxisLine.EndColor =  new GartaRa.Common.Utils.Color4(255, 255, 0);
                     break;
                 case Axis.Y:
-                    YAxisLine.StartColor = YAxisLine.EndColor = new Common.Utils.Color4(255, 255, 0);
+                    YAxisLine.StartColor = YAxisLine.EndColor = new GartaRa.Common.Utils.Color4(255, 255, 0);
                     break;
                 case Axis.Z:
-                    ZAxisLine.StartColor = ZAxisLine.EndColor = new Common.Utils.Color4(255, 255, 0);
+                    ZAxisLine.StartColor = ZAxisLine.EndColor = new GartaRa.Common.Utils.Color4(255, 255, 0);
                     break;
             }
             XAxisLine.Update();

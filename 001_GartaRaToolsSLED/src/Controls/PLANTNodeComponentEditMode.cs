@@ -196,7 +196,7 @@ namespace GartaRa.Tools.SLED.Controls
             this.Size = new Size(10, 10);
         }
 
-        public override void Paint(Common.Controls.ViewPanel.TeslaCamera c, System.Drawing.Graphics g)
+        public override void Paint(GartaRa.Common.Controls.ViewPanel.TeslaCamera c, System.Drawing.Graphics g)
         {
             Brush myBrush = Brushes.Red;
             g.FillRectangle(myBrush, GetBounds(c));

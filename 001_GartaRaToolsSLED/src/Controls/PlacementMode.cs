@@ -19,6 +19,7 @@ namespace GartaRa.Tools.SLED.Controls
         private Point					SelectionBoxStart;
 		private bool					m_bDoNotUnSelectObjects = false;
 		private bool					m_bDrawSelectionBox = false;
+		private bool					m_bDragObjects = false;
 
         private Vector3D CurrentCameraRayStart;
         private Vector3D CurrentCameraRayEnd;
@@ -50,6 +51,46 @@ namespace GartaRa.Tools.SLED.Controls
             }
 
             return bHandled;
+        }
+
+        /// <summary>
+        /// A press on an object selects it (Ctrl or Shift adds it to the selection) and starts
+        /// dragging the selection; a press on empty space starts a selection box.
+        /// </summary>
+        protected void HandleMouseDownLeft(MouseEventArgs e)
+        {
+            GameWorld kWorld = RealParent.World;
+
+            SelectionBoxStart = new Point(e.X, e.Y);
+            m_bDrawSelectionBox = false;
+            m_bDoNotUnSelectObjects = (Control.ModifierKeys & (Keys.Control | Keys.Shift)) != Keys.None;
+
+            GameObject kObject = RealParent.GetPickObject();
+            m_bDragObjects = kObject != null;
+            if(m_bDragObjects)
+            {
+                if(!kWorld.SelectedObjects.Contains(kObject))
+                {
+                    if(!m_bDoNotUnSelectObjects)
+                    {
+                        kWorld.ClearSelection(false);
+                    }
+                    kWorld.SelectObject(kObject, true);
+                }
+                m_bDragObjects = GetPointerPosition(e, out PointerPosition);
+            }
+        }
+
+        /// <summary>
+        /// Where the cursor ray meets the grid plane.
+        /// </summary>
+        private bool GetPointerPosition(MouseEventArgs e, out Vector3D kPosition)
+        {
+            Vector3D wDirection;
+            RealParent.theCamera.GetCameraRay(e.X, e.Y, out CurrentCameraRayStart, out wDirection);
+            CurrentCameraRayEnd = CurrentCameraRayStart + wDirection * TeslaCamera.MAX_RAY_LENGTH;
+
+            return RealParent.World.GridController.GetIntersection(CurrentCameraRayStart, CurrentCameraRayEnd, out kPosition);
         }
 
         protected void HandleMouseDownRight(MouseEventArgs e)
@@ -215,6 +256,46 @@ namespace GartaRa.Tools.SLED.Controls
 
             return bHandled;
         }
+
+		/// <summary>
+		/// Drags the selection across the grid plane, or grows the selection box and selects
+		/// the objects whose positions lie inside it.
+		/// </summary>
+		protected void HandleMouseMoveLeft(MouseEventArgs e, Point Delta)
+		{
+			GameWorld kWorld = RealParent.World;
+
+			if(m_bDragObjects)
+			{
+				Vector3D kPosition;
+				if(GetPointerPosition(e, out kPosition))
+				{
+					PointerDiff = kPosition - PointerPosition;
+					PointerPosition = kPosition;
+					kWorld.MoveSelectedObjects(PointerDiff);
+					RealParent.Refresh();
+				}
+				return;
+			}
+
+			m_bDrawSelectionBox = true;
+			SelectionBox = Rectangle.FromLTRB(Math.Min(SelectionBoxStart.X, e.X), Math.Min(SelectionBoxStart.Y, e.Y),
+				Math.Max(SelectionBoxStart.X, e.X), Math.Max(SelectionBoxStart.Y, e.Y));
+
+			if(!m_bDoNotUnSelectObjects)
+			{
+				kWorld.ClearSelection(false);
+			}
+			foreach(GameObject kObject in kWorld.Objects)
+			{
+				if(SelectionBox.Contains(RealParent.theCamera.WorldToScreenPoint(kObject.Position)))
+				{
+					kWorld.SelectObject(kObject, false);
+				}
+			}
+			kWorld.UpdateSelectListeners();
+			RealParent.Refresh();
+		}
 
 		protected void HandleMouseMoveRight(MouseEventArgs e, Point Delta)
 		{

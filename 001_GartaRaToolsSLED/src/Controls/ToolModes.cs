@@ -7,7 +7,6 @@ using GartaRa.Common.Controls.ViewPanel;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Tesla;
 using Belief.Math3D;
-using Belief.Tesla;
 
 namespace GartaRa.Tools.SLED.Controls
 {
@@ -816,6 +815,14 @@ namespace GartaRa.Tools.SLED.Controls
 			}
 			
 			m_bMouseMoved = false;
+		}
+
+		/// <summary>
+		/// Acts as if the left button went down on the middle of the pointer, so that a drag
+		/// begun elsewhere carries on with it.
+		/// </summary>
+		public void FakeMouseDown() {
+			OnMouseDown( new MouseEventArgs( MouseButtons.Left, 1, Width / 2, Height / 2, 0 ) );
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e) {

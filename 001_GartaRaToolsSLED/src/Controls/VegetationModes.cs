@@ -6,7 +6,6 @@ using Belief.Math3D;
 
 using GartaRa.Common.Controls;
 using GartaRa.Common.Controls.ViewPanel;
-using GartaRa.Common.Utility;
 using GartaRa.Tools.SLED.Tesla;
 
 using GartaRa.Tools.SLED.Data;

@@ -11,6 +11,7 @@ namespace GartaRa.Tools.SLED.Data
 		WRAP = 1,
 		MIRROR = 2,
 		CLAMP = 3,
-		BORDER = 4
+		BORDER = 4,
+		CLAMP_X_Y = 5
 	}
 }

@@ -3,7 +3,6 @@ using System.Xml;
 using GartaRa.Tools.SLED.Data.Logic;
 using GartaRa.Common.Collections;
 using GartaRa.Common.Utils;
-using GartaRa.Tools.SLED.GameEditor;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -1,11 +1,8 @@
 using System;
 using Belief.Math3D;
 
-using GartaRa.Common.Drawing;
 using GartaRa.Common.Controls;
-using GartaRa.Common.Networking;
 using GartaRa.Common.Utils;
-using GartaRa.Common.RMI;
 
 namespace GartaRa.Tools.SLED.Data
 {

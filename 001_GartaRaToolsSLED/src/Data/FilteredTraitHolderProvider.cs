@@ -308,17 +308,5 @@ namespace GartaRa.Tools.SLED.Data
 
 	}
 
-	public class TraitHolderNameEventArgs
-	{
-		public ITraitHolder TraitHolder;
-		public string OldName;
-
-		public TraitHolderNameEventArgs(ITraitHolder item, string name)
-		{
-			TraitHolder = item;
-			OldName = name;
-		}
-	}
-
 	#endregion
 }

@@ -2,7 +2,6 @@ using System.Collections;
 
 using GartaRa.Common;
 using GartaRa.Common.Utils;
-using GartaRa.Common.MathLibrary;
 
 using Belief.Math3D;
 

@@ -1,7 +1,5 @@
 using GartaRa.Common;
-using GartaRa.Common.Expression;
 using GartaRa.Common.Collections;
-using GartaRa.Common.Parsing;
 using GartaRa.Common.Controls;
 using GartaRa.Common.Utils;
 
@@ -66,6 +64,15 @@ namespace GartaRa.Tools.SLED.Data
         }
 
         #endregion
+
+        /// <summary>
+        /// Creates the line remotely inside the given group.
+        /// </summary>
+        public GameLine(GameLineGroup kParent)
+        {
+            m_kParent = kParent;
+            Parent.World.TheGameClient.CreateRemoteObject(this);
+        }
 
         /// <summary>
         /// Pushes this line's current values to the game view through its group; Parent must be set

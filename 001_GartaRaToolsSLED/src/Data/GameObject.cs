@@ -6,8 +6,6 @@ using System.Xml;
 using System.Drawing.Design; 
 
 using Belief.Math3D;
-using MagicLibrary;
-using MagicLibrary.Controls;
 using GartaRa.Common;
 using GartaRa.Common.Collections;
 using GartaRa.Common.Controls;

@@ -83,6 +83,31 @@ namespace GartaRa.Tools.SLED.Data {
 		public event TraitHolderNameEventHandler TraitHolderNameChanged;
 
 		public event System.EventHandler SelectionChange;
+
+		/// <summary>
+		/// Creates the world remotely through the base class, then its empty object table and
+		/// selection, the filtered view of it, the axis and grid guides and the road manager.
+		/// </summary>
+		public GameWorld( TeslaClientSLED kClient ) : base( kClient ) {
+
+			m_ObjectHashtable = new Hashtable();
+			m_ObjectFixupList = new ArrayList();
+			m_kSelectedObjects = new ArrayList();
+
+			m_kAddBatch = new ArrayList();
+			m_kRemoveBatch = new ArrayList();
+			m_kUpdateBatch = new ArrayList();
+			m_kTHAddBatch = new ArrayList();
+			m_kTHRemoveBatch = new ArrayList();
+
+			NameChangedHandler = new NameChangeEventHandler( Object_NameChanged );
+
+			m_FilteredWorld = new FilteredTraitHolderProvider( MainForm.theForm.ObjectFilter, this );
+			m_AxisControl = new AxisControl( this );
+			m_GridControl = new GridControl( this );
+			m_kRoadManager = new RoadManager( this );
+		}
+
 		public TeslaClientSLED TheGameClient {
 			get { return (TeslaClientSLED) theClient; }
 		}

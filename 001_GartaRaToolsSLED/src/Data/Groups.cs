@@ -16,23 +16,6 @@ namespace GartaRa.Tools.SLED.Data
 	#region -------- event handler delegates -------------
 
 
-	
-	public delegate void TraitHolderEventHandler( object sender, TraitHolderEventArgs e );
-
-	public class TraitHolderEventArgs : EventArgs
-	{
-		// aggregation of one or more TraitHolders
-		public IList TraitHolders;
-
-		public TraitHolderEventArgs()
-		{
-			TraitHolders = new ArrayList();
-		}
-	}
-
-	
-	public delegate void TraitHolderNameEventHandler( object sender, TraitHolderNameEventArgs e );
-
 	public class TraitHolderNameEventArgs : EventArgs
 	{
 		public ITraitHolder TraitHolder;
@@ -45,14 +28,6 @@ namespace GartaRa.Tools.SLED.Data
 		}
 	}
 
-	
-	public interface ITraitHolderProvider
-	{
-		event TraitHolderEventHandler AddingTraitHolder;
-		event TraitHolderEventHandler RemovingTraitHolder;
-		event TraitHolderNameEventHandler TraitHolderNameChanged;
-		ITraitHolder GetTraitHolderByName( string Name );
-	}
 
 
 	#endregion

@@ -2,7 +2,6 @@ using GartaRa.Common.Controls;
 using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Utils;
 using Belief.Math3D;
-using GartaRa.Common.TypeConverters;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using GartaRa.Common.Controls;
-using GartaRa.Common.RMI;
 
 using GartaRa.Common.Utils;
 

@@ -1,5 +1,4 @@
 using GartaRa.Common.Controls;
-using GartaRa.Common.RMI;
 using GartaRa.Common.Utils;
 
 namespace GartaRa.Tools.SLED.Data

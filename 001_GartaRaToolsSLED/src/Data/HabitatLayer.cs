@@ -1,8 +1,7 @@
+using System;
 using Belief.Math3D;
 
 using GartaRa.Common.Controls;
-using GartaRa.Common.RMI;
-using GartaRa.Common.Networking;
 using GartaRa.Common.TypeEditors;
 
 
@@ -103,9 +102,9 @@ namespace GartaRa.Tools.SLED.Data
 		{
 			base.CreateRemote();
 
-			if( ViewPanel.TeslaClient.Instance != null )
+			if( GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance != null )
 			{
-				ViewPanel.TeslaClient.Instance.QueryRemoteObject( this );
+				GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.QueryRemoteObject( this );
 			}
 		}
 
@@ -651,9 +650,9 @@ namespace GartaRa.Tools.SLED.Data
 		{
 			base.CreateRemote();
 
-			if( ViewPanel.TeslaClient.Instance != null )
+			if( GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance != null )
 			{
-				ViewPanel.TeslaClient.Instance.QueryRemoteObject( this );
+				GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.QueryRemoteObject( this );
 			}
 		}
 

@@ -1,7 +1,6 @@
 using GartaRa.Common.Controls;
 
 using GartaRa.Common.Utils;
-using GartaRa.Common.RMI;
 
 namespace GartaRa.Tools.SLED.Data
 {	

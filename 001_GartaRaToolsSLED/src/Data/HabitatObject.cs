@@ -1,15 +1,11 @@
 using System;
 using GartaRa.Common.Controls;
 
-using GartaRa.Common.RMI;
 
 using GartaRa.Common.Utils;
-using GartaRa.Common.Networking;
 
 namespace GartaRa.Tools.SLED.Data
 {
-	public delegate void HabitatEventHandler( object source, HabitatEventArgs e );
-
 	public abstract class HabitatObject : SLEDPropertyHolder
 	{
 		public event EventHandler NameChanged;

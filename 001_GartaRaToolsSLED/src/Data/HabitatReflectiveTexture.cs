@@ -21,10 +21,10 @@ namespace GartaRa.Tools.SLED.Data
     /// </summary>
     public override void CreateRemote()
     {
-      if (ViewPanel.TeslaClient.Instance != null)
+      if (GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance != null)
       {
-        ViewPanel.TeslaClient.Instance.CreateRemoteObject(this);
-        ViewPanel.TeslaClient.Instance.QueryRemoteObject(this);
+        GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.CreateRemoteObject(this);
+        GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.QueryRemoteObject(this);
       }
     }
     

@@ -3,12 +3,9 @@ using System.Drawing;
 using System.Xml;
 using System.IO;
 using Belief.Math3D;
-using MagicLibrary;
-using ICSharpCode.SharpZipLib.Zip;
 using GartaRa.Common.Controls;
 using GartaRa.Common.Utils;
 using GartaRa.Common.TypeEditors;
-using ICSharpCode.SharpZipLib.Checksums;
 
 namespace GartaRa.Tools.SLED.Data
 {

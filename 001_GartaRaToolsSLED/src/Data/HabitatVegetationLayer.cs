@@ -1,6 +1,5 @@
 using Belief.Math3D;
 using GartaRa.Common.Controls;
-using GartaRa.Common.InputHandling;
 using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Utils;
 using GartaRa.Tools.SLED.Tesla;

@@ -8,6 +8,20 @@ namespace GartaRa.Tools.SLED.Data
 	public class NodeTextHelper
 	{
 		private	Rectangle	m_Rect;
+
+		/// <summary>
+		/// Draws into the given box, black in 8 point Verdana until told otherwise.
+		/// </summary>
+		public NodeTextHelper( Point location, Size size )
+		{
+			m_Rect = new Rectangle( location, size );
+			m_Color = Color.Black;
+			m_Brush = new SolidBrush( m_Color );
+			m_sFontName = "Verdana";
+			m_iFontSize = 8;
+			m_Font = new Font( m_sFontName, m_iFontSize );
+		}
+
 		/// <summary>Bounding rectangle for drawing the text</summary>
 		public Rectangle Rectangle	{ get { return m_Rect; } }
 		public int X				{ get { return m_Rect.X; } set { m_Rect.X = value; } }

@@ -4,7 +4,6 @@ using Belief.Math3D;
 using GartaRa.Common.Controls;
 using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Utils;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

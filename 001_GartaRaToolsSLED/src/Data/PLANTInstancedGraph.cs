@@ -2,7 +2,6 @@ using Belief.Math3D;
 using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Controls;
 using GartaRa.Common.Controls.ViewPanel;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -1,9 +1,9 @@
 using System;
 using Belief.Math3D;
 using GartaRa.Common.Controls;
+using GartaRa.Common.Controls.ViewPanel;
 using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Utils;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -1,7 +1,6 @@
 using GartaRa.Common.Controls;
 using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Controls.ViewPanel;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -1,6 +1,5 @@
 using Belief.Math3D;
 using GartaRa.Common.Controls;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -7,7 +7,6 @@ using GartaRa.Common.TypeEditors;
 using GartaRa.Tools.SLED.Controls;
 using GartaRa.Common.Utils;
 using GartaRa.Tools.SLED.Dialogs;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

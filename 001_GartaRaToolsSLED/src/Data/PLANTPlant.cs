@@ -3,7 +3,6 @@ using System.Collections;
 using Belief;
 using Belief.Math3D;
 using GartaRa.Common.Controls;
-using Magic;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -1,4 +1,5 @@
 using GartaRa.Common.Controls;
+using GartaRa.Common.Controls.ViewPanel;
 using GartaRa.Tools.SLED.Data.Logic;
 using GartaRa.Common;
 using GartaRa.Common.Utils;

@@ -1,8 +1,6 @@
 using System.Xml;
 using System.Xml.Serialization;
 using GartaRa.Tools.SLED.Schema;
-using MLL = MagicLibrary.Logic;
-using MLLE = MagicLibrary.Logic.Expressions;
 using GartaRa.Common.Collections;
 
 namespace GartaRa.Tools.SLED.Data

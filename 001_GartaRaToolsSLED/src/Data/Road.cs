@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Belief.Math3D;
-using LIB = MagicLibrary;
 using GartaRa.Common.Controls;
 using GartaRa.Common.Utils;
 using GartaRa.Common.TypeEditors;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using LIB = MagicLibrary;
 
 namespace GartaRa.Tools.SLED.Data
 {

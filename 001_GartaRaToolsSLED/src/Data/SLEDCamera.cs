@@ -159,6 +159,17 @@ namespace GartaRa.Tools.SLED.Data
 
 			return false;
 		}
+
+		/// <summary>
+		/// The same ground point as the overload above, reduced to its x and z.
+		/// </summary>
+		public bool GetGroundPoint(int x, int y, out Vector2D result)
+		{
+			Vector3D v;
+			bool bHit = GetGroundPoint(x, y, out v);
+			result = new Vector2D(v.x, v.z);
+			return bHit;
+		}
 		#endregion
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using GartaRa.Common.Controls;
-using GartaRa.Common.RMI;
 
 using GartaRa.Common.Utils;
 using GartaRa.Tools.SLED.Schema;

@@ -3,8 +3,6 @@ using System.Text;
 using System.Collections;
 using System.Xml;
 using GartaRa.Tools.SLED.Schema;
-using MLL = MagicLibrary.Logic;
-using MLLE = MagicLibrary.Logic.Expressions;
 using GartaRa.Common.Collections;
 using GartaRa.Common.Utils;
 

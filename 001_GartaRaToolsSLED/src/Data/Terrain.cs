@@ -9,7 +9,6 @@ using GartaRa.Common.TypeEditors;
 using GartaRa.Common.Controls;
 using GartaRa.Common.Collections;
 using GartaRa.Common.Utils;
-using GartaRa.Santiago.Types;
 
 namespace GartaRa.Tools.SLED.Data
 {

@@ -91,7 +91,7 @@ namespace GartaRa.Tools.SLED.Data
 
 		public IList AnchorCollection
 		{
-			get { return Anchors; }
+			get { return Anchors.Children; }
 		}
 	}
 	#endregion

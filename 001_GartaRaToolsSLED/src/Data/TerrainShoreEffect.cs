@@ -204,7 +204,7 @@ namespace GartaRa.Tools.SLED.Data
 
         public IList AnchorCollection
         {
-            get { return CurveAnchors; }
+            get { return CurveAnchors.Children; }
         }
 
         /// <summary>

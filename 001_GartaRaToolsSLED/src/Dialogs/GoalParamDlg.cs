@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 
-using GartaRa.Tools.SLED.Commands;
 using GartaRa.Tools.SLED.Data;
 
 namespace GartaRa.Tools.SLED.Dialogs

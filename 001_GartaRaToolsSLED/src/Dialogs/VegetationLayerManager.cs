@@ -3,9 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using GartaRa.Tools.SLED.Shapes;
-using GartaRa.Tools.SLED.Graphics;
-using GartaRa.Tools.SLED.Commands;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Common.Controls;
 

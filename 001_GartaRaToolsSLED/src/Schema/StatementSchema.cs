@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using GartaRa.Common.Collections;
 using GartaRa.Tools.SLED.Data;
-using Magic.Framework.Serialization;
 
 namespace GartaRa.Tools.SLED.Schema
 {

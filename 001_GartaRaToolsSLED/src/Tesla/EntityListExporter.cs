@@ -81,7 +81,7 @@ namespace GartaRa.Tools.SLED.Tesla
 					XmlHelper.SafeReplaceValue(objectNode, DataLabel.Name, kObj.Name);
 
 					// The parent object (if any).
-					GameObject kObjParent = kObj.Parent;
+					ITraitHolder kObjParent = kObj.Parent;
 					if (kObjParent!=null)
 					{
 						XmlHelper.SafeReplaceValue(objectNode, DataLabel.ParentObject, kObjParent.Name);

@@ -3,7 +3,6 @@ using System.Xml;
 using GartaRa.Common;
 using GartaRa.Common.Utils;
 
-using GartaRa.Tools.SLED.CustomTypeEditors;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
 using GartaRa.Tools.SLED.Controls.TypeEditors;

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Common.Utils;
-using GartaRa.Common.Forms;
 using GartaRa.Common;
 using GartaRa.Tools.SLED.Tesla.CustomProperties;
 using GartaRa.Tools.SLED.Tesla.RadioChatter;

@@ -4,8 +4,6 @@ using System.Xml;
 using GartaRa.Common;
 using GartaRa.Common.Utils;
 using GartaRa.Common.Collections;
-using GartaRa.Configuration;
-using GartaRa.Files;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Schema;
 

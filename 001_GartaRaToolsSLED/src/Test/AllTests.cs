@@ -3,7 +3,6 @@ using NUnit.Framework;
 using GartaRa.Tools.SLED;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Schema;
-using GartaRa.Configuration;
 
 namespace GartaRa.Tools.SLED.Test
 {

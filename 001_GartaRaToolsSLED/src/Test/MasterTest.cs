@@ -1,9 +1,6 @@
 using NUnit.Framework;
 
 using GartaRa;
-using GartaRa.Configuration;
-using GartaRa.Parsing.IniParsing;
-using GartaRa.Parsing.XMLParsing;
 using GartaRa.Tools.SLED;
 using GartaRa.Tools.SLED.Schema;
 

@@ -78,13 +78,13 @@ public class SaveAndLoadTest : TestCase
 		BlockingConditionalNode bn1 = (BlockingConditionalNode)doc.Logic.CreateBasicNode( typeof(BlockingConditionalNode) );
 		// This uses the first two conditions and the first action in the schema, so the schema
 		// must define at least two conditions and one action.
-		bn1.Conditions.Add( App.GameSchema.Conditions[0].CreateInstance() );
+		bn1.Conditions.Add( (Condition)App.GameSchema.Conditions[0].CreateInstance() );
 		defPage.Nodes.Add( bn1 );
 		rn.Outputs[0].Add( bn1.Input );
 		
 		// Create and connect the first branching conditional node
 		BranchingConditionalNode bn2 = (BranchingConditionalNode)doc.Logic.CreateBasicNode( typeof(BranchingConditionalNode) );
-		bn2.Conditions.Add( App.GameSchema.Conditions[1].CreateInstance() );
+		bn2.Conditions.Add( (Condition)App.GameSchema.Conditions[1].CreateInstance() );
 		defPage.Nodes.Add( bn2 );
 		bn1.Outputs[0].Add( bn2.Input );
 		

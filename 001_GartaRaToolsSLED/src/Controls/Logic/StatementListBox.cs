@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using GartaRa.Tools.SLED.Data;
 
 using GartaRa.Tools.SLED.Data.Logic;
-using GartaRa.Tools.SLED.Data.Library;
 
 namespace GartaRa.Tools.SLED.Controls.Logic
 {

@@ -116,7 +116,7 @@ namespace GartaRa.Tools.SLED.Controls.Logic
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.listView = new GartaRa.Tools.SLED.Controls.Logic.TraitHolderListView();
+			this.listView = new GartaRa.Tools.SLED.Controls.TraitHolderListView();
 			this.columnHeaderName = new System.Windows.Forms.ColumnHeader();
 			this.columnHeaderPriority = new System.Windows.Forms.ColumnHeader();
 			this.textPriorityEdit = new System.Windows.Forms.TextBox();

@@ -27,7 +27,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 
 		public abstract string GetToolTip();
 
-		protected NodeErrorCollection	m_kErrors = NodeErrorCollection.Empty;
+		protected NodeErrorCollection	m_kErrors = new NodeErrorCollection();
 
 		public string			ErrorMsg = string.Empty;
 		protected bool			m_bError = false;

@@ -5,8 +5,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Xml;
 
-using MLL = MagicLibrary.Logic;
-using MLLE = MagicLibrary.Logic.Expressions;
 
 using GartaRa.Common.Utils;
 using GartaRa.Common.Collections;
@@ -70,7 +68,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 						{
 							m_bError = true;
 							NodeError error = new NodeError();
-							error.Severity = Error.SeverityType.B_Critical;
+							error.Severity = Diagnostics.Error.SeverityType.B_Critical;
 							error.Node = this;
 							error.Message = paramValue + " variable set for parameter '" + paramName + "' in condition " + theCondition.ToString();
 							m_kErrors.Add(error);

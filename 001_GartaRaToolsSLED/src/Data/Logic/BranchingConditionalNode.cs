@@ -10,8 +10,6 @@ using GartaRa.Tools.SLED.Schema;
 using GartaRa.Tools.SLED.Dialogs;
 using GartaRa.Common.Collections;
 
-using MLL = MagicLibrary.Logic;
-using MLLE = MagicLibrary.Logic.Expressions;
 
 namespace GartaRa.Tools.SLED.Data.Logic
 {
@@ -81,7 +79,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 						{
 							m_bError = true;
 							NodeError error = new NodeError();
-							error.Severity = Error.SeverityType.B_Critical;
+							error.Severity = Diagnostics.Error.SeverityType.B_Critical;
 							error.Node = this;
 							error.Message = paramValue + " variable set for parameter '" + paramName + "' in condition " + theCondition.ToString();
 							m_kErrors.Add(error);

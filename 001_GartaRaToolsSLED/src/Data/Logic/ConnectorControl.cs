@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using GartaRa.Tools.SLED.Controls;
 
 namespace GartaRa.Tools.SLED.Data.Logic
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
+using GartaRa.Tools.SLED.Controls;
 
 namespace GartaRa.Tools.SLED.Data.Logic
 {
@@ -74,7 +75,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 		/// <param name="theNode"></param>
 		public void CreateConnectorControls( BasicNode theNode )
 		{
-			OutputJointList joints = theNode.Outputs;
+			JointCollection joints = theNode.Outputs;
 
 			foreach( OutputJoint joint in joints )
 			{

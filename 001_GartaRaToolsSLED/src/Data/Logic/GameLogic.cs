@@ -57,7 +57,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 
 		public string MakeUniqueNodeName(string basename)
 		{
-			return MakeUniqueNodeName(basename, Common.Collections.StringCollection.Empty);
+			return MakeUniqueNodeName(basename, GartaRa.Common.Collections.StringCollection.Empty);
 		}
 
 		private BasicNode GetBasicNodeByName(string name)

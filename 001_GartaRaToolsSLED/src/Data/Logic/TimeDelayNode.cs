@@ -4,7 +4,6 @@ namespace GartaRa.Tools.SLED.Data.Logic
 	using System.Windows.Forms;
 	using GartaRa.Common.Utils;
 	using GartaRa.Tools.SLED.Dialogs;
-	using GartaRa.Tools.SLED.EditControls;
 
 	/// <summary>
 	/// Summary description for TimeDelayNode.

@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GartaRa.Common;
 using GartaRa.Tools.SLED.Diagnostics;
-using GartaRa.Tools.SLED.Widgets.LogicView;
-using GartaRa.Tools.SLED.Diagnostics.Logic;
 using GartaRa.Tools.SLED.Data.Logic;
 namespace GartaRa.Tools.SLED.Dialogs.Logic
 {
@@ -65,7 +63,7 @@ namespace GartaRa.Tools.SLED.Dialogs.Logic
             {
                 // Severities at or below Error count as errors and everything above as warnings,
                 // so lower enum values must mean more severe.
-                if (s.Severity <= Error.ErrorSeverity.Error)
+                if (s.Severity <= Error.SeverityType.C_Error)
                 {
                     errors++;
                 }

@@ -6,7 +6,6 @@ using GartaRa.Common;
 using GartaRa.Common.Utils;
 using GartaRa.Common.Collections;
 
-using GartaRa.Tools.SLED.Metadata;
 using GartaRa.Tools.SLED.Tesla;
 using GartaRa.Tools.SLED.Tesla.AI;
 using GartaRa.Tools.SLED.Data;

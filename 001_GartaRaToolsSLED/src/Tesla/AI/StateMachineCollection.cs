@@ -11,7 +11,7 @@ namespace GartaRa.Tools.SLED.Tesla.AI
 	/// <summary>
 	/// Summary description for StateMachineCollections.
 	/// </summary>
-	public class StateMachineCollection : System.Collections.CollectionBase, IGameSpecificParamData, GartaRa.Tools.SLED.Data.ISLEDSerializable, ICloneable
+	public class StateMachineCollection : System.Collections.CollectionBase, IGameSpecificParamData, ISLEDSerializable, ICloneable
 	{
 		#region ICloneable implementation
 		public object Clone() 

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using Belief;
 using Belief.Math3D;
 
-using MagicLocalLibrary;
-
 using GartaRa.Common.Utils;
 using GartaRa.Common;
 
@@ -17,6 +15,16 @@ namespace GartaRa.Common.Controls.ViewPanel
 	// Multiple images of it at once should be okay
 	public class TeslaCamera : GenericPropertyHolder
 	{
+        /// <summary>
+        /// Creates a camera in the given TeslaWorld, talking to that world's client. The remote
+        /// camera is created once the Owner is set.
+        /// </summary>
+        /// <param name="world">The TeslaWorld the camera looks at</param>
+        public TeslaCamera(TeslaWorld world)
+        {
+            m_TheClient = world.theClient;
+            m_TeslaWorld = world;
+        }
 
         /// <summary>
         /// Copy constructor. The client and TeslaWorld of the copied camera are shared,
@@ -63,7 +71,7 @@ namespace GartaRa.Common.Controls.ViewPanel
         /// Does the TeslaCamera use perspective projection or parallel projection
         /// </summary>
         bool m_bParallelProjection = false;
-        [MagicLocalLibrary.EditProperty(RemoteName = "ParallelProjection")]
+        [EditProperty(RemoteName = "ParallelProjection")]
         public bool ParallelProjection
         {
             get { return m_bParallelProjection; }
@@ -71,22 +79,22 @@ namespace GartaRa.Common.Controls.ViewPanel
         }
 
 		float m_fNearClipDistance;
-		[MagicLocalLibrary.EditProperty(RemoteName = "NearClipDistance")]
+		[EditProperty(RemoteName = "NearClipDistance")]
 		public float NearClipDistance { get { return m_fNearClipDistance; } set { m_fNearClipDistance = value; } }
 
 		float m_fFarClipDistance;
-		[MagicLocalLibrary.EditProperty(RemoteName = "FarClipDistance")]
+		[EditProperty(RemoteName = "FarClipDistance")]
 		public float FarClipDistance { get { return m_fFarClipDistance; } set { m_fFarClipDistance = value; } }
 
         Vector2D m_kViewWindow;
-		[MagicLocalLibrary.EditProperty(RemoteName = "ViewWindow")]
+		[EditProperty(RemoteName = "ViewWindow")]
         public Vector2D ViewWindow { get { return m_kViewWindow; } set { m_kViewWindow = value; } }
 
         /// <summary>
         /// The matrix that converts world coordinates into camera space.
         /// </summary>
         Matrix m_kViewMatrix;
-        [MagicLocalLibrary.EditProperty(RemoteName = "ViewMatrix")]
+        [EditProperty(RemoteName = "ViewMatrix")]
         public Matrix ViewMatrix
         {
             get
@@ -104,18 +112,18 @@ namespace GartaRa.Common.Controls.ViewPanel
         /// The camera should have a background color
         /// </summary>
         Color4 m_kBackgroundColor;
-        [MagicLocalLibrary.EditProperty(RemoteName = "BgColor")]
+        [EditProperty(RemoteName = "BgColor")]
         public Color4 BackgroundColor { get { return m_kBackgroundColor; } set { m_kBackgroundColor = value; } }
 
         /// <summary>
 		/// The position and rotation of the camera.
 		/// </summary>
-		private Belief.Math3D.Transform m_kTransform;
+		private Belief.Math3D.Transform m_kTransform = new Belief.Math3D.Transform();
 
         /// <summary>
         /// Gets/sets the camera position (using Translation part of transform structure); note that the client needs to be called to update the real camera)
         /// </summary>
-        [MagicLocalLibrary.EditProperty(RemoteName = "Position")]
+        [EditProperty(RemoteName = "Position")]
         public Vector3D Position {
             get { return m_kTransform.Position; } set { m_kTransform.Position = value; }
         }
@@ -123,7 +131,7 @@ namespace GartaRa.Common.Controls.ViewPanel
         /// <summary>
         /// Gets/sets the camera rotation (using rotation part of transform structure); note that the client needs to be called to update the real camera)
         /// </summary>
-        [MagicLocalLibrary.EditProperty(RemoteName = "Rotation")]
+        [EditProperty(RemoteName = "Rotation")]
         public Matrix Rotation
         {
             get { return m_kTransform.Rotation; }

@@ -17,6 +17,12 @@ namespace GartaRa.Common.Controls.ViewPanel
 		Color4 m_EndColor;
 		TeslaLineGroup m_kParent;
 
+		public TeslaLine( TeslaLineGroup kParent )
+		{
+			m_kParent = kParent;
+			this.Parent.World.theClient.CreateRemoteObject( this );
+		}
+
 		public int ID
 		{
 			set

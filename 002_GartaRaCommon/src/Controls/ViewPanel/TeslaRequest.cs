@@ -45,7 +45,18 @@ namespace GartaRa.Common.Controls.ViewPanel
             BINARY_MASK_CLEAR,
             APPLY_HEIGHT_BRUSH=60,
             CLEANUP=99,
-            SHUTDOWN=100
+            SHUTDOWN=100,
+
+            // Names the SLED client uses for the commands above with the same payloads.
+            GET_GROUND_HEIGHT=QUERY_GROUND_HEIGHT,
+            RAY_TERRAIN=PICK_GROUND,
+            RAY_HABITATS=PICK_HABITAT,
+            SAVE_TERRAIN=SAVE_HABITAT,
+            GENERATE_SHADOW=GENERATE_TERRAIN_OBJECT_SHADOW,
+            IMPORT_MAX=IMPORT_MAX_FILE,
+            EXPORT_MASK=BINARY_MASK_IMPORT, // import and export, told apart by a trailing flag
+            BINARY_PAINT=BINARY_MASK_PAINT,
+            BINARY_CLEAR=BINARY_MASK_CLEAR
         }
 
         public System.IO.BinaryWriter Writer

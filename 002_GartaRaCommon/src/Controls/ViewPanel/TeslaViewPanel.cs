@@ -16,6 +16,8 @@ namespace GartaRa.Common.Controls.ViewPanel
     /// </summary>
     public abstract class ToolMode
     {
+        private ToolModeParent m_kParent;
+
         public ToolMode(ToolModeParent kParent)
         {
             m_kParent = kParent;

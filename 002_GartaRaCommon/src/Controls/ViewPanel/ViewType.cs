@@ -12,7 +12,25 @@ namespace GartaRa.Common.Controls.ViewPanel
 		FREE = 0,
 		XY   = 1,
 		XZ   = 2,
-		YZ   = 3
+		YZ   = 3,
+
+		/// <summary>
+		/// Other names in use for the same four views: the free view, looking down Z (front),
+		/// looking down Y (top) and looking down X (side, labelled "Right").
+		/// </summary>
+		Free        = FREE,
+		NORMAL      = FREE,
+		PERSPECTIVE = FREE,
+		Perspective = FREE,
+		FRONT       = XY,
+		Front       = XY,
+		TOP         = XZ,
+		Top         = XZ,
+		TopDown     = XZ,
+		SIDE        = YZ,
+		Side        = YZ,
+		RIGHT       = YZ,
+		Right       = YZ
 	}
 
 } // namespace GartaRa.Common.Controls.ViewPanel

@@ -145,6 +145,23 @@ namespace Belief.Math3D
 			elements[14] = temp[12] * t2[ 2] + temp[13] * t2[ 6] + temp[14] * t2[10] + temp[15] * t2[14];
 			elements[15] = 1;
 		}
+
+		/// <summary>
+		/// Adds M entry by entry, all 16 of them.
+		/// </summary>
+		public void Add( Matrix M )
+		{
+			for ( int i = 0 ; i < 16 ; i++ )
+				elements[i] += M.elements[i];
+		}
+		/// <summary>
+		/// Divides all 16 entries by f.
+		/// </summary>
+		public void Divide( float f )
+		{
+			for ( int i = 0 ; i < 16 ; i++ )
+				elements[i] /= f;
+		}
 		
 		/// <summary>
 		/// Scales rows 0, 1 and 2 of the upper 3x3 by X, Y and Z. This is the same as multiplying

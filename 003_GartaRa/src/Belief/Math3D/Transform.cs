@@ -11,6 +11,16 @@ namespace Belief.Math3D
 		public float		Scale;
 
 		/// <summary>
+		/// Identity rotation, zero position, scale 1.
+		/// </summary>
+		public Transform()
+		{
+			Rotation	= new Matrix();
+			Position	= Vector3D.Zero;
+			Scale		= 1;
+		}
+
+		/// <summary>
 		/// rot is stored as the same reference, so later changes to it show here. pos is copied,
 		/// being a struct.
 		/// </summary>

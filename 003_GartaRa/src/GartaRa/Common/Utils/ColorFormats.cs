@@ -21,6 +21,13 @@ namespace GartaRa.Common.Utils
 			this.a = a;
 		}
 
+		/// <summary>
+		/// An opaque colour: alpha is 255.
+		/// </summary>
+		public Color4(byte r, byte g, byte b) : this(r, g, b, 255)
+		{
+		}
+
 		public static Color4 operator*(Color4 kCol, float f)
 		{
 			// Each channel is truncated and then cast to byte, so results above 255 wrap around
