@@ -14,6 +14,7 @@ namespace GartaRa.Common.Test
 				TestSuite suite = new TestSuite();
 				suite.AddTest(PropertyTest.Suite);
 				suite.AddTest(DockingTest.Suite);
+				suite.AddTest(TeslaStandInTest.Suite);
 				return suite;
 			}
 		}

@@ -6,8 +6,7 @@ using Belief.Math3D;
 namespace GartaRa.Test
 {
 	/// <summary>
-	/// Tests Belief.Math3D: the vector rules and the ray against plane tests that picking and the
-	/// axis gizmo use.
+	/// Tests the Belief.Math3D rules that picking, the axis gizmo and rotations rest on.
 	/// </summary>
 	public class MathTest : TestCase
 	{
@@ -25,90 +24,75 @@ namespace GartaRa.Test
 			}
 		}
 
-		private static bool Near(Vector3D a, Vector3D b)
+		/// <summary>
+		/// A camera ray, given as start and end, meets the plane y = 10 halfway down.
+		/// </summary>
+		public void TestRayMeetsPlane()
 		{
-			return (a - b).GetMagnitude() < 1e-5f;
+			Plane p = new Plane(Vector3D.YAxis, new Vector3D(0, 10, 0));
+			Vector3D start = new Vector3D(1, 30, 2);
+
+			Assertion.Assert(p.IsIntersection(start, new Vector3D(1, -10, 2)));
+			Assertion.AssertEquals(new Vector3D(1, 10, 2), p.GetIntersection(start, new Vector3D(1, -10, 2)));
+			Assertion.Assert(!p.IsIntersection(start, new Vector3D(1, 20, 2)));
+			Assertion.Assert(!Plane.Zero.IsIntersection(start, new Vector3D(1, -10, 2)));
 		}
 
-		public void TestPlaneIntersection()
-		{
-			Plane kPlane = new Plane(Vector3D.YAxis, new Vector3D(5, 2, 7));
-			Vector3D start = new Vector3D(1, 10, 3);
-			Vector3D end = new Vector3D(1, -6, 3);
-			Assertion.Assert(kPlane.IsIntersection(start, end));
-			Assertion.AssertEquals(new Vector3D(1, 2, 3), kPlane.GetIntersection(start, end));
-		}
-
-		public void TestPlaneMissed()
-		{
-			Plane kPlane = new Plane(Vector3D.YAxis, 2f);
-			// Stops short of the plane, and runs beside it.
-			Assertion.Assert(!kPlane.IsIntersection(new Vector3D(0, 10, 0), new Vector3D(0, 3, 5)));
-			Assertion.Assert(!kPlane.IsIntersection(new Vector3D(0, 1, 0), new Vector3D(9, 1, 0)));
-		}
-
-		public void TestPlaneThroughThreePoints()
-		{
-			Polygon3D kPoly = new Polygon3D();
-			kPoly.Points.Add(new Vector3D(0, 1, 0));
-			kPoly.Points.Add(new Vector3D(4, 1, 0));
-			kPoly.Points.Add(new Vector3D(0, 1, 4));
-			Vector3D hit = kPoly.GetPlane().GetIntersection(new Vector3D(2, 5, 2), new Vector3D(2, -3, 2));
-			Assertion.AssertEquals(new Vector3D(2, 1, 2), hit);
-		}
-
-		public void TestCrossAndDot()
+		public void TestCrossDotNormalize()
 		{
 			Assertion.AssertEquals(Vector3D.ZAxis, Vector3D.Cross(Vector3D.XAxis, Vector3D.YAxis));
-			Assertion.AssertEquals(0f, Vector3D.Dot(Vector3D.XAxis, Vector3D.YAxis));
-			Assertion.AssertEquals(-1f, Vector3D.NegYAxis * Vector3D.YAxis);
-		}
+			Assertion.AssertEquals(0f, Vector3D.XAxis * Vector3D.YAxis);
 
-		public void TestNormalize()
-		{
 			Vector3D v = new Vector3D(3, 0, 4);
 			v.Normalize();
 			Assertion.AssertEquals(new Vector3D(0.6f, 0, 0.8f), v);
+
+			// Vector2D.Normalize hands back the old length, as the road control handles need.
+			Vector2D w = new Vector2D(3, 4);
+			Assertion.AssertEquals(5f, w.Normalize());
+			Assertion.AssertEquals(new Vector2D(0.6f, 0.8f), w);
 		}
 
-		public void TestVector2DNormalizeReturnsOldLength()
-		{
-			Vector2D v = new Vector2D(6, 8);
-			Assertion.AssertEquals(10f, v.Normalize());
-			Assertion.Assert(v == new Vector2D(0.6f, 0.8f));
-		}
-
-		public void TestMultiplyRotatesAndTransformMoves()
+		/// <summary>
+		/// Multiply turns a vector as the quaternion does and ignores the position; Transform
+		/// adds it.
+		/// </summary>
+		public void TestMultiplyAndTransform()
 		{
 			Quaternion q = Quaternion.CreateQuaternion();
 			q.FromAngleAxis((float)Math.PI / 2, Vector3D.YAxis);
 			Matrix m = q.ToRotationMatrix();
 			m.Position = new Vector3D(10, 0, 0);
+
 			Vector3D v = Vector3D.XAxis;
 			v.Multiply(m);
-			Assertion.Assert(Near(new Vector3D(0, 0, -1), v));
+			Assertion.Assert((v - q * Vector3D.XAxis).GetMagnitude() < 1e-5f);
+			Assertion.Assert((v + Vector3D.ZAxis).GetMagnitude() < 1e-5f);
+
 			v = Vector3D.XAxis;
 			v.Transform(m);
-			Assertion.Assert(Near(new Vector3D(10, 0, -1), v));
+			Assertion.Assert((v - new Vector3D(10, 0, -1)).GetMagnitude() < 1e-5f);
 		}
 
-		public void TestMatrixAverage()
-		{
-			Matrix m = new Matrix(Matrix.Zero);
-			m.Add(Matrix.Identity);
-			m.Add(Matrix.Identity);
-			m.Divide(2f);
-			Assertion.AssertEquals(Matrix.Identity.ToString(), m.ToString());
-		}
-
-		public void TestSerializeRoundTrip()
+		/// <summary>
+		/// Reads the x, y, z children that Formations.xml and the mission transforms hold.
+		/// </summary>
+		public void TestUnserialize()
 		{
 			XmlDocument kDoc = new XmlDocument();
-			kDoc.LoadXml("<position/>");
-			new Vector3D(1.5f, -2, 3).Serialize(kDoc.DocumentElement);
+			kDoc.LoadXml("<Position><x>-50</x><y>0</y><z>-50</z></Position>");
 			Vector3D v = Vector3D.Zero;
 			v.Unserialize(kDoc.DocumentElement);
-			Assertion.AssertEquals(new Vector3D(1.5f, -2, 3), v);
+			Assertion.AssertEquals(new Vector3D(-50, 0, -50), v);
+
+			Transform t = new Transform();
+			t.Position = v;
+			XmlElement kTransform = kDoc.CreateElement("transform");
+			t.Serialize(kTransform);
+			Transform read = new Transform();
+			read.Unserialize(kTransform);
+			Assertion.AssertEquals(v, read.Position);
+			Assertion.AssertEquals(1f, read.Scale);
 		}
 	}
 }

@@ -160,7 +160,6 @@ namespace GartaRa.Tools.SLED.Dialogs.Environment
 			// 
 			// ButtonClose
 			// 
-			this.ButtonClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.ButtonClose.Location = new System.Drawing.Point(261, 72);
 			this.ButtonClose.Name = "ButtonClose";
 			this.ButtonClose.TabIndex = 11;
