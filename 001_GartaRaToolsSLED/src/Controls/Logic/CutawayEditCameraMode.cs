@@ -74,6 +74,13 @@ namespace GartaRa.Tools.SLED.Controls.Logic {
 
         #endregion
 
+        /// <summary>
+        /// The dialog is told the distance and angles whenever the camera moves.
+        /// </summary>
+        public CutawayEditCameraMode( TeslaViewPanel kParent, CutawayEditDlg kDlg ) : base( kParent ) {
+            m_kDlg = kDlg;
+        }
+
         #region Public Members
         /// <summary>
         /// calculates the horizontal orientation of the camera in regards to the xz plane
