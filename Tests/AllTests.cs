@@ -14,6 +14,7 @@ namespace GartaRa.Tests
 				TestSuite suite = new TestSuite();
 				suite.AddTest(GartaRa.Test.CoreTests.Suite);
 				suite.AddTest(GartaRa.Common.Test.CommonTests.Suite);
+				suite.AddTest(GartaRa.Tools.SLED.Test.MasterTest.Suite);
 				return suite;
 			}
 		}

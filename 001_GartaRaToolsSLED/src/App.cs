@@ -31,7 +31,7 @@ public class App
 	/// <summary>
 	/// Preferences are kept per user under local application data, separate from the build folder.
 	/// </summary>
-	static public string AppDataDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\GartaRa\\SLED\\";
+	static public string AppDataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GartaRa", "SLED") + Path.DirectorySeparatorChar;
 	
 	static public ErrorList	ErrorLog = new ErrorList();
 
@@ -116,7 +116,7 @@ public class App
 		}
 		
 		if ( p != null )
-			return p.FullName + "\\";
+			return p.FullName + Path.DirectorySeparatorChar;
 		else
 			return TeslaDir + "\\";
 	}	

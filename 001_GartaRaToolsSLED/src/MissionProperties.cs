@@ -83,6 +83,14 @@ namespace GartaRa.Tools.SLED
 		private System.Drawing.RectangleF m_MissionBounds;
 		public event System.EventHandler MissionBoundsUpdated;
 
+		public MissionProperties()
+		{
+			AIFiles = new GartaRa.Common.Collections.StringCollection();
+			TGLFiles = new GartaRa.Common.Collections.StringCollection();
+			m_ObjectPoolData = new ObjectPoolData();
+			m_TeamInfo = new TeamInfo();
+		}
+
 		public System.Drawing.RectangleF MissionBounds
 		{
 			get { return m_MissionBounds; }

@@ -26,6 +26,14 @@ namespace Crownwood.Magic.Docking
 		{
 			m_title = title;
 			m_page = new TabPage(title);
+			Form form = control as Form;
+			if (form != null)
+			{
+				// A palette that is a Form lives inside the tab page, not as a window of its own.
+				form.TopLevel = false;
+				form.FormBorderStyle = FormBorderStyle.None;
+				form.Visible = true;
+			}
 			control.Dock = DockStyle.Fill;
 			m_page.Controls.Add(control);
 		}

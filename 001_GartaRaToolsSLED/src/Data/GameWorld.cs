@@ -458,11 +458,10 @@ namespace GartaRa.Tools.SLED.Data {
 
 		public string MakeUniqueName( string basename )
 		{
-			// Without an active document the base name is returned unchanged, so a duplicate name
-			// makes the later table Add throw.
-			if ( MainForm.ActiveSLEDDoc != null )
+			// Names are made unique within this world's own document, active or not.
+			if ( m_kDocument != null )
 			{
-				return MainForm.ActiveSLEDDoc.GetUniqueName( basename ); 
+				return m_kDocument.GetUniqueName( basename ); 
 			}
 			return basename;
 		}

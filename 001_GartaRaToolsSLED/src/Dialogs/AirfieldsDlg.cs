@@ -145,7 +145,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 																					this.buttonNew});
 			this.NamePanel.Dock = System.Windows.Forms.DockStyle.Top;
 			this.NamePanel.Name = "NamePanel";
-			this.NamePanel.Size = new System.Drawing.Size(168, 20);
+			this.NamePanel.Size = new System.Drawing.Size(168, 23);
 			this.NamePanel.TabIndex = 0;
 			// 
 			// textName
@@ -160,7 +160,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.buttonNew.Dock = System.Windows.Forms.DockStyle.Right;
 			this.buttonNew.Name = "buttonNew";
-			this.buttonNew.Size = new System.Drawing.Size(48, 20);
+			this.buttonNew.Size = new System.Drawing.Size(48, 23);
 			this.buttonNew.TabIndex = 1;
 			this.buttonNew.Text = "New";
 			this.buttonNew.Click += new System.EventHandler(this.buttonNew_Click);
@@ -169,7 +169,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.buttonRename.Dock = System.Windows.Forms.DockStyle.Right;
 			this.buttonRename.Name = "buttonRename";
-			this.buttonRename.Size = new System.Drawing.Size(64, 20);
+			this.buttonRename.Size = new System.Drawing.Size(64, 23);
 			this.buttonRename.TabIndex = 2;
 			this.buttonRename.Text = "Rename";
 			this.buttonRename.Click += new System.EventHandler(this.buttonRename_Click);
@@ -199,6 +199,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			// BoundObject
 			// 
+			this.BoundObject.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
 			this.BoundObject.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.BoundObject.Location = new System.Drawing.Point(4, 4);
 			this.BoundObject.Name = "BoundObject";

@@ -82,16 +82,16 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.label1.Location = new System.Drawing.Point(8, 10);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(72, 20);
-			this.label1.Text = "Size (pixels):";
+			this.label1.Size = new System.Drawing.Size(64, 20);
+			this.label1.Text = "Size (px):";
 			// 
 			// PixelSize
 			// 
-			this.PixelSize.Location = new System.Drawing.Point(88, 8);
+			this.PixelSize.Location = new System.Drawing.Point(72, 8);
 			this.PixelSize.Maximum = new decimal(4096);
 			this.PixelSize.Minimum = new decimal(1);
 			this.PixelSize.Name = "PixelSize";
-			this.PixelSize.Size = new System.Drawing.Size(72, 20);
+			this.PixelSize.Size = new System.Drawing.Size(64, 20);
 			this.PixelSize.TabIndex = 0;
 			this.PixelSize.Value = new decimal(256);
 			// 
@@ -99,15 +99,15 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.label2.Location = new System.Drawing.Point(8, 34);
 			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(72, 20);
+			this.label2.Size = new System.Drawing.Size(64, 20);
 			this.label2.Text = "Alpha:";
 			// 
 			// Alpha
 			// 
-			this.Alpha.Location = new System.Drawing.Point(88, 32);
+			this.Alpha.Location = new System.Drawing.Point(72, 32);
 			this.Alpha.Maximum = new decimal(255);
 			this.Alpha.Name = "Alpha";
-			this.Alpha.Size = new System.Drawing.Size(72, 20);
+			this.Alpha.Size = new System.Drawing.Size(64, 20);
 			this.Alpha.TabIndex = 1;
 			this.Alpha.Value = new decimal(128);
 			// 
@@ -115,7 +115,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.GenerateButton.Location = new System.Drawing.Point(8, 60);
 			this.GenerateButton.Name = "GenerateButton";
-			this.GenerateButton.Size = new System.Drawing.Size(152, 23);
+			this.GenerateButton.Size = new System.Drawing.Size(128, 23);
 			this.GenerateButton.TabIndex = 2;
 			this.GenerateButton.Text = "Generate for selection";
 			this.GenerateButton.Click += new System.EventHandler(this.GenerateButton_Click);
@@ -124,7 +124,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.RemoveButton.Location = new System.Drawing.Point(8, 88);
 			this.RemoveButton.Name = "RemoveButton";
-			this.RemoveButton.Size = new System.Drawing.Size(152, 23);
+			this.RemoveButton.Size = new System.Drawing.Size(128, 23);
 			this.RemoveButton.TabIndex = 3;
 			this.RemoveButton.Text = "Remove for selection";
 			this.RemoveButton.Click += new System.EventHandler(this.RemoveButton_Click);
@@ -133,7 +133,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.ClearButton.Location = new System.Drawing.Point(8, 116);
 			this.ClearButton.Name = "ClearButton";
-			this.ClearButton.Size = new System.Drawing.Size(152, 23);
+			this.ClearButton.Size = new System.Drawing.Size(128, 23);
 			this.ClearButton.TabIndex = 4;
 			this.ClearButton.Text = "Clear all";
 			this.ClearButton.Click += new System.EventHandler(this.ClearButton_Click);
@@ -141,8 +141,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// HabitatShadowPallete
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.AutoScroll = true;
-			this.ClientSize = new System.Drawing.Size(168, 148);
+			this.ClientSize = new System.Drawing.Size(144, 148);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																		  this.label1,
 																		  this.PixelSize,

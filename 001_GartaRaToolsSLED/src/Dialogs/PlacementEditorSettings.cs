@@ -136,7 +136,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.GridVisible.Location = new System.Drawing.Point(8, 8);
 			this.GridVisible.Name = "GridVisible";
-			this.GridVisible.Size = new System.Drawing.Size(152, 20);
+			this.GridVisible.Size = new System.Drawing.Size(136, 20);
 			this.GridVisible.TabIndex = 0;
 			this.GridVisible.Text = "Show grid";
 			this.GridVisible.CheckedChanged += new System.EventHandler(this.GridVisible_CheckedChanged);
@@ -145,7 +145,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.GridAttached.Location = new System.Drawing.Point(8, 28);
 			this.GridAttached.Name = "GridAttached";
-			this.GridAttached.Size = new System.Drawing.Size(152, 20);
+			this.GridAttached.Size = new System.Drawing.Size(136, 20);
 			this.GridAttached.TabIndex = 1;
 			this.GridAttached.Text = "Grid follows selection";
 			this.GridAttached.CheckedChanged += new System.EventHandler(this.GridAttached_CheckedChanged);
@@ -154,17 +154,17 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.label1.Location = new System.Drawing.Point(8, 54);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(72, 20);
-			this.label1.Text = "Grid height:";
+			this.label1.Size = new System.Drawing.Size(64, 20);
+			this.label1.Text = "Height:";
 			// 
 			// GridHeight
 			// 
 			this.GridHeight.DecimalPlaces = 1;
-			this.GridHeight.Location = new System.Drawing.Point(80, 52);
+			this.GridHeight.Location = new System.Drawing.Point(72, 52);
 			this.GridHeight.Maximum = new decimal(100000);
 			this.GridHeight.Minimum = new decimal(-100000);
 			this.GridHeight.Name = "GridHeight";
-			this.GridHeight.Size = new System.Drawing.Size(80, 20);
+			this.GridHeight.Size = new System.Drawing.Size(64, 20);
 			this.GridHeight.TabIndex = 2;
 			this.GridHeight.ValueChanged += new System.EventHandler(this.GridHeight_ValueChanged);
 			// 
@@ -172,17 +172,17 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.label2.Location = new System.Drawing.Point(8, 78);
 			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(72, 20);
-			this.label2.Text = "Grid spacing:";
+			this.label2.Size = new System.Drawing.Size(64, 20);
+			this.label2.Text = "Spacing:";
 			// 
 			// GridSpacing
 			// 
 			this.GridSpacing.Increment = new decimal(10);
-			this.GridSpacing.Location = new System.Drawing.Point(80, 76);
+			this.GridSpacing.Location = new System.Drawing.Point(72, 76);
 			this.GridSpacing.Maximum = new decimal(10000);
 			this.GridSpacing.Minimum = new decimal(10);
 			this.GridSpacing.Name = "GridSpacing";
-			this.GridSpacing.Size = new System.Drawing.Size(80, 20);
+			this.GridSpacing.Size = new System.Drawing.Size(64, 20);
 			this.GridSpacing.TabIndex = 3;
 			this.GridSpacing.Value = new decimal(100);
 			this.GridSpacing.ValueChanged += new System.EventHandler(this.GridSpacing_ValueChanged);
@@ -191,7 +191,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.Labels.Location = new System.Drawing.Point(8, 104);
 			this.Labels.Name = "Labels";
-			this.Labels.Size = new System.Drawing.Size(152, 20);
+			this.Labels.Size = new System.Drawing.Size(136, 20);
 			this.Labels.TabIndex = 4;
 			this.Labels.Text = "Show labels";
 			this.Labels.CheckedChanged += new System.EventHandler(this.Labels_CheckedChanged);
@@ -200,7 +200,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.SkyDome.Location = new System.Drawing.Point(8, 124);
 			this.SkyDome.Name = "SkyDome";
-			this.SkyDome.Size = new System.Drawing.Size(152, 20);
+			this.SkyDome.Size = new System.Drawing.Size(136, 20);
 			this.SkyDome.TabIndex = 5;
 			this.SkyDome.Text = "Render sky dome";
 			this.SkyDome.CheckedChanged += new System.EventHandler(this.SkyDome_CheckedChanged);
@@ -209,7 +209,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// 
 			this.Vegetation.Location = new System.Drawing.Point(8, 144);
 			this.Vegetation.Name = "Vegetation";
-			this.Vegetation.Size = new System.Drawing.Size(152, 20);
+			this.Vegetation.Size = new System.Drawing.Size(136, 20);
 			this.Vegetation.TabIndex = 6;
 			this.Vegetation.Text = "Render vegetation";
 			this.Vegetation.CheckedChanged += new System.EventHandler(this.Vegetation_CheckedChanged);
@@ -217,8 +217,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			// PlacementEditorSettings
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.AutoScroll = true;
-			this.ClientSize = new System.Drawing.Size(168, 172);
+			this.ClientSize = new System.Drawing.Size(144, 172);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																		  this.GridVisible,
 																		  this.GridAttached,

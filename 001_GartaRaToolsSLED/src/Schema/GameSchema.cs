@@ -43,7 +43,7 @@ namespace GartaRa.Tools.SLED.Schema
 		public static GameSchema LoadGameSchema(string basedir)
 		{
 			XmlSerializer ser = new XmlSerializer(typeof(GameSchema));
-			FileStream fs = new FileStream(basedir+"GameSchema.xml",FileMode.Open,FileAccess.Read);
+			FileStream fs = new FileStream(Path.Combine(basedir,"GameSchema.xml"),FileMode.Open,FileAccess.Read);
 			GameSchema schema = (GameSchema)ser.Deserialize(fs);
 			fs.Close();
 			
@@ -104,7 +104,7 @@ namespace GartaRa.Tools.SLED.Schema
 			// With no resolver, external DTDs and entities referenced by Types.xml are not fetched
 			// while loading.
 			doc.XmlResolver = null;
-			doc.Load(basedir+"Types.xml");
+			doc.Load(Path.Combine(basedir,"Types.xml"));
 			// Get an XML nodelist containing all the type nodes
 			XmlNodeList typeNodeList = doc.SelectNodes("/types/type");
 			// Iterate over all the type nodes

@@ -516,9 +516,7 @@ namespace GartaRa.Tools.SLED.Schema
 				string sPath=App.TeslaDir;
 				if(!SourcePath.Equals(string.Empty))
 				{
-					// Backslashes are added on both sides; App.TeslaDir may then end up followed
-					// by a doubled separator.
-					sPath=sPath+"\\"+SourcePath+"\\";
+					sPath=Path.Combine(sPath,SourcePath);
 				}
 				StringCollection l_processedFiles=new StringCollection();
 				DirectoryInfo l_directory=new DirectoryInfo(sPath);

@@ -27,9 +27,7 @@ namespace GartaRa.Common.Controls
         public RemotePropertyList(string sRemoteName)
         {
             m_sName = sRemoteName;
-            // Hashtable.Add throws on a duplicate name, so each remote name can be built only once
-            // per process.
-            m_kRemoteNameToListTable.Add(sRemoteName, this);
+            m_kRemoteNameToListTable[sRemoteName] = this;
         }
 
         public Hashtable PropertyNameToTypeMap

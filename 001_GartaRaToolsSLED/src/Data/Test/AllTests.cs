@@ -17,6 +17,7 @@ namespace GartaRa.Tools.SLED.Data.Test
 				suite.AddTest( TraitHolderGroupTest.Suite );
 				suite.AddTest( UniqueNameTest.Suite );
 				suite.AddTest( TraitHolderTest.Suite );
+				suite.AddTest( SLEDPageTest.Suite );
 
 				return suite;
 			}

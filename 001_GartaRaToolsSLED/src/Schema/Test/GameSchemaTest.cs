@@ -43,8 +43,8 @@ namespace GartaRa.Tools.SLED.Schema.Test
 		{
 			// The same folder is loaded with and without a trailing slash, so both path forms must
 			// resolve to a working schema.
-			GameSchema l_GameSchema=GameSchema.LoadGameSchema("/Tesla/Current/Build");
-			GameSchema l_GameSchemaWithSlash=GameSchema.LoadGameSchema("/Tesla/Current/Build/");
+			GameSchema l_GameSchema=GameSchema.LoadGameSchema(App.TeslaDir.TrimEnd('/', '\\'));
+			GameSchema l_GameSchemaWithSlash=GameSchema.LoadGameSchema(App.TeslaDir);
 			
 			Assertion.AssertNotNull(l_GameSchema);
 			Assertion.AssertNotNull(l_GameSchemaWithSlash);

@@ -17,7 +17,7 @@ namespace GartaRa.Common.Controls.ViewPanel
         private TeslaWorld m_TeslaWorld;
         private TeslaCamera m_kCamera;
         private IPropertyHolder m_kRenderObject;
-        private ArrayList m_kModeList;
+        private ArrayList m_kModeList = new ArrayList();
 
         public TeslaViewPanel()
         {
