@@ -78,6 +78,19 @@ namespace GartaRa.Tools.SLED
 			this.Hide();
 		}
 
+		/// <summary>
+		/// The main window keeps this one window and shows it again, so closing it only hides it.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				OkButton_Click(this, e);
+			}
+			base.OnFormClosing(e);
+		}
+
 		private void HelpWindow_Load(object sender, System.EventArgs e)
 		{
 			// The relative path resolves against the current directory. The file replaces the

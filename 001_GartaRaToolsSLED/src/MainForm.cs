@@ -311,6 +311,7 @@ namespace GartaRa.Tools.SLED
 		private System.Windows.Forms.MenuItem menuItemCutawayViewPanel;
 		private System.Windows.Forms.MenuItem menuItemToolTip;
 		private System.Windows.Forms.MenuItem menuHelpHelp;
+		private System.Windows.Forms.MenuItem menuHelpQuickTips;
 		private System.Windows.Forms.MenuItem menuWindows;
 		private System.Windows.Forms.MenuItem menuItemAboutSLED;
 		private System.Windows.Forms.MenuItem menuItemHelpSeparator;
@@ -351,6 +352,9 @@ namespace GartaRa.Tools.SLED
 				int iMainFormWidth;
 				GartaRa.Common.Collections.Preferences.Retrieve("MainFormWidth", out iMainFormWidth, 800);
 				Size = new Size(iMainFormWidth, iMainFormHeight);
+				// The stored size is in pixels already; scaling it to the font again at load
+				// (Mono's font is wider) would widen the window at every start.
+				AutoScale = false;
             
 			}
 
@@ -437,6 +441,7 @@ namespace GartaRa.Tools.SLED
 			this.menuTileVertically = new System.Windows.Forms.MenuItem();
 			this.menuHelp = new System.Windows.Forms.MenuItem();
 			this.menuHelpHelp = new System.Windows.Forms.MenuItem();
+			this.menuHelpQuickTips = new System.Windows.Forms.MenuItem();
 			this.menuItemToolTip = new System.Windows.Forms.MenuItem();
 			this.menuItemAboutSLED = new System.Windows.Forms.MenuItem();
 			this.menuItemHelpSeparator = new System.Windows.Forms.MenuItem();
@@ -594,6 +599,7 @@ namespace GartaRa.Tools.SLED
 			this.menuHelp.Index = 4;
 			this.menuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuHelpHelp,
+																					  this.menuHelpQuickTips,
 																					  this.menuItemToolTip,
 																					  this.menuItemHelpSeparator,
 																					  this.menuItemAboutSLED});
@@ -607,21 +613,27 @@ namespace GartaRa.Tools.SLED
 			this.menuHelpHelp.Text = "&Help...";
 			this.menuHelpHelp.Click += new System.EventHandler(this.menuHelpHelp_Click);
 			// 
+			// menuHelpQuickTips
+			// 
+			this.menuHelpQuickTips.Index = 1;
+			this.menuHelpQuickTips.Text = "&Quick Tips";
+			this.menuHelpQuickTips.Click += new System.EventHandler(this.menuHelpQuickTips_Click);
+			// 
 			// menuItemToolTip
 			// 
-			this.menuItemToolTip.Index = 1;
+			this.menuItemToolTip.Index = 2;
 			this.menuItemToolTip.Text = "Tool Tips On";
 			this.menuItemToolTip.Click += new System.EventHandler(this.menuItemToolTip_Click);
 			// 
 			// menuItemAboutSLED
 			// 
-			this.menuItemAboutSLED.Index = 3;
+			this.menuItemAboutSLED.Index = 4;
 			this.menuItemAboutSLED.Text = "&About SLED";
 			this.menuItemAboutSLED.Click += new System.EventHandler(this.menuItemAboutSLED_Click);
 			// 
 			// menuItemHelpSeparator
 			// 
-			this.menuItemHelpSeparator.Index = 2;
+			this.menuItemHelpSeparator.Index = 3;
 			this.menuItemHelpSeparator.Text = "-";
 			// 
 			// MainForm
@@ -749,7 +761,9 @@ namespace GartaRa.Tools.SLED
 			if( m_bTouch == true )
 			{
 				ActiveSLEDView.Document.Serialize( ActiveSLEDView.Document.Filename );
-				Shutdown();
+				// Deferred until the form has finished showing: Mono fails on a form closed
+				// from inside its own Load.
+				BeginInvoke( new MethodInvoker( Shutdown ) );
 			}
 		}
 
@@ -797,6 +811,10 @@ namespace GartaRa.Tools.SLED
 			{
 				winState = ActiveMdiChild.WindowState;
 			}
+
+			// Enabled before the views are shown: Mono merges a copy of the menu when a child
+			// activates, so items enabled afterwards stay greyed until the next activation.
+			menuFileSave.Enabled = menuFileSaveAs.Enabled = menuFileClose.Enabled = true;
 
 			// create placement view
 			m_kPlacementView = new PlacementView(this);
@@ -938,7 +956,9 @@ namespace GartaRa.Tools.SLED
 		{
 			bool bSuccess = false;
 
-			string sFilenameLowercase = sFilename.ToLower();
+			// Only the extension is lowercased: folders and names keep their case, which a
+			// case-sensitive file system needs.
+			string sFilenameLowercase = Path.ChangeExtension( sFilename, Path.GetExtension( sFilename ).ToLower() );
 
 			if ( Settings.AdvancedMode )
 			{
@@ -972,7 +992,7 @@ namespace GartaRa.Tools.SLED
 
 				// Load the file from disk and parse into the document object
 				kDoc = CreateDocument();
-				// The document keeps the lowercased name, and later extension checks rely on that.
+				// The document keeps the lowercased extension, and later extension checks rely on that.
 				kDoc.Filename = sFilenameLowercase;
 
 				bool bEnvironmentOnly = false;
@@ -1178,7 +1198,7 @@ namespace GartaRa.Tools.SLED
 				{
 					OpenFileDialog openFileDialog = new OpenFileDialog();
 					openFileDialog.Title = "Choose a Template...";
-					openFileDialog.InitialDirectory = App.TeslaDir + @"Custom\Templates";
+					openFileDialog.InitialDirectory = App.TeslaDir + "Custom/Templates";
 					openFileDialog.Filter = "Scenario Template Files (*.tld)|*.tld";
 
 					openFileDialog.ShowDialog(this);
@@ -1201,11 +1221,17 @@ namespace GartaRa.Tools.SLED
 				{
 					// Advanced mode starts from an empty document instead of a template.
 					SLEDDoc kDoc = CreateDocument();
-					AttachUIToDocument( kDoc );
+					// A new document is a mission: its palettes show again after an .evx. Set
+					// before the views open, since Mono's merged menu copies the palette items.
+					foreach (string kPalette in ms_kMIXOnlyPalletes)
+					{
+						PaletteManager.SetPaletteVisibility(kPalette, true);
+					}
 					foreach (string kPalette in ms_kEVXOnlyPalletes)
 					{
 						PaletteManager.SetPaletteVisibility(kPalette, false);
 					}
+					AttachUIToDocument( kDoc );
 					menuFileSave.Enabled = true;
 					menuFileSaveAs.Enabled = true;
 					menuFileClose.Enabled = true;

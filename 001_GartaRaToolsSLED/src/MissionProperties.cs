@@ -89,6 +89,11 @@ namespace GartaRa.Tools.SLED
 			TGLFiles = new GartaRa.Common.Collections.StringCollection();
 			m_ObjectPoolData = new ObjectPoolData();
 			m_TeamInfo = new TeamInfo();
+			// The same defaults Unserialize gives a file without these values.
+			m_sHour = "12";
+			m_sMinute = "00";
+			m_sSecond = "00";
+			m_sMissionMusic = "(none)";
 		}
 
 		public System.Drawing.RectangleF MissionBounds
@@ -221,11 +226,10 @@ namespace GartaRa.Tools.SLED
 				XmlHelper.SafeReplaceValue(kParent, DataLabel.Player2, "none");
 			XmlHelper.SafeReplaceValue(kParent, DataLabel.WingmanState2, P2WingmanState);
 			XmlHelper.MoveChildAfter(kParent, DataLabel.WingmanState2, DataLabel.Player2);
-			// When the element is missing, a fixed default is written instead of the property
-			// value; the current value is only stored once the element exists.
+			// A missing element is appended, an existing one replaced.
 			if (kParent.SelectSingleNode(DataLabel.Hour) == null)
 			{
-				XmlHelper.AppendElementWithText(kParent, DataLabel.Hour, "12");
+				XmlHelper.AppendElementWithText(kParent, DataLabel.Hour, Hour);
 			} 
 			else
 			{
@@ -233,7 +237,7 @@ namespace GartaRa.Tools.SLED
 			}
 			if (kParent.SelectSingleNode(DataLabel.Minute) == null) 
 			{
-				XmlHelper.AppendElementWithText(kParent, DataLabel.Minute, "00");
+				XmlHelper.AppendElementWithText(kParent, DataLabel.Minute, Minute);
 			} 
 			else 
 			{
@@ -241,7 +245,7 @@ namespace GartaRa.Tools.SLED
 			}
 			if (kParent.SelectSingleNode(DataLabel.Second) == null)
 			{
-				XmlHelper.AppendElementWithText(kParent, DataLabel.Second, "00");
+				XmlHelper.AppendElementWithText(kParent, DataLabel.Second, Second);
 			} 
 			else 
 			{
@@ -249,7 +253,7 @@ namespace GartaRa.Tools.SLED
 			}
 			if (kParent.SelectSingleNode(DataLabel.MissionMusic) == null)
 			{
-				XmlHelper.AppendElementWithText(kParent, DataLabel.MissionMusic, "(none)");
+				XmlHelper.AppendElementWithText(kParent, DataLabel.MissionMusic, MissionMusic);
 			} 
 			else 
 			{

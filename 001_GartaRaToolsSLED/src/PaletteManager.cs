@@ -193,17 +193,15 @@ namespace GartaRa.Tools.SLED
 
 		private void paletteMenu_Popup(object sender, EventArgs e)
 		{
-			MenuItem menuItem;
 			Content content;
 
-			// check the menu items of the palettes that are visible
-			for (int i = 0; i < dockingManager.Contents.Count; i++)
+			// check the menu items of the palettes that are visible; under Mono the menu that pops
+			// up is a copy merged with the active view's menu, so its own items are checked
+			foreach (MenuItem menuItem in ((MenuItem) sender).MenuItems)
 			{
-				content = dockingManager.Contents[i];
-
 				// Palettes are looked up by title, so each content title must equal the name used
 				// when it was added.
-				menuItem = (MenuItem) PaletteNameToMenu[content.Title];
+				content = dockingManager.Contents[menuItem.Text];
 				menuItem.Checked = content.Visible;
 			}
 		}
@@ -233,7 +231,7 @@ namespace GartaRa.Tools.SLED
 			// show/hide the palette
 			if (content != null)
 			{
-				if (content.Visible && bVisible)
+				if (bVisible)
 					dockingManager.ShowContent(content);
 				else
 					dockingManager.HideContent(content);

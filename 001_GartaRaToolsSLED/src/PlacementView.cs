@@ -193,12 +193,14 @@ namespace GartaRa.Tools.SLED
                 this.worldImportTerrainFile,
                 this.worldEditTerrainProperties,
                 this.menuEditTerrainEffects});
+                this.worldMenu.MenuItems.Add("PLANT Assembler...", new System.EventHandler(this.worldPLANTAssembler_Click));
             }
             else
             {
                 this.worldMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
                 this.worldSetMissionBoundaries});
             }
+            this.worldMenu.MenuItems.Add("Edit Object Transform...", new System.EventHandler(this.EditObjectTransformMenu_Click));
             this.worldMenu.Text = "World";
             // 
             // worldSetMissionBoundaries
@@ -585,6 +587,11 @@ namespace GartaRa.Tools.SLED
             this.Refresh();
         }
         
+        private void worldPLANTAssembler_Click(object sender, System.EventArgs e)
+        {
+            new PLANTAssemblerDialog(new PLANTPlant()).ShowDialog(this);
+        }
+
         private void menuEditTerrainEffects_Click(object sender, System.EventArgs e)
         {
             TerrainEffectsDialog dialog = new TerrainEffectsDialog(m_kDocument.World.Terrain.GroundExpLargeEffect
@@ -609,7 +616,7 @@ namespace GartaRa.Tools.SLED
                     if (curObject != null)
                     {
                         // To move selected object to camera position.
-                        curObject.Rotation = TeslaViewPanelSLED1.theCamera.Rotation;
+                        curObject.Rotation = new Matrix(TeslaViewPanelSLED1.theCamera.Rotation);
                         // The delta is measured from the object named by the first list item. The
                         // whole selection is moved by it, so that object lands on the camera and
                         // other selected objects keep their offsets to it. Only this object takes
@@ -639,7 +646,7 @@ namespace GartaRa.Tools.SLED
                 Vector3D newPos = TeslaViewPanelSLED1.theCamera.Position;
                 GameObject newObj = Document.World.CreateObject(selectedType.Name, selectedType, newPos);
                 // To set rotation of new create object the camera rotation
-                newObj.Rotation = TeslaViewPanelSLED1.theCamera.Rotation;
+                newObj.Rotation = new Matrix(TeslaViewPanelSLED1.theCamera.Rotation);
                 // Clears the selection before selecting the new object, so it ends up as the only
                 // selected object.
                 Document.World.SelectedObjects.Clear();

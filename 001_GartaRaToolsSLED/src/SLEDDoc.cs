@@ -196,7 +196,7 @@ namespace GartaRa.Tools.SLED
 				{
 					try 
 					{
-						tglItems = LocalizationDatabase.Create(App.TeslaDir + str);
+						tglItems = LocalizationDatabase.Create(App.TeslaDir + str.Replace('\\', '/'));
 						foreach (LocalizationItem li in tglItems.Items)
 						{
 							full.Add(li);
@@ -466,11 +466,11 @@ namespace GartaRa.Tools.SLED
 		{
 			bool cResult = true;
 			string sMHXFile = string.Empty;
-			// Basename is the text between the last backslash and the first dot. For example,
+			// Basename is the text between the last separator and the last dot. For example,
 			// "C:\Missions\Alpha.sld" gives 12 and 17, so the basename is "Alpha". The member
 			// files are then named relative to the current directory.
-			int iDirStart = filename.LastIndexOf('\\')+1;
-			int iExtStart = filename.IndexOf('.');
+			int iDirStart = filename.LastIndexOfAny(new char[]{'\\', '/'})+1;
+			int iExtStart = filename.LastIndexOf('.');
 			string sBasename = filename.Substring( iDirStart, iExtStart - iDirStart );
 
 			// Old missions may not have a description file, so create one.
@@ -481,7 +481,8 @@ namespace GartaRa.Tools.SLED
 				// not already exist.
 				if (this.MissionProperties.TGLDatabase == null)
 				{
-					string sDescriptionFile = App.TeslaDir + this.MissionProperties.GetFirstTGL();
+					// Listed paths use the game's backslashes; '/' works on every system.
+					string sDescriptionFile = App.TeslaDir + this.MissionProperties.GetFirstTGL().Replace('\\', '/');
 					FileInfo fFile = new FileInfo( sDescriptionFile );
 					if( fFile.Exists )
 					{
@@ -512,7 +513,8 @@ namespace GartaRa.Tools.SLED
 			try
 			{
 				sMHXFile = m_kSLDFileList[1];
-				filename = filename.Substring(0, iExtStart) + ".mix";
+				// Written where the bundle packs it from (the current directory).
+				filename = m_kSLDFileList[0];
 				
 				// The mission's TGL reference is redirected to the basename's .tgl under "Custom",
 				// matching the name it has inside the bundle.
@@ -653,8 +655,8 @@ namespace GartaRa.Tools.SLED
 				}
 				else
 				{
-					int iDirStart = filename.LastIndexOf('\\')+1;
-					int iExtStart = filename.IndexOf('.');
+					int iDirStart = filename.LastIndexOfAny(new char[]{'\\', '/'})+1;
+					int iExtStart = filename.LastIndexOf('.');
 					string sBasename = filename.Substring( iDirStart, iExtStart - iDirStart );
 
 					// A different target than the bundle last opened or saved counts as save-as.
@@ -691,7 +693,7 @@ namespace GartaRa.Tools.SLED
 						try
 						{
 							sMHXFile = m_kSLDFileList[1];
-							filename = filename.Substring(0, iExtStart) + ".mix";
+							filename = m_kSLDFileList[0];
 				
 							this.MissionProperties.ReplaceTGLFile(m_kSLDFileList[2], "Custom");
 						}
@@ -886,7 +888,7 @@ namespace GartaRa.Tools.SLED
 				int iEntryCount = 0;
 				while ((theEntry = Unzipper.GetNextEntry()) != null)
 				{
-					string fileName = Path.GetFileName(theEntry.Name);
+					string fileName = Path.GetFileName(theEntry.Name.Replace('\\', '/'));
 					if (!fileName.Equals(string.Empty))
 					{
 						iEntryCount++;

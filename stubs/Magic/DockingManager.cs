@@ -162,6 +162,20 @@ namespace Crownwood.Magic.Docking
 				// the control added last docks first, so the zone lies outside its splitter
 				m_host.Controls.Add(zone.m_splitter);
 				m_host.Controls.Add(zone);
+
+				// As in the library, a new zone is the innermost: it docks after the zones made
+				// before it, so it goes below all of them in the child order.
+				int iInner = m_host.Controls.Count;
+				foreach (Zone other in m_zones)
+				{
+					if (other.m_splitter != null)
+						iInner = Math.Min(iInner, m_host.Controls.GetChildIndex(other.m_splitter));
+				}
+				if (iInner < m_host.Controls.Count)
+				{
+					m_host.Controls.SetChildIndex(zone, iInner);
+					m_host.Controls.SetChildIndex(zone.m_splitter, iInner);
+				}
 			}
 			m_zones.Add(zone);
 			return zone;

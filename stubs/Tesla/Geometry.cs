@@ -108,7 +108,7 @@ namespace TeslaStandIn
 		/// <summary>
 		/// The ray through the centre of pixel (x, y) of the camera's window. Perspective rays
 		/// start at the camera; parallel ones start on the view window and run along the
-		/// direction.
+		/// direction. As in the renderer, the camera's right vector points to the window's left.
 		/// </summary>
 		public static void CameraRay(RemoteObject kCam, int x, int y, out Vec kStart, out Vec kDir)
 		{
@@ -119,7 +119,7 @@ namespace TeslaStandIn
 			WindowSize(kCam.Window, out iWidth, out iHeight);
 			float fX = 2.0f * (x + 0.5f) / iWidth - 1.0f;
 			float fY = 1.0f - 2.0f * (y + 0.5f) / iHeight;
-			Vec kOffset = r * (fX * w) + u * (fY * h);
+			Vec kOffset = r * (-fX * w) + u * (fY * h);
 			if (Parallel(kCam))
 			{
 				kStart = c + kOffset;
@@ -144,7 +144,7 @@ namespace TeslaStandIn
 			Axes(kCam, out c, out r, out u, out d, out w, out h);
 			bool bParallel = Parallel(kCam);
 			Vec[] kRows = new Vec[3];
-			kRows[0] = r * (0.5f / w);
+			kRows[0] = r * (-0.5f / w);
 			kRows[1] = u * (-0.5f / h);
 			kRows[2] = d;
 			if (!bParallel)

@@ -115,7 +115,9 @@ namespace TeslaStandIn
 			"TerrainPlant::PlantSeedWrapper", "Seed:int",
 			"TerrainPlant::SimpleNode", NODE + " RenderType:int ComponentProbability:float",
 			"TerrainPlant::BranchingNode", NODE + " ParentComponent:TerrainPlant::Branch ChildAngle:RangeFloat*+ ChildPosition:RangeFloat*+ ChildCount:RangeInt*+ ApplyScale:bool ScaleFactor:float",
-			"TerrainPlant::NodeComponent", "Name:char* Component:PLANTGraphObject* Nodes:TGPropertyContainer+ Scale:float Rotation:RwMatrix3 RandomUpRotation:bool RandomScaleRange:RangeFloat*+ Translation:RwV3d FadeInBegin:float FadeInFull:float FadeOutBegin:float FadeOutFull:float",
+			// Nodes before Component: a query answers in this order, and the client's Component
+			// setter walks the nodes.
+			"TerrainPlant::NodeComponent", "Name:char* Nodes:TGPropertyContainer+ Component:PLANTGraphObject* Scale:float Rotation:RwMatrix3 RandomUpRotation:bool RandomScaleRange:RangeFloat*+ Translation:RwV3d FadeInBegin:float FadeInFull:float FadeOutBegin:float FadeOutFull:float",
 			"TerrainPlant::InstancedGraphComponent", "Name:char* Root:TerrainPlant::NodeComponent",
 			"TerrainPlant::Branch", COMPONENT + " LODS:TGPropertyContainer",
 			"TerrainPlant::Branch::LOD", "Samples:TGPropertyContainer" + LOD,

@@ -20,8 +20,8 @@ namespace GartaRa.Tools.SLED.Controls
 	public class SizedHabitatMode : BaseEnvironmentMode
 	{
 		/// <summary>
-		/// Set only elsewhere; while false, moving with the left button resizes nothing but still
-		/// consumes the event.
+		/// Set when a left press makes a layer; while false, moving with the left button resizes
+		/// nothing but still consumes the event.
 		/// </summary>
 		bool m_bDrawBox = false;
 		Vector2D m_kStartPos;
@@ -29,6 +29,39 @@ namespace GartaRa.Tools.SLED.Controls
 
 		public SizedHabitatMode()
 		{
+		}
+
+		/// <summary>
+		/// A left press with a template and a mask chosen makes a new layer of that template,
+		/// masked by a copy of the mask, at the pressed ground point, and selects it; the drag then
+		/// sizes it.
+		/// </summary>
+		public override bool HandleMouseDown( MouseEventArgs e )
+		{
+			if ( e.Button == MouseButtons.Left )
+			{
+				if ( Template != null && Mask != null )
+				{
+					Vector3D point;
+					RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out point );
+					m_kStartPos = new Vector2D( point.x, point.z );
+					m_kBoxStart = new System.Drawing.Point( e.X, e.Y );
+
+					HabitatTextureMask kMask = Mask.Clone();
+					kMask.Center = m_kStartPos;
+
+					HabitatLayer kLayer = Template.Clone();
+					kLayer.Name = WorldTerrain.GetUniqueLayerName( Template.Name );
+					kLayer.Mask = kMask;
+					WorldTerrain.AddLayer( kLayer );
+
+					WorldTerrain.SelectedLayer = new HabitatLayerEditor( kLayer );
+					MainForm.SetEditObject( WorldTerrain.SelectedLayer );
+					m_bDrawBox = true;
+				}
+				return true;
+			}
+			return false;
 		}
 
 		public override bool HandleMouseMove( MouseEventArgs e, Point Delta )

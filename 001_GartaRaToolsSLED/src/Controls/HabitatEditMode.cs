@@ -10,6 +10,26 @@ public class HabitatEditMode : BaseEnvironmentMode {
     public HabitatEditMode() {
     }
 
+    /// <summary>
+    /// A left press on an edge or inside the selected layer, as the last hover pass classified
+    /// it, starts a resize or a move; the press point is kept, also in the layer's unrotated
+    /// axes, as the reference for the drag.
+    /// </summary>
+    public override bool HandleMouseDown(MouseEventArgs e) {
+        if( e.Button == MouseButtons.Left && WorldTerrain.SelectedLayer != null ){
+            SidesMouseDragging = SidesMouseOver;
+            if (SidesMouseDragging == MovementSides.NONE) return false;
+
+            HabitatLayerEditor kLayer = WorldTerrain.SelectedLayer;
+            RealParent.SLEDCamera.GetGroundPoint(e.X, e.Y, out m_kLastDownPos);
+            Vector2D ptDown = new Vector2D(m_kLastDownPos.x, m_kLastDownPos.z);
+            m_kLastDownPosRot = ptDown.RotateAroundPoint(-kLayer.Angle, kLayer.Center);
+            m_kMouseDownOffset = ptDown - kLayer.Center;
+            return true;
+        }
+        return false;
+    }
+
     public override bool HandleMouseMove(MouseEventArgs e, Point Delta) {        
 
         if( e.Button == MouseButtons.Left ){

@@ -781,6 +781,9 @@ namespace GartaRa.Tools.SLED.Controls
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
+			// Under Mono a click does not take the keyboard back from a palette, so Delete and
+			// the clipboard keys would not reach OnKeyDown.
+			Focus();
 			
 			if (e.Button == MouseButtons.Left)
 			{

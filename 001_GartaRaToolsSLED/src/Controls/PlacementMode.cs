@@ -548,7 +548,7 @@ namespace GartaRa.Tools.SLED.Controls
         {
             // Objects whose category has either trait are placed snapped onto the surface.
             if (kCategory.Traits.Contains("IsLockedToGround") ||
-                kCategory.Traits.Contains("IsLockedToOcean"))
+                kCategory.Traits.Contains("IsLockedToSea"))
             {
                 return true;
             }

@@ -529,6 +529,20 @@ namespace GartaRa.Tools.SLED.Controls
 			set { m_kCurrentCurve = value; }
 		}
 
+		/// <summary>
+		/// A left press keeps the ground point under the cursor as the start of a new road.
+		/// </summary>
+		public override bool HandleMouseDown(MouseEventArgs e) {
+			if( e.Button == MouseButtons.Left ) {
+				Vector3D v;
+				RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out v );
+				m_kStartVector = new Vector2D( v.x, v.z );
+				m_fStartHeight = v.y;
+				return true;
+			}
+			return false;
+		}
+
 		public override bool HandleMouseMove(MouseEventArgs e, Point delta) {
 			if( e.Button == MouseButtons.Left ) {
 				// Get the X and Z coordinates
@@ -547,8 +561,7 @@ namespace GartaRa.Tools.SLED.Controls
 						currentRoad = new Road();
 					}
 					RealParent.World.RoadManager.AddRoad( currentRoad );
-					// m_kStartVector and m_fStartHeight are never assigned in this class, so the
-					// new road starts from their default values.
+					// The new road starts where the left button was pressed (HandleMouseDown).
 					currentCurve = currentRoad.AddCurve( m_kStartVector, m_fStartHeight, new Vector2D( v.x, v.z ), v.y );
 
 				} else {

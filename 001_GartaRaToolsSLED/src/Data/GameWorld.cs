@@ -159,9 +159,9 @@ namespace GartaRa.Tools.SLED.Data {
 
 				// Keeps only the last folder and file name, joined with a forward slash, so the
 				// stored name is relative to App.TeslaDir. Example: "C:\game\env\desert.xml"
-				// becomes "env/desert.xml"; a value with no more than one backslash is kept as
+				// becomes "env/desert.xml"; a value with no more than one separator is kept as
 				// given.
-				string[] parts = value.Split(new char[]{'\\'}, 20);
+				string[] parts = value.Split(new char[]{'\\', '/'}, 20);
 
 				if ( parts.Length > 2 ) {
 					m_kEnvironmentFilename = parts[ parts.Length - 2 ] + "/" + parts[ parts.Length - 1 ];
@@ -981,14 +981,13 @@ namespace GartaRa.Tools.SLED.Data {
 			// If any cloud value is missing, all three fall back to defaults; a value that was
 			// read before the failure is replaced.
 			try {
-				CloudLayerStart = XmlHelper.GetFloatValue( doc.DocumentElement, DataLabel.CloudLayerStart );
+				// End is set before start: the start setter only takes a value below the end.
 				CloudLayerEnd = XmlHelper.GetFloatValue( doc.DocumentElement, DataLabel.CloudLayerEnd );
+				CloudLayerStart = XmlHelper.GetFloatValue( doc.DocumentElement, DataLabel.CloudLayerStart );
 				CloudThickness = XmlHelper.GetFloatValue( doc.DocumentElement, DataLabel.CloudThickness );
 			} catch ( ElementNotFoundException ) {
-				// Start is set before end, so with end still at its earlier value the start setter
-				// may reject 500; with end at 0 on a fresh world it is skipped.
-				CloudLayerStart = 500.0f;
 				CloudLayerEnd = 1500.0f;
+				CloudLayerStart = 500.0f;
 				CloudThickness = 0.25f;
 			}
 

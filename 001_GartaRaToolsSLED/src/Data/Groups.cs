@@ -99,9 +99,8 @@ namespace GartaRa.Tools.SLED.Data
 		{
 			string sNewName = GetUniqueGroupName( name );
 
-			TraitHolderGroup newGroup = new TraitHolderGroup();
+			TraitHolderGroup newGroup = new PriorityGroup();
 			newGroup.Name = sNewName;
-			// Only Priority = 1 sets this apart from a plain group.
 			newGroup.Priority = 1;
 			AddGroup( newGroup );
 			return newGroup;
@@ -299,8 +298,9 @@ namespace GartaRa.Tools.SLED.Data
 			kNodeList = kParent.SelectNodes( DataLabel.Group );
 			foreach( XmlNode node in kNodeList )
 			{
-				// Goes through AddGroup, so AddingTraitHolder fires for every loaded group.
-				TraitHolderGroup g = CreateNewGroup();
+				// Goes through AddGroup, so AddingTraitHolder fires for every loaded group. A priority
+				// group is told apart by the flag that only it writes.
+				TraitHolderGroup g = (node.SelectSingleNode( DataLabel.IsPriorityGroupActive ) != null) ? CreateNewPriorityGroup() : CreateNewGroup();
 				g.Unserialize( node, depot );
 			}
 

@@ -51,7 +51,7 @@ namespace GartaRa.Tools.SLED.Data
 					sFilename = sFilename.ToLower();
 					// Points at the last character of "textures\", or -1 + 8 = 7 when absent, so
 					// the check below is still passed in that case.
-					int iTextureStart = sFilename.LastIndexOf( "textures\\" ) + "textures\\".Length - 1;
+					int iTextureStart = sFilename.Replace( '/', '\\' ).LastIndexOf( "textures\\" ) + "textures\\".Length - 1;
 					if( iTextureStart > -1 )
 					{
 						int iTextureEnd = sFilename.LastIndexOf( '.' );

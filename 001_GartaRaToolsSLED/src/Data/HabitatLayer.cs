@@ -195,14 +195,14 @@ namespace GartaRa.Tools.SLED.Data
 		public override void Fixup()
 		{
 			// The .pna file is checked after the .png, so when both exist the .pna wins.
-			string sFilename = App.TeslaDir + @"\pc\textures\" + TextureName + ".png";
+			string sFilename = App.TeslaDir + "pc/textures/" + TextureName + ".png";
 			
 			if( System.IO.File.Exists( sFilename ) )
 			{
 				Filename = sFilename;
 			}
 
-			sFilename = App.TeslaDir + @"\pc\textures\" + TextureName + ".pna";
+			sFilename = App.TeslaDir + "pc/textures/" + TextureName + ".pna";
 
 			if( System.IO.File.Exists( sFilename ) )
 			{
@@ -426,10 +426,9 @@ namespace GartaRa.Tools.SLED.Data
 				if( m_sFilename != null )
 				{
 					// strip the texture name out from the supplied filename
-					m_sFilename = m_sFilename.ToLower();
 					// Same name stripping as the binary mask's bank filename: the part between
-					// "textures\" and the last '.'.
-					int iTextureStart = m_sFilename.LastIndexOf( "textures\\" ) + "textures\\".Length - 1;
+					// "textures\" (or "textures/") and the last '.'.
+					int iTextureStart = m_sFilename.ToLower().Replace( '/', '\\' ).LastIndexOf( "textures\\" ) + "textures\\".Length - 1;
 					if( iTextureStart > -1 )
 					{
 						int iTextureEnd = m_sFilename.LastIndexOf( '.' );
@@ -555,14 +554,14 @@ namespace GartaRa.Tools.SLED.Data
 
 			public virtual void Fixup()
 			{
-				string sFilename = App.TeslaDir + @"\pc\textures\" + TextureName + ".png";
+				string sFilename = App.TeslaDir + "pc/textures/" + TextureName + ".png";
 			
 				if( System.IO.File.Exists( sFilename ) )
 				{
 					Filename = sFilename;
 				}
 
-				sFilename = App.TeslaDir + @"\pc\textures\" + TextureName + ".pna";
+				sFilename = App.TeslaDir + "pc/textures/" + TextureName + ".pna";
 
 				if( System.IO.File.Exists( sFilename ) )
 				{
@@ -590,8 +589,7 @@ namespace GartaRa.Tools.SLED.Data
 					if( m_sFilename != null )
 					{
 						// strip the texture name out from the supplied filename
-						m_sFilename = m_sFilename.ToLower();
-						int iTextureStart = m_sFilename.LastIndexOf( "textures\\" ) + "textures\\".Length - 1;
+						int iTextureStart = m_sFilename.ToLower().Replace( '/', '\\' ).LastIndexOf( "textures\\" ) + "textures\\".Length - 1;
 						if( iTextureStart > -1 )
 						{
 							int iTextureEnd = m_sFilename.LastIndexOf( '.' );

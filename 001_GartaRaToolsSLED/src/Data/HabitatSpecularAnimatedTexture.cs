@@ -29,7 +29,7 @@ namespace GartaRa.Tools.SLED.Data
       // stem: "a\\b.tga" gives "b". Update runs either way.
       set
       {
-        int iSlash = value.LastIndexOf('\\');
+        int iSlash = value.LastIndexOfAny(new char[] { '\\', '/' });
         if (iSlash > -1)
         {
           int iPeriod = value.LastIndexOf('.');

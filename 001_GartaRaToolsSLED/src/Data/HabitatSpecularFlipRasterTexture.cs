@@ -29,7 +29,7 @@ namespace GartaRa.Tools.SLED.Data
       // Update still runs.
       set
       {
-        int iSlash = value.LastIndexOf('\\');
+        int iSlash = value.LastIndexOfAny(new char[] { '\\', '/' });
         if (iSlash > -1)
         {
           int iPeriod = value.LastIndexOf('.');

@@ -104,7 +104,7 @@ namespace GartaRa.Tools.SLED.Data
                     // TextureName is the part between the last backslash and the last dot, e.g.
                     // "C:\\masks\\grass.png" gives "grass"; a path with no backslash or no dot
                     // leaves TextureName unchanged.
-                    int i = m_sFilename.LastIndexOf('\\');
+                    int i = m_sFilename.LastIndexOfAny(new char[] { '\\', '/' });
                     if (i > -1)
                     {
                         int j = m_sFilename.LastIndexOf('.');

@@ -86,7 +86,7 @@ namespace GartaRa.Tools.SLED.Data
 				// not sent to the remote.
 				if( m_sTextureName != null && m_sTextureName.Length > 0 )
 				{
-					int startAt = m_sTextureName.LastIndexOf( '\\' ) + 1;
+					int startAt = m_sTextureName.LastIndexOfAny( new char[] { '\\', '/' } ) + 1;
 					if( startAt > -1 )
 					{
 						int endAt = m_sTextureName.LastIndexOf( '.' );

@@ -28,6 +28,19 @@ namespace GartaRa.Tools.SLED.Data
 			TYPE_VERTICAL_Z_BILLBOARD        = 6,
 		}
 
+		public PLANTFoliage()
+		{
+			// Same defaults as the leaf and branch: the whole texture, in white.
+			m_fUW = 1f;
+			m_fVH = 1f;
+			m_kColor = System.Drawing.Color.White;
+			m_kRandomColor = System.Drawing.Color.White;
+
+			Name = "Foliage-" + (ms_iClassCount++);
+			this.CreateRemote();
+			GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.QueryRemoteObject(this);
+		}
+
 		//-----------------------------------------------
 		public event EventHandler TextureNameChanged;
 
@@ -45,7 +58,7 @@ namespace GartaRa.Tools.SLED.Data
 				{
 					// LastIndexOf returns -1 when there is no backslash, so iIndex is 0 there and
 					// the check below always passes.
-					int iIndex = m_sTextureName.LastIndexOf('\\') + 1;
+					int iIndex = m_sTextureName.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
 					if (iIndex > -1)
 					{
 						// Example: "C:\tex\leaf.dds" gives iIndex 7 and iExtensionIndex 11,

@@ -74,7 +74,7 @@ namespace GartaRa.Tools.SLED.Data
 				if (m_sTextureName != null && m_sTextureName.Length > 0)
 				{
 					// With no backslash iIndex is 0, so the whole name up to the last dot is kept.
-					int iIndex = m_sTextureName.LastIndexOf('\\') + 1;
+					int iIndex = m_sTextureName.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
 					if (iIndex > -1)
 					{
 						int iExtensionIndex = m_sTextureName.LastIndexOf('.');

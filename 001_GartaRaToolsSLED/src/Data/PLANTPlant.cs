@@ -68,7 +68,7 @@ namespace GartaRa.Tools.SLED.Data
 				m_sMasterTextureName = value;
 				if (m_sMasterTextureName != null && m_sMasterTextureName.Length > 0)
 				{
-					int iIndex = m_sMasterTextureName.LastIndexOf('\\') + 1;
+					int iIndex = m_sMasterTextureName.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
 					if (iIndex > -1)
 					{
 						int iExtensionIndex = m_sMasterTextureName.LastIndexOf('.');

@@ -105,7 +105,7 @@ namespace GartaRa.Tools.SLED.Data
 				if (value != null)
 				{
 					string s = value.ToLower();
-					int	i = s.LastIndexOf('\\');
+					int	i = s.LastIndexOfAny(new char[] { '\\', '/' });
 					if (i > -1) 
 					{
 						int	j = s.LastIndexOf('.');
@@ -140,7 +140,7 @@ namespace GartaRa.Tools.SLED.Data
 				if (value != null)
 				{
 					string s = value.ToLower();
-					int	i = s.LastIndexOf('\\');
+					int	i = s.LastIndexOfAny(new char[] { '\\', '/' });
 					if (i > -1) 
 					{
 						int	j = s.LastIndexOf('.');

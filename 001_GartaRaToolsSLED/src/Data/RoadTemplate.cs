@@ -113,7 +113,7 @@ namespace GartaRa.Tools.SLED.Data
                 {
                     val = val.ToLower();
                     //strip path from name
-                    int startIndexOfFile = val.LastIndexOf('\\');
+                    int startIndexOfFile = val.LastIndexOfAny(new char[] { '\\', '/' });
                     if (startIndexOfFile > -1) // check if file name is included
                     {
                         int endIndexOfFile = val.LastIndexOf('.');
@@ -153,7 +153,7 @@ namespace GartaRa.Tools.SLED.Data
                 {
                     val = val.ToLower();
                     //strip path from name
-                    int startIndexOfFile = val.LastIndexOf('\\');
+                    int startIndexOfFile = val.LastIndexOfAny(new char[] { '\\', '/' });
                     if (startIndexOfFile > -1) // check if file name is included
                     {
                         int endIndexOfFile = val.LastIndexOf('.');

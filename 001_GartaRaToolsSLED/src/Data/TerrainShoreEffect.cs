@@ -154,7 +154,7 @@ namespace GartaRa.Tools.SLED.Data
                     m_sFilename = m_sFilename.ToLower();
                     // LastIndexOf picks the deepest "textures\" folder when the path has more than
                     // one.
-                    int idx = m_sFilename.LastIndexOf("textures\\");
+                    int idx = m_sFilename.Replace('/', '\\').LastIndexOf("textures\\");
                     if (idx > -1)
                     {
                         // idx now points at the trailing backslash, so the name starts at idx + 1.

@@ -379,6 +379,9 @@ namespace GartaRa.Tools.SLED.Data
 		{
 			XmlHelper.SafeReplaceValue(kParent, DataLabel.Name, this.Name);
 			XmlHelper.SafeReplaceValue(kParent, DataLabel.Priority, this.Priority);
+			// The element is reused by name, so a flag from when the group was a priority group is
+			// dropped here; PriorityGroup writes it again.
+			XmlHelper.SafeRemoveChild(kParent, DataLabel.IsPriorityGroupActive);
 
 			XmlNode members = XmlHelper.SafeCreateElement(kParent, DataLabel.Members);
 			this.SerializeMembers(members);

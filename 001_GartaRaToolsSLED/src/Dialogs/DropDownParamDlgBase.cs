@@ -134,9 +134,13 @@ namespace GartaRa.Tools.SLED.Dialogs
 		private void DropDownParamDlgBase_Load(object sender, System.EventArgs e)
 		{
 			// EditObject is set by the parameter's GetDialog before the dialog is shown.
+			// The arguments of AI state machines have no template.
 			ParameterTemplate kTemplate = ((Parameter)EditObject).Template;
-			Text = kTemplate.Name;
-			DescriptionLabel.Text = kTemplate.Description;
+			if( kTemplate != null )
+			{
+				Text = kTemplate.Name;
+				DescriptionLabel.Text = kTemplate.Description;
+			}
 
 			foreach( object value in GetDataValues() )
 			{

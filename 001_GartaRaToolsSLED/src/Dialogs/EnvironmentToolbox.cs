@@ -211,6 +211,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 				// does not reach this mode until a river is selected again.
 				m_kRiverEditMode.Parent = m_kCurrentView;
 				m_kRiverEditMode.River = value;
+				PushAnchorMode(m_kRiverEditMode);
 			}
 		}
 
@@ -221,7 +222,25 @@ namespace GartaRa.Tools.SLED.Dialogs
 				// Same as for rivers: the owner's view is fixed when the shore effect is selected.
 				m_kShoreEditMode.Parent = m_kCurrentView;
 				m_kShoreEditMode.Owner = value;
+				PushAnchorMode(m_kShoreEditMode);
 			}
+		}
+
+		/// <summary>
+		/// The anchor modes have no button: selecting a river or shore effect swaps the mode on top
+		/// for theirs and unchecks every button, so that any button swaps it back.
+		/// </summary>
+		private void PushAnchorMode(CurveAnchorEditMode kMode)
+		{
+			m_bSupressChange = true;
+			foreach (RadioButton kButton in Controls)
+			{
+				kButton.Checked = false;
+			}
+			m_bSupressChange = false;
+
+			CurrentView.PopMode();
+			CurrentView.PushMode(kMode);
 		}
 
 		public TerrainHeightBrush SelectedHeightBrush

@@ -466,7 +466,13 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void EditControl_FocusLeave(object sender, System.EventArgs e)
 		{
-			if(AnyControlHasFocus() == false)
+			// Mono raises Leave before the focus moves, so the check waits until it has moved.
+			BeginInvoke(new MethodInvoker(EndEditingIfFocusLeft));
+		}
+
+		private void EndEditingIfFocusLeft()
+		{
+			if(m_EditGoal != null && AnyControlHasFocus() == false)
 			{
 				ExtractEditControlData();
 			}

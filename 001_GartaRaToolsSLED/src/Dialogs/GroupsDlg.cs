@@ -183,15 +183,14 @@ namespace GartaRa.Tools.SLED.Dialogs {
 			TraitHolderGroup originalGroup = (TraitHolderGroup)ActiveGroup;
 			TraitHolderGroup newTraitHolderGroup = null;
 
-			// The group keeps its plain or AI type and only gains priority 1; members must pass
-			// the same acceptance check as a type change.
+			// An AI group keeps its type and only gains priority 1; any other group becomes a
+			// PriorityGroup (priority 1). Members must pass the same acceptance check as a type change.
 			if(originalGroup is AIGroup) {
 				newTraitHolderGroup = Document.Groups.CreateNewAIGroup(originalGroup.Name);
 				newTraitHolderGroup.Priority = 1;
 			}
 			else {
-				newTraitHolderGroup = Document.Groups.CreateNewGroup(originalGroup.Name);
-				newTraitHolderGroup.Priority = 1;
+				newTraitHolderGroup = Document.Groups.CreateNewPriorityGroup(originalGroup.Name);
 			}
 
 			bool isOK = true;

@@ -481,6 +481,11 @@ namespace GartaRa.Tools.SLED.Dialogs
 						cm.Show(HabitatTree, new Point(e.X, e.Y));
 					}
 				}
+				else if (HabitatTree.SelectedNode is ShoreEffectTreeNode)
+				{
+					ContextMenu cm = BuildShoreEffectContextMenu();
+					cm.Show(HabitatTree, new Point(e.X, e.Y));
+				}
 			}
 		}
 

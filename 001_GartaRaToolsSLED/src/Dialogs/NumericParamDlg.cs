@@ -29,8 +29,12 @@ namespace GartaRa.Tools.SLED.Dialogs
 			set
 			{
 				m_Parameter = value;
-				Text = m_Parameter.Template.Name;
-				DescriptionLabel.Text = m_Parameter.Template.Description;
+				// The arguments of AI state machines have no template.
+				if (m_Parameter.Template != null)
+				{
+					Text = m_Parameter.Template.Name;
+					DescriptionLabel.Text = m_Parameter.Template.Description;
+				}
 				ValueTB.Text = m_Parameter.Value.ToString();
 			}
 		}

@@ -1276,10 +1276,10 @@ namespace GartaRa.Tools.SLED.Dialogs
                 return;
             }
 
-            // The plant name is the file name after the last backslash, extension included, cut to
-            // 32 characters. "C:\p\oak.plant" gives "oak.plant". With no backslash, LastIndexOf
+            // The plant name is the file name after the last slash or backslash, extension included, cut to
+            // 32 characters. "C:\p\oak.plant" gives "oak.plant". With neither, LastIndexOfAny
             // returns -1 and the whole string is used. A 40-character name keeps its first 32.
-            string sName = sFilename.Substring(sFilename.LastIndexOf('\\') + 1);
+            string sName = sFilename.Substring(sFilename.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
             if (sName.Length > 32)
             {
                 sName = sName.Substring(0, 32);

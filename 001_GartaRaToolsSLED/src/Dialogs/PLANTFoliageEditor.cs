@@ -107,12 +107,12 @@ namespace GartaRa.Tools.SLED.Dialogs
 		}
 	
 		/// <summary>
-		/// Tries a .png then a .pna of the texture name in a fixed folder; with neither found the
+		/// Tries a .png then a .pna of the texture name in TeslaDir's textures folder; with neither found the
 		/// preview is cleared, so an old image never stays for a new name.
 		/// </summary>
 		private void HandleTextureNameChanged(object sender, EventArgs e) {
 			string kTextureName = Foliage.TextureName;
-			string kTexturePath = @"c:\tesla\current\build\PC\Textures\";
+			string kTexturePath = App.TeslaDir + "pc/textures/";
 			string kFullPath    = kTexturePath + kTextureName + ".png";
 			if ( System.IO.File.Exists(kFullPath) ) {
 				TexturePreview.Image = new Bitmap(kFullPath);

@@ -119,7 +119,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 			if (dlg.ShowDialog(this) == DialogResult.OK)
 			{
-				// Only the file name is kept, since the plant's setter cuts folders at '\' alone.
+				// Only the file name is kept; the plant's setter then drops the extension.
 				TextureTB.Text = System.IO.Path.GetFileName(dlg.FileName);
 			}
 		}

@@ -445,6 +445,7 @@ namespace GartaRa.Tools.SLED.Dialogs
                 Variable var = App.GlobalVariables[idx];
                 var.Name = GlobalVarNameBox.Text;
                 var.Description = GlobalVarDescBox.Text;
+                App.GlobalVariables.Save();
 
                 RefreshGlobalVariableList();
                 ClearTextInputBoxes();

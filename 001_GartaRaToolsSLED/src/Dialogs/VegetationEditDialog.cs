@@ -21,7 +21,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 		{
 			get
 			{
-				return (GartaRa.Tools.SLED.App.TeslaDir + @"pc\terrain\PLANT\");
+				return (GartaRa.Tools.SLED.App.TeslaDir + "pc/terrain/PLANT/");
 			}
 		}
 

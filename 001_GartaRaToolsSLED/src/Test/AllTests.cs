@@ -23,6 +23,11 @@ namespace GartaRa.Tools.SLED.Test
 
 				suite.AddTest(SLEDDocTest.Suite);
 				suite.AddTest(SaveAndLoadTest.Suite);
+				suite.AddTest(DocumentTest.Suite);
+				suite.AddTest(ExportTest.Suite);
+				suite.AddTest(EnvironmentTest.Suite);
+				suite.AddTest(GroupsTest.Suite);
+				suite.AddTest(PlacementTest.Suite);
 
 				return suite;
 			}

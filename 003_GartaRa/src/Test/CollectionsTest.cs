@@ -39,6 +39,8 @@ namespace GartaRa.Test
 		{
 			XmlDocument kDoc = new XmlDocument();
 			kDoc.LoadXml("<layout><pane name=\"Properties\"/></layout>");
+			// Starts from no preferences, whatever the program imported at start.
+			Preferences.Import(m_sFile + ".missing");
 			Preferences.Store("ToolTipsOn", false);
 			Preferences.Store("MainFormWidth", 1024);
 			Preferences.Store("PaletteManager.Configs.Main", kDoc);

@@ -319,6 +319,22 @@ namespace GartaRa.Tools.SLED.Data.Logic
 			Actions.FixupRefs( doc, depot );
 		}
 
+		public override void RemoveReferencesTo( ITraitHolder th )
+		{
+			foreach( Statement s in Actions )
+			{
+				s.RemoveReferencesTo( th );
+			}
+		}
+
+		public override void ReplaceReferencesTo( ITraitHolder primary, ITraitHolder newcomer )
+		{
+			foreach( Statement s in Actions )
+			{
+				s.ReplaceReferencesTo( primary, newcomer );
+			}
+		}
+
 		
 		#region Member
 

@@ -66,6 +66,9 @@ namespace GartaRa.Common.Controls.ViewPanel
             theCamera.Direction = Vector3D.NegYAxis;
             // Update is called after every camera field has been set.
             theCamera.Update();
+            // Reads the view matrix back, which labels for a loaded document's objects need
+            // before the first paint.
+            theCamera.RefreshWorldToScreen();
         }
 
         public IPropertyHolder RenderObject

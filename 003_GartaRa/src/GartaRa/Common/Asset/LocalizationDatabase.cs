@@ -22,8 +22,10 @@ namespace GartaRa.Common.Asset
 		/// </summary>
 		private const int TG_LOCALIZATION_DATABASE_FILE_HEADER_MAGIC_NUMBER = (short)0x1701;
 
-		private int m_uiMajorVersionNum;
-		private int m_uiMinorVersionNum;
+		// Save always writes the version 1.1 layout (a speaker index per item), so a database
+		// that was not loaded from a file starts at that version.
+		private int m_uiMajorVersionNum = 1;
+		private int m_uiMinorVersionNum = 1;
 
 		private DataTable m_kDataTable = null;
 		private LocalizationItemCollection m_Items = new LocalizationItemCollection();
