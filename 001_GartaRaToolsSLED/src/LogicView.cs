@@ -187,12 +187,12 @@ namespace GartaRa.Tools.SLED
 		/// <param name="kNode"></param>
 		public void SelectNode(BasicNode kNode) 
 		{
+			// EditPage must be the active page before the scroll positions below are written to
+			// it. Assigning it rebuilds the controls, so it comes before the selection.
+			LogicControl.EditPage	= Document.Logic.ActivePage;
 			// Select the correct Node
 			NodeControl	c			= LogicControl.ControlManager.GetControlForNode(kNode);
 			LogicControl.SelectSingleControl(c);
-			// EditPage must be the active page before the scroll positions below are written to
-			// it.
-			LogicControl.EditPage	= Document.Logic.ActivePage;
 
 			// Center the selected node
 			if (kNode.MaxX > ClientSize.Width / 2)

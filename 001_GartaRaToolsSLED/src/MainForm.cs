@@ -67,6 +67,10 @@ namespace GartaRa.Tools.SLED
 		/// Name of the last activated document
 		/// </summary>
 		private string m_sLastActivatedChildName = System.String.Empty;
+		/// <summary>
+		/// The view whose palette layout is in place
+		/// </summary>
+		private Form m_kLayoutView = null;
 
 		/// <summary>
 		/// The preference file where our window positions are stored
@@ -646,7 +650,7 @@ namespace GartaRa.Tools.SLED
 			this.MinimumSize = new System.Drawing.Size(640, 480);
 			this.Name = "MainForm";
 			this.Text = "GartaRa SLED";
-			this.MdiChildActivate += new System.EventHandler(this.MainForm_MdiChildActivate);
+			System.Windows.Forms.Application.Idle += new System.EventHandler(this.MainForm_Idle);
 
 		}
 		#endregion
@@ -1396,6 +1400,7 @@ namespace GartaRa.Tools.SLED
 			// only save...if there was an active child
 			if( ActiveMdiChild != null )
 			{
+				m_kLayoutView = ActiveMdiChild;
 				// save palette config for current view that will be done acting on...
 				if( m_sLastActivatedChildName != string.Empty )
 				{
@@ -1407,6 +1412,18 @@ namespace GartaRa.Tools.SLED
 
 				// restore palette configuration for this kind of view
 				RestoreWindowConfigForCurrentView();
+			}
+		}
+
+		/// <summary>
+		/// Mono raises MdiChildActivate for no view the user switches to, and again while the
+		/// palettes are moved, so the layout follows the active view once the events are done.
+		/// </summary>
+		private void MainForm_Idle(object sender, System.EventArgs e)
+		{
+			if( ActiveMdiChild != m_kLayoutView )
+			{
+				MainForm_MdiChildActivate( sender, e );
 			}
 		}
 

@@ -44,6 +44,12 @@ namespace Crownwood.Magic.Docking
 		/// </summary>
 		internal void UpdateTabs()
 		{
+			// Under Mono a tab control takes the focus when its selection is set, which would
+			// pull it out of the active view; disabled meanwhile, it cannot.
+			bool bKeepFocus = !ContainsFocus;
+			if (bKeepFocus)
+				Enabled = false;
+
 			TabPage selected = SelectedTab;
 			TabPages.Clear();
 			foreach (Content content in m_contents)
@@ -54,6 +60,9 @@ namespace Crownwood.Magic.Docking
 			if (selected != null && TabPages.Contains(selected))
 				SelectedTab = selected;
 			Visible = HasVisible;
+
+			if (bKeepFocus)
+				Enabled = true;
 		}
 	}
 

@@ -42,6 +42,16 @@ namespace TeslaStandIn
 		/// </summary>
 		public string TerrainFile;
 
+		/// <summary>
+		/// A vegetation layer's trees, each an x and z on the ground (float[2]).
+		/// </summary>
+		public ArrayList Trees = new ArrayList();
+
+		/// <summary>
+		/// A terrain's height brush strokes, each an x, z, width, depth, height and apply mode.
+		/// </summary>
+		public ArrayList Strokes = new ArrayList();
+
 		public RemoteObject(int iId, string sType)
 		{
 			Id = iId;
@@ -96,6 +106,9 @@ namespace TeslaStandIn
 		{
 			RemoteObject o = new RemoteObject(m_iNextId++, sType);
 			m_kObjects[o.Id] = o;
+			// A new terrain's height range, by which the height brushes scale their strength.
+			if (sType == "Terrain")
+				o.Values["VerticalSize"] = BitConverter.GetBytes(1000.0f);
 			foreach (Prop p in TypeTable.Props(sType))
 			{
 				if (bParts && p.Owned)
@@ -175,9 +188,13 @@ namespace TeslaStandIn
 				kDir.Write(w);
 				break;
 			}
-			case 8: // QUERY_GROUND_HEIGHT: the ground is flat
-				w.Write(0.0f);
+			case 8: // QUERY_GROUND_HEIGHT: world, point
+			{
+				RemoteObject kWorld = Find(r.ReadInt32());
+				Vec kPoint = Vec.Read(r);
+				w.Write(Height(kWorld, kPoint.x, kPoint.z));
 				break;
+			}
 			case 9: // PICK_OBJECT
 			{
 				Vec kStart, kDir;
@@ -188,9 +205,10 @@ namespace TeslaStandIn
 			case 10: // PICK_GROUND: world, ray
 			{
 				Vec kPoint;
-				r.ReadInt32();
+				RemoteObject kWorld = Find(r.ReadInt32());
 				Vec kStart = Vec.Read(r);
 				w.Write(Geometry.Ground(kStart, Vec.Read(r), out kPoint));
+				kPoint.y = Height(kWorld, kPoint.x, kPoint.z);
 				kPoint.Write(w);
 				break;
 			}
@@ -244,6 +262,48 @@ namespace TeslaStandIn
 				Server.WriteString(w, o != null ? o.Type : "");
 				break;
 			}
+			case 30: // ADD_TREES: layer, brush, x, z; one tree at the point
+			{
+				RemoteObject kLayer = Find(r.ReadInt32());
+				r.ReadInt32();
+				kLayer.Trees.Add(new float[] { r.ReadSingle(), r.ReadSingle() });
+				break;
+			}
+			case 31: // REMOVE_TREES: layer, then a brush and its centre, or a rectangle's top left
+			{        // corner (largest x and z, as a top-down view shows it) and its size
+				RemoteObject kLayer = Find(r.ReadInt32());
+				float x, z, fW, fH;
+				if (r.ReadBoolean())
+				{
+					RemoteObject kBrush = Find(r.ReadInt32());
+					fW = Value(kBrush, "WorldSizeX");
+					fH = Value(kBrush, "WorldSizeZ");
+					x = r.ReadSingle() + fW / 2;
+					z = r.ReadSingle() + fH / 2;
+				}
+				else
+				{
+					x = r.ReadSingle();
+					z = r.ReadSingle();
+					fW = r.ReadSingle();
+					fH = r.ReadSingle();
+				}
+				foreach (float[] t in kLayer.Trees.ToArray())
+				{
+					if (t[0] <= x && t[0] >= x - fW && t[1] <= z && t[1] >= z - fH)
+						kLayer.Trees.Remove(t);
+				}
+				break;
+			}
+			case 60: // APPLY_HEIGHT_BRUSH: terrain, brush, x, z; a stroke of the brush's size
+			{
+				RemoteObject kTerrain = Find(r.ReadInt32());
+				RemoteObject kBrush = Find(r.ReadInt32());
+				byte[] kMode = (byte[])kBrush.Values["ApplyMode"];
+				kTerrain.Strokes.Add(new float[] { r.ReadSingle(), r.ReadSingle(), Value(kBrush, "WorldSizeX"), Value(kBrush, "WorldSizeZ"),
+					Value(kBrush, "Strength") * Value(kTerrain, "VerticalSize"), kMode != null ? BitConverter.ToInt32(kMode, 0) : 0 });
+				break;
+			}
 			case 50: // GENERATE_SHADOW: world, texture name, size, alpha, objects
 			{
 				r.ReadInt32();
@@ -261,8 +321,8 @@ namespace TeslaStandIn
 				m_kObjects.Clear();
 				break;
 			}
-			// Every other command (render, time, trees, brushes, masks, imports, effects, UI
-			// frames) changes nothing that the stand-in keeps; the acked ones get an empty reply.
+			// Every other command (render, time, masks, imports, effects, UI frames) changes
+			// nothing that the stand-in keeps; the acked ones get an empty reply.
 		}
 
 		/// <summary>
@@ -284,6 +344,29 @@ namespace TeslaStandIn
 					LoadEnvironment(o, Server.Text(kValue));
 				o.Values[sName] = kValue;
 			}
+		}
+
+		static float Value(RemoteObject o, string sName)
+		{
+			byte[] kValue = (byte[])o.Values[sName];
+			return kValue != null ? Geometry.Float(kValue, 0) : 0;
+		}
+
+		/// <summary>
+		/// The ground's height under x and z in the world's terrain: 0, raised by the relative
+		/// strokes over the point and set by the absolute ones, in the order made (level and
+		/// smooth change nothing).
+		/// </summary>
+		float Height(RemoteObject kWorld, float x, float z)
+		{
+			float fHeight = 0;
+			RemoteObject kTerrain = kWorld != null ? Find(kWorld.Ref("Terrain")) : null;
+			foreach (float[] s in kTerrain != null ? kTerrain.Strokes : new ArrayList())
+			{
+				if (Math.Abs(x - s[0]) <= s[2] / 2 && Math.Abs(z - s[1]) <= s[3] / 2)
+					fHeight = s[5] == 0 ? fHeight + s[4] : (s[5] == 1 ? s[4] : fHeight);
+			}
+			return fHeight;
 		}
 
 		static string Text(RemoteObject o, string sName)
@@ -481,6 +564,10 @@ namespace TeslaStandIn
 						continue;
 					kObject.AppendChild(kElement);
 				}
+				foreach (float[] t in o.Trees)
+					kObject.AppendChild(kDoc.CreateElement("Tree")).InnerText = Floats(t);
+				foreach (float[] t in o.Strokes)
+					kObject.AppendChild(kDoc.CreateElement("Stroke")).InnerText = Floats(t);
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(sPath));
 			kDoc.Save(sPath);
@@ -548,6 +635,10 @@ namespace TeslaStandIn
 					if (kTarget != null)
 						o.Children.Add(kTarget.Id);
 				}
+				foreach (XmlElement kTree in kObject.SelectNodes("Tree"))
+					o.Trees.Add(Floats(kTree.InnerText));
+				foreach (XmlElement kStroke in kObject.SelectNodes("Stroke"))
+					o.Strokes.Add(Floats(kStroke.InnerText));
 			}
 			return (RemoteObject)kMap[kDoc.DocumentElement.GetAttribute("root")];
 		}
@@ -581,6 +672,16 @@ namespace TeslaStandIn
 			for (int i = 0; i < kFloats.Length; i++)
 				kFloats[i] = Geometry.Float(kValue, i).ToString("R", CultureInfo.InvariantCulture);
 			return String.Join(" ", kFloats);
+		}
+
+		static string Floats(float[] kFloats)
+		{
+			return String.Join(" ", Array.ConvertAll(kFloats, delegate(float f) { return f.ToString("R", CultureInfo.InvariantCulture); }));
+		}
+
+		static float[] Floats(string sText)
+		{
+			return Array.ConvertAll(sText.Split(' '), delegate(string v) { return float.Parse(v, CultureInfo.InvariantCulture); });
 		}
 
 		static byte[] FromText(Prop p, string sText)

@@ -919,8 +919,6 @@ namespace GartaRa.Tools.SLED.Controls
 				SelectControl(childControl);
 				m_UnselectionCandidate = null;
 				SelectionChanged();
-				// MoveSelected mode means the next left mouse up snaps this control to the grid.
-				m_MoveMode = MouseMoveMode.MoveSelected;
 			}
 			
 			// redraw

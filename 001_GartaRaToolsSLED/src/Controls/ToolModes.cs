@@ -842,7 +842,9 @@ namespace GartaRa.Tools.SLED.Controls
 			base.OnMouseMove (e);
 			
 			if( e.Button == System.Windows.Forms.MouseButtons.Left ) {
-				Point now = new Point(e.X, e.Y );
+				// The cursor is read afresh: under Mono the event's point can be relative to where
+				// this pointer was before its last move, and the pointer then runs away.
+				Point now = PointToClient( Control.MousePosition );
 				// Offset the cursor by the press point so the handle moves by the drag distance,
 				// not to the cursor. Pressing at (5,3) and moving to (9,3) shifts Left by 4.
 				now.Offset( -last.X, -last.Y );

@@ -390,6 +390,36 @@ namespace GartaRa.Tools.SLED.Controls
 		}
 
 		/// <summary>
+		/// A left press starts the rectangle at the cursor.
+		/// </summary>
+		public override bool HandleMouseDown( MouseEventArgs e )
+		{
+			if ( e.Button == MouseButtons.Left )
+			{
+				m_kStartPoint = new Point( e.X, e.Y );
+				m_kEndPoint = m_kStartPoint;
+				return true;
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// Dragging with the left button moves the rectangle's other corner to the cursor.
+		/// </summary>
+		public override bool HandleMouseMove( MouseEventArgs e, Point delta )
+		{
+			if ( e.Button == MouseButtons.Left )
+			{
+				m_kEndPoint = new Point( e.X, e.Y );
+				RealParent.Refresh();
+				return true;
+			}
+
+			return false;
+		}
+
+		/// <summary>
 		/// Handle left button release.  This operation removes the trees inside the dragged rectangle
 		/// </summary>
 		/// <param name="e"></param>

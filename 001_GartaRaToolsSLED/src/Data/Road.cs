@@ -342,7 +342,7 @@ namespace GartaRa.Tools.SLED.Data
 			set{ m_kSegments = value; }
 		}
 
-		private ArrayList	m_kCurves;
+		private ArrayList	m_kCurves = new ArrayList();
         /// <summary>
         /// Gets array list of all RoadCurves on this road.
         /// </summary>

@@ -10,7 +10,7 @@ namespace GartaRa.Tools.SLED.Data
     /// </summary>
     public class TerrainWaterPlane : HabitatOwner
     {
-        [EditProperty(RemoteName = "Height")]
+        [EditProperty(RemoteName = "Height", Editor = typeof(GartaRa.Tools.SLED.Controls.TerrainHeightEditor))]
         public float Height
         {
             get { return m_fHeight; }

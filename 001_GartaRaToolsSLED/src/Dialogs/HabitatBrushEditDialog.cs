@@ -194,7 +194,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 		private void ButtonOk_Click(object sender, System.EventArgs e)
 		{
 			// Verify Filename:
-			if (FilenameTB.Text.Length == 0 &&
+			if (FilenameTB.Text.Length == 0 ||
 				!System.IO.File.Exists(FilenameTB.Text))
 			{
 				MessageBox.Show(this, "Please provide a valid filename.", "Error");

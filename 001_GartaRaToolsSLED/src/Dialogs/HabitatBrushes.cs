@@ -773,9 +773,10 @@ namespace GartaRa.Tools.SLED.Dialogs
 				kItem.UpdateFromBrush();
 				kBrush.CreateRemote();
 				// A new height brush takes the apply mode and the track value shown in the panel,
-				// after its remote has been created.
+				// as a fraction of the vertical size like ApplyStrength, after its remote has been
+				// created.
 				kBrush.ApplyMode = ApplyModeCB.SelectedIndex;
-				kBrush.Strength = StrengthTrack.Value;
+				kBrush.Strength = StrengthTrack.Value / Document.World.Terrain.VerticalSize;
 				Serialize();
 			}
 		}

@@ -28,6 +28,7 @@ namespace GartaRa.Tools.SLED.Test
 				suite.AddTest(EnvironmentTest.Suite);
 				suite.AddTest(GroupsTest.Suite);
 				suite.AddTest(PlacementTest.Suite);
+				suite.AddTest(LogicTest.Suite);
 
 				return suite;
 			}

@@ -90,6 +90,32 @@ public class EnvironmentTest : TestCase
 		return kTemplate;
 	}
 
+	private MouseEventArgs Left( int x, int y )
+	{
+		return new MouseEventArgs( MouseButtons.Left, 1, x, y, 0 );
+	}
+
+	private Vector2D Ground( int x, int y )
+	{
+		Vector3D v;
+		Assertion.Assert( m_kView.TeslaViewPanelSLED.SLEDCamera.GetGroundPoint( x, y, out v ) );
+		return new Vector2D( v.x, v.z );
+	}
+
+	public void TestRoadStartsWhereDragStarts()
+	{
+		TeslaViewPanelSLED kPanel = m_kView.TeslaViewPanelSLED;
+		RoadEditMode kMode = new RoadEditMode();
+		kPanel.PushMode( kMode );
+		kMode.HandleMouseDown( Left( 100, 80 ) );
+		kMode.HandleMouseMove( Left( 160, 120 ), new System.Drawing.Point( 60, 40 ) );
+		kPanel.PopMode();
+		Road kRoad = (Road)new System.Collections.ArrayList( m_kDoc.World.RoadManager.Roads )[0];
+		RoadCurve kCurve = ((RoadSegment)kRoad.Segments[0]).Curve;
+		Assertion.AssertEquals( Ground( 100, 80 ), kCurve.Start );
+		Assertion.AssertEquals( Ground( 160, 120 ), kCurve.End );
+	}
+
 	public void TestTemplateWithLayers()
 	{
 		HabitatTemplate kTemplate = AddTemplate( "Grass" );
