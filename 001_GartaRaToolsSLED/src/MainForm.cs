@@ -1416,8 +1416,9 @@ namespace GartaRa.Tools.SLED
 		}
 
 		/// <summary>
-		/// Mono raises MdiChildActivate for no view the user switches to, and again while the
-		/// palettes are moved, so the layout follows the active view once the events are done.
+		/// Under Mono, switching views from the Windows menu or by a click raises no
+		/// MdiChildActivate, while moving palettes raises it again, so the layout follows the
+		/// active view whenever the application falls idle.
 		/// </summary>
 		private void MainForm_Idle(object sender, System.EventArgs e)
 		{

@@ -262,6 +262,11 @@ namespace Crownwood.Magic.Docking
 			XmlDocument doc = new XmlDocument();
 			doc.Load(stream);
 
+			// Under Mono, moving a palette that holds the focus can activate another MDI child;
+			// the one that was active is made active again at the end.
+			Form host = m_host as Form;
+			Form active = (host != null) ? host.ActiveMdiChild : null;
+
 			foreach (XmlElement element in doc.SelectNodes("//Content"))
 			{
 				Content content = m_contents[element.GetAttribute("title")];
@@ -304,6 +309,9 @@ namespace Crownwood.Magic.Docking
 				if (zone.m_windows.Count == 0)
 					RemoveZone(zone);
 			}
+
+			if (active != null && host.ActiveMdiChild != active)
+				active.Activate();
 		}
 
 		public void SaveConfigToFile(string sFilename)

@@ -18,6 +18,7 @@ namespace GartaRa.Tools.SLED.Data
     public HabitatLayer Clone()
     {
       HabitatLayer kLayer = m_kTemplate.Clone();
+      kLayer.TemplateObject = this;
       Instances.Add(kLayer);
       return kLayer;
     }

@@ -93,6 +93,11 @@ namespace GartaRa.Tools.SLED.Data
 		public void AddNode(PLANTNode kNode)
 		{
 			Nodes.Add(kNode);
+			// A branch node follows the component as the Component setter has it.
+			if (kNode is PLANTBranchNode)
+			{
+				((PLANTBranchNode)kNode).ParentComponent = m_kComponent as PLANTBranch;
+			}
 			// The parent is set before Fixup so the child can reach the graph through it.
 			kNode.Parent = this;
 			kNode.Fixup();

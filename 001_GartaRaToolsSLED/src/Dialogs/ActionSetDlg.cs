@@ -1,158 +1,32 @@
 using System;
 using System.Windows.Forms;
-using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
-using GartaRa.Tools.SLED.Schema;
 
 namespace GartaRa.Tools.SLED.Dialogs
 {
 	/// <summary>
-	/// Edits the actions of an action set node. One instance is shared by all such nodes. Edits
-	/// go straight into the node's list, and parameter links open their own dialogs.
+	/// Edits the actions of an action set node. One instance is shared by all such nodes.
 	/// </summary>
-	public class ActionSetDlg : System.Windows.Forms.Form
+	public class ActionSetDlg : StatementSetDlgBase
 	{
-		private System.Windows.Forms.ListBox TemplateList;
-		private System.Windows.Forms.Label DescriptionLabel;
-		private System.Windows.Forms.Button ButtonAdd;
-		private GartaRa.Tools.SLED.Controls.StatementListControl ActionsControl;
-		private System.Windows.Forms.Button ButtonOk;
-
-		private ActionSetNode m_Node;
-
-		private System.ComponentModel.Container components = null;
-
-		public ActionSetDlg()
+		// The schema is loaded before the main window builds this dialog.
+		public ActionSetDlg() : base(App.GameSchema.Actions)
 		{
-			InitializeComponent();
-
-			// The schema is loaded before the main window builds this dialog.
-			foreach (StatementTemplate kTemplate in App.GameSchema.Actions)
-			{
-				if (kTemplate.Hidden || kTemplate.Deprecated || (kTemplate.AdvancedOnly && !Settings.AdvancedMode))
-				{
-					continue;
-				}
-				TemplateList.Items.Add(kTemplate);
-			}
+			Name = "ActionSetDlg";
+			Text = "Actions";
 		}
 
 		public ActionSetNode EditObject
 		{
-			set
-			{
-				m_Node = value;
-				ActionsControl.StatementList = m_Node.Actions;
-			}
+			set { StatementList = value.Actions; }
 		}
 
-		protected override void Dispose( bool disposing )
-		{
-			if( disposing )
-			{
-				if( components != null )
-					components.Dispose();
-			}
-			base.Dispose( disposing );
-		}
-
-		#region Windows Form Designer generated code
-		private void InitializeComponent()
-		{
-			this.TemplateList = new System.Windows.Forms.ListBox();
-			this.DescriptionLabel = new System.Windows.Forms.Label();
-			this.ButtonAdd = new System.Windows.Forms.Button();
-			this.ActionsControl = new GartaRa.Tools.SLED.Controls.StatementListControl();
-			this.ButtonOk = new System.Windows.Forms.Button();
-			this.SuspendLayout();
-			// 
-			// TemplateList
-			// 
-			this.TemplateList.DisplayMember = "FullName";
-			this.TemplateList.Location = new System.Drawing.Point(8, 8);
-			this.TemplateList.Name = "TemplateList";
-			this.TemplateList.Size = new System.Drawing.Size(280, 212);
-			this.TemplateList.TabIndex = 0;
-			this.TemplateList.DoubleClick += new System.EventHandler(this.ButtonAdd_Click);
-			this.TemplateList.SelectedIndexChanged += new System.EventHandler(this.TemplateList_SelectedIndexChanged);
-			// 
-			// DescriptionLabel
-			// 
-			this.DescriptionLabel.Location = new System.Drawing.Point(296, 8);
-			this.DescriptionLabel.Name = "DescriptionLabel";
-			this.DescriptionLabel.Size = new System.Drawing.Size(272, 180);
-			this.DescriptionLabel.TabIndex = 1;
-			// 
-			// ButtonAdd
-			// 
-			this.ButtonAdd.Location = new System.Drawing.Point(296, 196);
-			this.ButtonAdd.Name = "ButtonAdd";
-			this.ButtonAdd.TabIndex = 2;
-			this.ButtonAdd.Text = "Add";
-			this.ButtonAdd.Click += new System.EventHandler(this.ButtonAdd_Click);
-			// 
-			// ActionsControl
-			// 
-			this.ActionsControl.Location = new System.Drawing.Point(8, 228);
-			this.ActionsControl.Name = "ActionsControl";
-			this.ActionsControl.Size = new System.Drawing.Size(560, 176);
-			this.ActionsControl.StatementList = null;
-			this.ActionsControl.TabIndex = 3;
-			// 
-			// ButtonOk
-			// 
-			this.ButtonOk.Location = new System.Drawing.Point(493, 412);
-			this.ButtonOk.Name = "ButtonOk";
-			this.ButtonOk.TabIndex = 4;
-			this.ButtonOk.Text = "OK";
-			this.ButtonOk.Click += new System.EventHandler(this.ButtonOk_Click);
-			// 
-			// ActionSetDlg
-			// 
-			this.AcceptButton = this.ButtonOk;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.ClientSize = new System.Drawing.Size(576, 443);
-			this.Controls.AddRange(new System.Windows.Forms.Control[] {
-																		  this.ButtonOk,
-																		  this.ActionsControl,
-																		  this.ButtonAdd,
-																		  this.DescriptionLabel,
-																		  this.TemplateList});
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.Name = "ActionSetDlg";
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "Actions";
-			this.ResumeLayout(false);
-		}
-		#endregion
-
-		private void TemplateList_SelectedIndexChanged(object sender, System.EventArgs e)
-		{
-			StatementTemplate kTemplate = (StatementTemplate)TemplateList.SelectedItem;
-			if (kTemplate != null)
-			{
-				DescriptionLabel.Text = kTemplate.Description;
-			}
-		}
-
-		private void ButtonAdd_Click(object sender, System.EventArgs e)
-		{
-			StatementTemplate kTemplate = (StatementTemplate)TemplateList.SelectedItem;
-			if (kTemplate != null)
-			{
-				m_Node.Actions.Add(kTemplate.CreateInstance());
-			}
-		}
-
-		private void ButtonOk_Click(object sender, System.EventArgs e)
+		protected override void ButtonOk_Click(object sender, System.EventArgs e)
 		{
 			// Cutaway start and end actions decide the page's cutaway states, which are otherwise
 			// recomputed only when lines change.
 			MainForm.ActiveSLEDDoc.Logic.ActivePage.DetermineCutawayStates();
-			DialogResult = DialogResult.OK;
+			base.ButtonOk_Click(sender, e);
 		}
 	}
 }

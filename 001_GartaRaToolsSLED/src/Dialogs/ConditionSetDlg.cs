@@ -1,41 +1,21 @@
 using System;
-using System.Windows.Forms;
-using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
-using GartaRa.Tools.SLED.Schema;
 
 namespace GartaRa.Tools.SLED.Dialogs
 {
 	/// <summary>
 	/// Edits the conditions of a conditional node. The blocking and branching nodes each share
-	/// an instance of a subclass. Edits go straight into the node's list, and parameter links
-	/// open their own dialogs.
+	/// an instance of a subclass.
 	/// </summary>
-	public class ConditionSetDlg : System.Windows.Forms.Form
+	public class ConditionSetDlg : StatementSetDlgBase
 	{
-		private System.Windows.Forms.ListBox TemplateList;
-		private System.Windows.Forms.Label DescriptionLabel;
-		private System.Windows.Forms.Button ButtonAdd;
-		private GartaRa.Tools.SLED.Controls.StatementListControl ConditionsControl;
-		private System.Windows.Forms.Button ButtonOk;
-
 		private BaseConditionalNode m_Node;
 
-		private System.ComponentModel.Container components = null;
-
-		public ConditionSetDlg()
+		// The schema is loaded before the main window builds this dialog.
+		public ConditionSetDlg() : base(App.GameSchema.Conditions)
 		{
-			InitializeComponent();
-
-			// The schema is loaded before the main window builds this dialog.
-			foreach (ConditionTemplate kTemplate in App.GameSchema.Conditions)
-			{
-				if (kTemplate.Hidden || kTemplate.Deprecated || (kTemplate.AdvancedOnly && !Settings.AdvancedMode))
-				{
-					continue;
-				}
-				TemplateList.Items.Add(kTemplate);
-			}
+			Name = "ConditionSetDlg";
+			Text = "Conditions";
 		}
 
 		public virtual BaseConditionalNode EditObject
@@ -44,114 +24,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 			set
 			{
 				m_Node = value;
-				ConditionsControl.StatementList = m_Node.Conditions;
+				StatementList = m_Node.Conditions;
 			}
-		}
-
-		protected override void Dispose( bool disposing )
-		{
-			if( disposing )
-			{
-				if( components != null )
-					components.Dispose();
-			}
-			base.Dispose( disposing );
-		}
-
-		#region Windows Form Designer generated code
-		private void InitializeComponent()
-		{
-			this.TemplateList = new System.Windows.Forms.ListBox();
-			this.DescriptionLabel = new System.Windows.Forms.Label();
-			this.ButtonAdd = new System.Windows.Forms.Button();
-			this.ConditionsControl = new GartaRa.Tools.SLED.Controls.StatementListControl();
-			this.ButtonOk = new System.Windows.Forms.Button();
-			this.SuspendLayout();
-			// 
-			// TemplateList
-			// 
-			this.TemplateList.DisplayMember = "FullName";
-			this.TemplateList.Location = new System.Drawing.Point(8, 8);
-			this.TemplateList.Name = "TemplateList";
-			this.TemplateList.Size = new System.Drawing.Size(280, 212);
-			this.TemplateList.TabIndex = 0;
-			this.TemplateList.DoubleClick += new System.EventHandler(this.ButtonAdd_Click);
-			this.TemplateList.SelectedIndexChanged += new System.EventHandler(this.TemplateList_SelectedIndexChanged);
-			// 
-			// DescriptionLabel
-			// 
-			this.DescriptionLabel.Location = new System.Drawing.Point(296, 8);
-			this.DescriptionLabel.Name = "DescriptionLabel";
-			this.DescriptionLabel.Size = new System.Drawing.Size(272, 180);
-			this.DescriptionLabel.TabIndex = 1;
-			// 
-			// ButtonAdd
-			// 
-			this.ButtonAdd.Location = new System.Drawing.Point(296, 196);
-			this.ButtonAdd.Name = "ButtonAdd";
-			this.ButtonAdd.TabIndex = 2;
-			this.ButtonAdd.Text = "Add";
-			this.ButtonAdd.Click += new System.EventHandler(this.ButtonAdd_Click);
-			// 
-			// ConditionsControl
-			// 
-			this.ConditionsControl.Location = new System.Drawing.Point(8, 228);
-			this.ConditionsControl.Name = "ConditionsControl";
-			this.ConditionsControl.Size = new System.Drawing.Size(560, 176);
-			this.ConditionsControl.StatementList = null;
-			this.ConditionsControl.TabIndex = 3;
-			// 
-			// ButtonOk
-			// 
-			this.ButtonOk.Location = new System.Drawing.Point(493, 412);
-			this.ButtonOk.Name = "ButtonOk";
-			this.ButtonOk.TabIndex = 4;
-			this.ButtonOk.Text = "OK";
-			this.ButtonOk.Click += new System.EventHandler(this.ButtonOk_Click);
-			// 
-			// ConditionSetDlg
-			// 
-			this.AcceptButton = this.ButtonOk;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.ClientSize = new System.Drawing.Size(576, 443);
-			this.Controls.AddRange(new System.Windows.Forms.Control[] {
-																		  this.ButtonOk,
-																		  this.ConditionsControl,
-																		  this.ButtonAdd,
-																		  this.DescriptionLabel,
-																		  this.TemplateList});
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.Name = "ConditionSetDlg";
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "Conditions";
-			this.ResumeLayout(false);
-		}
-		#endregion
-
-		private void TemplateList_SelectedIndexChanged(object sender, System.EventArgs e)
-		{
-			StatementTemplate kTemplate = (StatementTemplate)TemplateList.SelectedItem;
-			if (kTemplate != null)
-			{
-				DescriptionLabel.Text = kTemplate.Description;
-			}
-		}
-
-		private void ButtonAdd_Click(object sender, System.EventArgs e)
-		{
-			StatementTemplate kTemplate = (StatementTemplate)TemplateList.SelectedItem;
-			if (kTemplate != null)
-			{
-				m_Node.Conditions.Add((Condition)kTemplate.CreateInstance());
-			}
-		}
-
-		private void ButtonOk_Click(object sender, System.EventArgs e)
-		{
-			DialogResult = DialogResult.OK;
 		}
 	}
 }

@@ -9,18 +9,14 @@ namespace GartaRa.Tools.SLED.Dialogs
 	/// Picks one of the active document's target groups, showing the members of the one picked
 	/// and their priorities without letting them be edited.
 	/// </summary>
-	public class TargetGroupParamDlg : System.Windows.Forms.Form
+	public class TargetGroupParamDlg : OkCancelDlgBase
 	{
 		private System.Windows.Forms.ComboBox GroupCombo;
 		private GartaRa.Tools.SLED.Controls.Logic.TargetGroupControl MembersControl;
-		private System.Windows.Forms.Button ButtonOk;
-		private System.Windows.Forms.Button ButtonCancel;
 
 		private TargetGroupParameter m_Parameter;
 
-		private System.ComponentModel.Container components = null;
-
-		public TargetGroupParamDlg()
+		public TargetGroupParamDlg() : base(new System.Drawing.Size(296, 235))
 		{
 			InitializeComponent();
 		}
@@ -46,8 +42,6 @@ namespace GartaRa.Tools.SLED.Dialogs
 			{
 				// Detaches the preview from the group's events.
 				MembersControl.TargetGroup = null;
-				if( components != null )
-					components.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -57,8 +51,6 @@ namespace GartaRa.Tools.SLED.Dialogs
 		{
 			this.GroupCombo = new System.Windows.Forms.ComboBox();
 			this.MembersControl = new GartaRa.Tools.SLED.Controls.Logic.TargetGroupControl();
-			this.ButtonOk = new System.Windows.Forms.Button();
-			this.ButtonCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// GroupCombo
@@ -78,39 +70,12 @@ namespace GartaRa.Tools.SLED.Dialogs
 			this.MembersControl.Size = new System.Drawing.Size(280, 160);
 			this.MembersControl.TabIndex = 1;
 			// 
-			// ButtonOk
-			// 
-			this.ButtonOk.Location = new System.Drawing.Point(128, 204);
-			this.ButtonOk.Name = "ButtonOk";
-			this.ButtonOk.TabIndex = 2;
-			this.ButtonOk.Text = "OK";
-			this.ButtonOk.Click += new System.EventHandler(this.ButtonOk_Click);
-			// 
-			// ButtonCancel
-			// 
-			this.ButtonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.ButtonCancel.Location = new System.Drawing.Point(213, 204);
-			this.ButtonCancel.Name = "ButtonCancel";
-			this.ButtonCancel.TabIndex = 3;
-			this.ButtonCancel.Text = "Cancel";
-			// 
 			// TargetGroupParamDlg
 			// 
-			this.AcceptButton = this.ButtonOk;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.CancelButton = this.ButtonCancel;
-			this.ClientSize = new System.Drawing.Size(296, 235);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
-																		  this.ButtonCancel,
-																		  this.ButtonOk,
 																		  this.MembersControl,
 																		  this.GroupCombo});
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
 			this.Name = "TargetGroupParamDlg";
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Select Target Group";
 			this.ResumeLayout(false);
 		}
@@ -121,17 +86,16 @@ namespace GartaRa.Tools.SLED.Dialogs
 			MembersControl.TargetGroup = (TargetGroup)GroupCombo.SelectedItem;
 		}
 
-		private void ButtonOk_Click(object sender, System.EventArgs e)
+		protected override DialogResult StoreValue()
 		{
 			// With nothing picked the parameter is left as it was.
 			if (GroupCombo.SelectedItem == null)
 			{
-				DialogResult = DialogResult.Cancel;
-				return;
+				return DialogResult.Cancel;
 			}
 
 			m_Parameter.Value = (TargetGroup)GroupCombo.SelectedItem;
-			DialogResult = DialogResult.OK;
+			return DialogResult.OK;
 		}
 	}
 }

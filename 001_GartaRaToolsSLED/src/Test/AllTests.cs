@@ -29,6 +29,8 @@ namespace GartaRa.Tools.SLED.Test
 				suite.AddTest(GroupsTest.Suite);
 				suite.AddTest(PlacementTest.Suite);
 				suite.AddTest(LogicTest.Suite);
+				suite.AddTest(ToolsTest.Suite);
+				suite.AddTest(VegetationTest.Suite);
 
 				return suite;
 			}

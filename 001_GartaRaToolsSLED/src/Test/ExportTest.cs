@@ -11,6 +11,7 @@ using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
 using GartaRa.Tools.SLED.Schema;
 using GartaRa.Tools.SLED.Tesla;
+using GartaRa.Tools.SLED.Tesla.CustomProperties;
 
 namespace GartaRa.Tools.SLED.Test
 {
@@ -270,6 +271,27 @@ public class ExportTest : TestCase
 		kTable[tg] = 42;
 		ParameterValueExporter.SerializeParameter( param, p, kTable );
 		Assertion.AssertEquals( "42", Text( param, "value" ) );
+	}
+
+	/// <summary>
+	/// I1: a Modify Custom Properties action exports its object as the idmap id and its changes.
+	/// </summary>
+	public void TestCustomPropertiesExport()
+	{
+		GameObject plane = Create( "Lead", "P40" );
+		SLEDPage page = doc.Logic.ActivePage;
+		ActionSetNode act = (ActionSetNode)Add( page, typeof(ActionSetNode), Add( page, typeof(BlockingConditionalNode), page.Root ) );
+		Statement s = App.GameSchema.Actions["Modify Custom Properties"].CreateInstance();
+		CustomPropertiesData data = (CustomPropertiesData)((GameSpecificParameter)s.Parameters["PropertySet"]).Data;
+		data.EditObject = plane;
+		data.Changes.Add( new PropertyChange( "Health", "50" ) );
+		act.Actions.Add( s );
+
+		XmlElement root = Save();
+
+		XmlNode kParams = root.SelectSingleNode( "teslalogic//statement[template='Modify Custom Properties']/parameters" );
+		Assertion.AssertEquals( Id( root, "Lead" ), Text( kParams, "parameter[name='target']/value" ) );
+		Assertion.AssertEquals( "50", Text( kParams, "parameter[name='properties']/customproperties/property[name='Health']/value" ) );
 	}
 
 	/// <summary>

@@ -255,6 +255,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 			{
 				if (!MainForm.theForm.MissionPropertiesDlg.IsValid())
 				{
+					success = false;
 					((GartaRa.Tools.SLED.Diagnostics.ErrorList)ErrorList).Add(MainForm.theForm.MissionPropertiesDlg.Error);
 				}
 			}
