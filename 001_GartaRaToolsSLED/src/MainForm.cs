@@ -922,6 +922,14 @@ namespace GartaRa.Tools.SLED
 				// sockCleanup
 				GartaRa.Common.Controls.ViewPanel.TeslaClient.Instance.Cleanup();
 
+				// The closing view's layout is kept now, before the next document's palettes
+				// change it; the next view then has nothing to save under this name.
+				if( m_sLastActivatedChildName != string.Empty )
+				{
+					PaletteManager.SaveWindowConfiguration( m_sLastActivatedChildName );
+					m_sLastActivatedChildName = string.Empty;
+				}
+
 				// Scan for opened views into the doc we are destroying
 				foreach (Form f in MdiChildren)
 				{
@@ -1491,6 +1499,8 @@ namespace GartaRa.Tools.SLED
 		private void menuItemToolTip_Click(object sender, System.EventArgs e)
 		{
 			menuItemToolTip.Checked = !menuItemToolTip.Checked;
+			// Mono shows a copy of the item while a view's menu is merged in; it follows too.
+			((MenuItem)sender).Checked = menuItemToolTip.Checked;
 			// Stored so the constructor restores this setting at the next start.
 			GartaRa.Common.Collections.Preferences.Store( "ToolTipsOn", menuItemToolTip.Checked );
 		}

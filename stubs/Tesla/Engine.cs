@@ -340,6 +340,10 @@ namespace TeslaStandIn
 				if (p == null)
 					return;
 				byte[] kValue = r.ReadBytes(p.Size);
+				// A sub-object that the engine owns is kept when the client sends one that it has
+				// not created remotely (-1), as a plant part does before it queries its containers.
+				if (p.Owned && BitConverter.ToInt32(kValue, 0) == -1)
+					continue;
 				if (o.Type == "Region" && sName == "Environment" && Server.Text(kValue) != Text(o, sName))
 					LoadEnvironment(o, Server.Text(kValue));
 				o.Values[sName] = kValue;

@@ -347,8 +347,8 @@ namespace GartaRa.Tools.SLED.Data
 			SunColor = SunColor;
 
 			m_fSunAngularSize = XmlHelper.GetFloatValue(kParent,"Size",0.0f);
-			// EffectElevation is written by the serializer but not read back here.
 			m_fElevation = XmlHelper.GetFloatValue(kParent, "Elevation", 0.5f);
+			m_fEffectElevation = XmlHelper.GetFloatValue(kParent, "EffectElevation", 0.0f);
 
 			m_kSkyColor.r = (byte)(XmlHelper.GetFloatValue(kParent,"AmbientR",0.0f) * 255.0f);
 			m_kSkyColor.g = (byte)(XmlHelper.GetFloatValue(kParent,"AmbientG",0.0f) * 255.0f);

@@ -176,7 +176,6 @@ public class GroupsTest : TestCase
 			active.Logic.ActivePage.Nodes.Remove( actNode );
 			active.Groups.RemoveGroup( "Convoy" );
 			dlg.Document = null;
-			dlg.Dispose();
 		}
 	}
 
@@ -289,7 +288,6 @@ public class GroupsTest : TestCase
 		doc.World.RemoveObject( hangar, true );
 		doc.World.RemoveObject( nav1, true );
 		dlg.Document = null;
-		dlg.Dispose();
 
 		Assertion.AssertEquals( 1, g.Count );
 		Assertion.Assert( plane2 == g[0] );

@@ -260,6 +260,7 @@ public class VegetationTest : TestCase
 		kCopy.Fixup( kFile );
 
 		Assertion.AssertEquals( 3, kCopy.Components.Count );
+		Assertion.AssertEquals( 1, ((PLANTBranchLOD)((PLANTBranch)kCopy.GetComponent( kBranch.Name )).LODS[0]).Samples.Count );
 		PLANTNodeComponent kCopyTrunk = (PLANTNodeComponent)kCopy.Root.Components[0];
 		Assertion.AssertEquals( kCopy.GetComponent( kBranch.Name ), kCopyTrunk.Component );
 		PLANTBranchNode kCopyNode = (PLANTBranchNode)kCopyTrunk.Nodes[0];
@@ -269,8 +270,9 @@ public class VegetationTest : TestCase
 	}
 
 	/// <summary>
-	/// The assembler opens the shipped plant with its components and graph, and Save As names
-	/// the plant after the file, whichever separator the path uses.
+	/// The assembler opens the shipped plant with its components and graph, its branch editor
+	/// opens on a branch read from the file, and Save As names the plant after the file,
+	/// whichever separator the path uses.
 	/// </summary>
 	public void TestAssemblerOpensAndSavesPlant()
 	{
@@ -278,6 +280,9 @@ public class VegetationTest : TestCase
 		kDialog.Show();
 		Assertion.AssertEquals( 4, kDialog.EditingPlant.Components.Count );
 		Assertion.AssertEquals( 3, kDialog.EditingPlant.Root.Components.Count );
+		PLANTBranchEditorDialog kBranchEditor = new PLANTBranchEditorDialog( (PLANTBranch)kDialog.EditingPlant.GetComponent( "oak" ) );
+		kBranchEditor.Show();
+		kBranchEditor.Close();
 		typeof(PLANTAssemblerDialog).GetMethod( "SaveFile", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( kDialog, new object[] { Path.Combine( m_sFolder, "copy.plant" ) } );
 		Assertion.AssertEquals( "copy.plant", kDialog.EditingPlant.Name );
 		Assertion.Assert( File.Exists( Path.Combine( m_sFolder, "copy.plant" ) ) );
