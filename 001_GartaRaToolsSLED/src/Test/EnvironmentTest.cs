@@ -1,18 +1,25 @@
 using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 
 using NUnit.Framework;
 
 using Belief.Math3D;
+using GartaRa.Common.Utils;
 using GartaRa.Tools.SLED.Controls;
 using GartaRa.Tools.SLED.Data;
+using GartaRa.Tools.SLED.Dialogs;
 
 namespace GartaRa.Tools.SLED.Test
 {
 /// <summary>
-/// Environment editing on an .evx opened in a placement view of its own, with the renderer
-/// stand-in: each test writes a fresh environment file under SLED's home and removes it after.
+/// Environment editing on an .evx opened as File > Open does, in a placement view of its own
+/// that looks straight down, with the renderer stand-in. Each test writes a fresh environment file
+/// and its images under SLED's home and removes them after.
 /// </summary>
 public class EnvironmentTest : TestCase
 {
@@ -36,29 +43,33 @@ public class EnvironmentTest : TestCase
 	protected override void SetUp()
 	{
 		m_sFolder = App.TeslaDir + "EnvTest";
-		Directory.CreateDirectory( m_sFolder );
-		m_sFilename = Path.Combine( m_sFolder, "env.evx" );
+		Directory.CreateDirectory( m_sFolder + "/textures" );
+		m_sFilename = m_sFolder + "/env.evx";
 		File.WriteAllText( m_sFilename, "<Environment><Terrain>EnvTest/env.ter</Terrain><Sun><R>1</R><G>1</G><B>1</B></Sun><OceanHeight>0</OceanHeight></Environment>" );
-		m_kDoc = Open();
+		Open();
 	}
 
 	protected override void TearDown()
 	{
 		Close();
+		File.SetAttributes( m_sFilename, FileAttributes.Normal );
 		Directory.Delete( m_sFolder, true );
 	}
 
 	/// <summary>
 	/// Opens the file as MainForm.LoadDocument does, in a placement view that is not shown.
 	/// </summary>
-	private SLEDDoc Open()
+	private void Open()
 	{
-		SLEDDoc kDoc = new SLEDDoc();
-		kDoc.Filename = m_sFilename;
-		kDoc.World.EnvironmentFilename = m_sFilename;
+		m_kDoc = new SLEDDoc();
+		m_kDoc.Filename = m_sFilename;
+		m_kDoc.World.EnvironmentFilename = m_sFilename;
 		m_kView = new PlacementView( MainForm.theForm );
-		m_kView.Document = kDoc;
-		return kDoc;
+		m_kView.Document = m_kDoc;
+		m_kView.TeslaViewPanelSLED.SLEDCamera.ViewType = GartaRa.Common.Controls.ViewPanel.ViewType.TopDown;
+		m_kView.TeslaViewPanelSLED.SLEDCamera.Position = Vector3D.CreateVector3D( 0.0f, 5000.0f, 0.0f );
+		m_kView.TeslaViewPanelSLED.SLEDCamera.Update();
+		m_kView.TeslaViewPanelSLED.SLEDCamera.RefreshWorldToScreen();
 	}
 
 	private void Close()
@@ -67,13 +78,56 @@ public class EnvironmentTest : TestCase
 		m_kView.Dispose();
 	}
 
+	/// <summary>
+	/// Saves as File > Save does for an .evx and opens the file again.
+	/// </summary>
+	private void SaveAndReopen()
+	{
+		m_kDoc.Serialize( m_sFilename );
+		Close();
+		Open();
+	}
+
 	private Terrain Terrain
 	{
 		get { return m_kDoc.World.Terrain; }
 	}
 
+	private TeslaViewPanelSLED Panel
+	{
+		get { return m_kView.TeslaViewPanelSLED; }
+	}
+
 	/// <summary>
-	/// A template made as HabitatPallete.TemplateAdd_Click makes it.
+	/// An image as a user picks it, in a folder named "textures".
+	/// </summary>
+	private string Image( string sName )
+	{
+		string sFile = m_sFolder + "/textures/" + sName + ".png";
+		new Bitmap( 8, 8 ).Save( sFile, ImageFormat.Png );
+		return sFile;
+	}
+
+	private static MouseEventArgs Mouse( MouseButtons b, int x, int y )
+	{
+		return new MouseEventArgs( b, 1, x, y, 0 );
+	}
+
+	private Vector2D Ground( int x, int y )
+	{
+		Vector3D v;
+		Assertion.Assert( Panel.SLEDCamera.GetGroundPoint( x, y, out v ) );
+		return new Vector2D( v.x, v.z );
+	}
+
+	private static void Near( Vector2D a, Vector2D b )
+	{
+		Assertion.Assert( a.ToString() + " / " + b.ToString(), ( a - b ).GetMagnitude() < 0.1f );
+	}
+
+	/// <summary>
+	/// A template made as HabitatPallete.TemplateAdd_Click makes it, with a texture layer added
+	/// as HabitatEditDialog's "Texture Layer" item adds it.
 	/// </summary>
 	private HabitatTemplate AddTemplate( string sName )
 	{
@@ -87,40 +141,305 @@ public class EnvironmentTest : TestCase
 		kTemplate.CreateRemote();
 		kTemplate.QueryRemote();
 		Terrain.AddTemplate( kTemplate );
+
+		HabitatTexture kLayer = new HabitatTexture();
+		kLayer.Filename = Image( "grass" );
+		kLayer.Size = new Vector2D( 100, 100 );
+		kHabitat.AddLayer( kLayer );
 		return kTemplate;
 	}
 
-	private MouseEventArgs Left( int x, int y )
+	/// <summary>
+	/// A mask as the Texture Masks tab keeps it: a name and an image file.
+	/// </summary>
+	private HabitatTextureMask Mask()
 	{
-		return new MouseEventArgs( MouseButtons.Left, 1, x, y, 0 );
+		HabitatTextureMask kMask = new HabitatTextureMask();
+		kMask.Name = "Blob";
+		kMask.Filename = Image( "blob" );
+		return kMask;
 	}
 
-	private Vector2D Ground( int x, int y )
+	/// <summary>
+	/// Makes a layer by dragging in "Hab" mode from (100, 80) to (160, 120).
+	/// </summary>
+	private HabitatLayerEditor DragSizedLayer()
 	{
-		Vector3D v;
-		Assertion.Assert( m_kView.TeslaViewPanelSLED.SLEDCamera.GetGroundPoint( x, y, out v ) );
-		return new Vector2D( v.x, v.z );
+		SizedHabitatMode kMode = new SizedHabitatMode();
+		kMode.Template = AddTemplate( "Grass" );
+		kMode.Mask = Mask();
+		Panel.PushMode( kMode );
+		kMode.HandleMouseDown( Mouse( MouseButtons.Left, 100, 80 ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.Left, 160, 120 ), new Point( 60, 40 ) );
+		kMode.HandleMouseUp( Mouse( MouseButtons.Left, 160, 120 ) );
+		Panel.PopMode();
+		return Terrain.SelectedLayer;
 	}
 
-	public void TestRoadStartsWhereDragStarts()
+	/// <summary>
+	/// A palette as MainForm.OnLoad docked it under its title.
+	/// </summary>
+	private static Control Palette( string sTitle )
 	{
-		TeslaViewPanelSLED kPanel = m_kView.TeslaViewPanelSLED;
-		RoadEditMode kMode = new RoadEditMode();
-		kPanel.PushMode( kMode );
-		kMode.HandleMouseDown( Left( 100, 80 ) );
-		kMode.HandleMouseMove( Left( 160, 120 ), new System.Drawing.Point( 60, 40 ) );
-		kPanel.PopMode();
-		Road kRoad = (Road)new System.Collections.ArrayList( m_kDoc.World.RoadManager.Roads )[0];
-		RoadCurve kCurve = ((RoadSegment)kRoad.Segments[0]).Curve;
-		Assertion.AssertEquals( Ground( 100, 80 ), kCurve.Start );
-		Assertion.AssertEquals( Ground( 160, 120 ), kCurve.End );
+		Crownwood.Magic.Docking.DockingManager kDocking = (Crownwood.Magic.Docking.DockingManager)typeof(PaletteManager)
+			.GetField( "dockingManager", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( MainForm.theForm.PaletteManager );
+		TabPage kPage = (TabPage)typeof(Crownwood.Magic.Docking.Content)
+			.GetField( "m_page", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( kDocking.Contents[sTitle] );
+		return kPage.Controls[0];
 	}
 
 	public void TestTemplateWithLayers()
 	{
 		HabitatTemplate kTemplate = AddTemplate( "Grass" );
-		Assertion.AssertEquals( "Grass", kTemplate.Name );
+		HabitatTexture kSecond = new HabitatTexture();
+		kSecond.Filename = Image( "dirt" );
+		((HabitatGroup)kTemplate.Template).AddLayer( kSecond );
+
+		HabitatGroup kGroup = (HabitatGroup)kTemplate.Template;
 		Assertion.AssertEquals( kTemplate, Terrain.GetTemplateByName( "Grass" ) );
+		Assertion.AssertEquals( 2, kGroup.TextureCount );
+		Assertion.AssertEquals( "grass", kGroup.GetLayer( 0 ).TextureName );
+		Assertion.AssertEquals( "dirt", kGroup.GetLayer( 1 ).TextureName );
+		Assertion.AssertNotNull( kGroup.GetLayer( 1 ).Texture );
+	}
+
+	public void TestSizedLayerByDrag()
+	{
+		HabitatLayerEditor kLayer = DragSizedLayer();
+		Assertion.Assert( Terrain.HabitatLayers.Contains( kLayer.Layer ) );
+		Assertion.Assert( kLayer.Layer.Mask is HabitatTextureMask );
+		Assertion.AssertEquals( "blob", ((HabitatTextureMask)kLayer.Layer.Mask).TextureName );
+		Near( ( Ground( 160, 120 ) - Ground( 100, 80 ) ).Abs(), kLayer.Size );
+		Near( ( Ground( 160, 120 ) + Ground( 100, 80 ) ) * 0.5f, kLayer.Center );
+	}
+
+	/// <summary>
+	/// The edit mode hovers the layer as a user's mouse would, then drags its middle and its right
+	/// edge (right on screen is the world's -x, as in the renderer).
+	/// </summary>
+	public void TestEditModeMovesAndResizes()
+	{
+		HabitatLayerEditor kLayer = DragSizedLayer();
+		HabitatEditMode kMode = new HabitatEditMode();
+		Panel.PushMode( kMode );
+		Graphics g = Panel.CreateGraphics();
+		kMode.HandlePaint( new PaintEventArgs( g, Panel.ClientRectangle ) );
+
+		Vector2D kSize = kLayer.Size;
+		Vector2D kCenter = kLayer.Center;
+		Cursor.Position = Panel.PointToScreen( new Point( 130, 100 ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.None, 130, 100 ), new Point( 1, 0 ) );
+		Assertion.Assert( kMode.HandleMouseDown( Mouse( MouseButtons.Left, 130, 100 ) ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.Left, 150, 110 ), new Point( 20, 10 ) );
+		Near( kCenter + Ground( 150, 110 ) - Ground( 130, 100 ), kLayer.Center );
+		Near( kSize, kLayer.Size );
+
+		kMode.HandlePaint( new PaintEventArgs( g, Panel.ClientRectangle ) );
+		Cursor.Position = Panel.PointToScreen( new Point( 180, 110 ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.None, 180, 110 ), new Point( 1, 0 ) );
+		Assertion.Assert( kMode.HandleMouseDown( Mouse( MouseButtons.Left, 180, 110 ) ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.Left, 200, 110 ), new Point( 20, 0 ) );
+		Panel.PopMode();
+		g.Dispose();
+		Assertion.AssertEquals( Math.Round( kSize.x + Ground( 180, 110 ).x - Ground( 200, 110 ).x, 1 ), Math.Round( kLayer.Size.x, 1 ) );
+		Assertion.AssertEquals( Math.Round( kSize.y, 1 ), Math.Round( kLayer.Size.y, 1 ) );
+	}
+
+	public void TestRoadStartsWhereDragStarts()
+	{
+		RoadTemplate kTemplate = new RoadTemplate();
+		kTemplate.Name = "Dirt road";
+		kTemplate.TextureName = Image( "dirt" );
+		RoadEditMode kMode = new RoadEditMode();
+		kMode.Template = kTemplate;
+		Panel.PushMode( kMode );
+		kMode.HandleMouseDown( Mouse( MouseButtons.Left, 100, 80 ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.Left, 160, 120 ), new Point( 60, 40 ) );
+		Panel.PopMode();
+
+		Road kRoad = (Road)new ArrayList( m_kDoc.World.RoadManager.Roads )[0];
+		RoadCurve kCurve = ((RoadSegment)kRoad.Segments[0]).Curve;
+		Assertion.AssertEquals( "dirt", kRoad.TextureName );
+		Near( Ground( 100, 80 ), kCurve.Start );
+		Near( Ground( 160, 120 ), kCurve.End );
+
+		// The end pointer's drag sends the curve, as each move of it does.
+		kCurve.Update();
+		SaveAndReopen();
+		kRoad = (Road)new ArrayList( m_kDoc.World.RoadManager.Roads )[0];
+		Assertion.AssertEquals( 1, kRoad.Curves.Count );
+		Near( Ground( 100, 80 ), ((RoadCurve)kRoad.Curves[0]).Start );
+	}
+
+	/// <summary>
+	/// A binary mask layer made as the Bin Masks tab's "Add Layer" makes it; "Brush" mode then
+	/// shows the brush as a preview layer of the same template.
+	/// </summary>
+	public void TestBinaryMaskLayerPainted()
+	{
+		HabitatTemplate kTemplate = AddTemplate( "Grass" );
+		HabitatBinaryMask kMask = new HabitatBinaryMask();
+		kMask.MaskID = HabitatBinaryMask.NextFreeMaskID;
+		kMask.CreateRemote();
+		HabitatLayer kLayer = kTemplate.Clone();
+		kLayer.Mask = kMask;
+		kLayer.Layer = kMask.MaskID;
+		Terrain.AddLayer( kLayer );
+
+		HabitatBrush kBrush = new HabitatBrush();
+		kBrush.ImagePath = Image( "brush" );
+		kBrush.WorldSizeX = kBrush.WorldSizeZ = 100;
+		kBrush.CreateRemote();
+		PaintHabitatMode kMode = new PaintHabitatMode();
+		kMode.BinaryMaskLayer = kMask.MaskID;
+		kMode.Template = kLayer.TemplateObject;
+		kMode.Brush = kBrush;
+		Panel.PushMode( kMode );
+		Assertion.Assert( kMode.HandleMouseDown( Mouse( MouseButtons.Left, 100, 80 ) ) );
+		kMode.HandleMouseMove( Mouse( MouseButtons.None, 120, 90 ), new Point( 20, 10 ) );
+		int iPreview = Terrain.HabitatLayers.Count;
+		kMode.DestroyDummyLayer();
+		Panel.PopMode();
+		kMask.MaskID = -1;
+
+		Assertion.AssertEquals( kTemplate, kLayer.TemplateObject );
+		Assertion.AssertEquals( 2, iPreview );
+		Assertion.AssertEquals( 1, Terrain.HabitatLayers.Count );
+	}
+
+	/// <summary>
+	/// The Layer Manager's terrain menu adds the water plane, river and shore effect; the river
+	/// mode's right click adds an anchor. They come back from the terrain file the save wrote.
+	/// </summary>
+	public void TestWaterRiverShoreSaved()
+	{
+		TerrainWaterPlane kPlane = new TerrainWaterPlane();
+		kPlane.CreateRemote();
+		kPlane.QueryRemote();
+		Terrain.AddWaterPlane( kPlane );
+		TerrainRiverMesh kRiver = new TerrainRiverMesh();
+		kRiver.CreateRemote();
+		kRiver.QueryRemote();
+		Terrain.AddRiverMesh( kRiver );
+		TerrainShoreEffect kShore = new TerrainShoreEffect();
+		kShore.CreateRemote();
+		kShore.QueryRemote();
+		Terrain.AddShoreEffect( kShore );
+
+		RiverMeshEditMode kMode = new RiverMeshEditMode();
+		Panel.PushMode( kMode );
+		kMode.River = kRiver;
+		kMode.HandleMouseUp( Mouse( MouseButtons.Right, 100, 80 ) );
+		Panel.PopMode();
+		Near( Ground( 100, 80 ), ((CurveAnchor)kRiver.AnchorCollection[0]).Location );
+
+		SaveAndReopen();
+		Assertion.AssertEquals( 1, Terrain.WaterPlanes.Count );
+		Assertion.AssertEquals( 1, Terrain.ShoreEffects.Count );
+		Assertion.AssertEquals( 1, Terrain.RiverMeshes.Count );
+		Assertion.AssertEquals( 1, ((TerrainRiverMesh)Terrain.RiverMeshes[0]).AnchorCollection.Count );
+	}
+
+	public void TestShadowGenerated()
+	{
+		GameObject kObject = m_kDoc.World.CreateObject( "P40", App.GameSchema.GetObjectTypeByName( "P40" ), new Vector3D( 0.0f, 0.0f, 0.0f ) );
+		Terrain.AddShadow( new ArrayList( new object[] { kObject } ), 256, 128 );
+		HabitatShadow kShadow = (HabitatShadow)Terrain.HabitatLayers[0];
+		Assertion.AssertEquals( "TerrainShadows/env_shadow_0", kShadow.TextureName );
+		Assertion.Assert( Terrain.HasShadow( kObject ) );
+		Terrain.RemoveShadow( kObject );
+		Assertion.Assert( !Terrain.HasShadow( kObject ) );
+		Assertion.AssertEquals( 0, Terrain.HabitatLayers.Count );
+	}
+
+	/// <summary>
+	/// Values set as the Terrain Lighting palette and the terrain effects dialog set them.
+	/// </summary>
+	public void TestLightingSavedAndReadBack()
+	{
+		Terrain.SunIntensity = 1.5f;
+		Terrain.SunColor = Color.FromArgb( 255, 255, 0 );
+		Terrain.SkyColor = Color.FromArgb( 0, 0, 255 );
+		Terrain.SunAngularSize = 2.0f;
+		m_kDoc.World.CloudLayerEnd = 2000.0f;
+		m_kDoc.World.CloudLayerStart = 700.0f;
+		m_kDoc.World.CloudThickness = 0.5f;
+		Terrain.GroundExpLargeEffect = "GroundEXPlrg";
+
+		SaveAndReopen();
+		Assertion.AssertEquals( 1.5f, Terrain.SunIntensity );
+		Assertion.AssertEquals( 0xffff00, ((Color)Terrain.SunColor).ToArgb() & 0xffffff );
+		Assertion.AssertEquals( 0x0000ff, ((Color)Terrain.SkyColor).ToArgb() & 0xffffff );
+		Assertion.AssertEquals( 2.0f, Terrain.SunAngularSize );
+		Assertion.AssertEquals( 700.0f, m_kDoc.World.CloudLayerStart );
+		Assertion.AssertEquals( 2000.0f, m_kDoc.World.CloudLayerEnd );
+		Assertion.AssertEquals( 0.5f, m_kDoc.World.CloudThickness );
+		Assertion.AssertEquals( "GroundEXPlrg", Terrain.GroundExpLargeEffect );
+	}
+
+	/// <summary>
+	/// The Layer Manager's Move Up puts a layer one above the one before it, and Move Down one
+	/// below the one after it.
+	/// </summary>
+	public void TestLayerOrderAfterMoveUpAndDown()
+	{
+		HabitatTemplate kTemplate = AddTemplate( "Grass" );
+		HabitatLayer kFirst = kTemplate.Clone();
+		kFirst.Layer = 5;
+		Terrain.AddLayer( kFirst );
+		HabitatLayer kSecond = kTemplate.Clone();
+		kSecond.Layer = 3;
+		Terrain.AddLayer( kSecond );
+
+		HabitatLayerManager kManager = (HabitatLayerManager)Palette( "Habitat Layer Manager" );
+		TreeView kTree = (TreeView)typeof(HabitatLayerManager).GetField( "HabitatTree", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( kManager );
+		MethodInfo kMoveUp = typeof(HabitatLayerManager).GetMethod( "MoveUp_Click", BindingFlags.NonPublic | BindingFlags.Instance );
+		MethodInfo kMoveDown = typeof(HabitatLayerManager).GetMethod( "MoveDown_Click", BindingFlags.NonPublic | BindingFlags.Instance );
+		SLEDDoc kShown = kManager.Document;
+		try
+		{
+			kManager.Document = m_kDoc;
+			TreeNode kTerrain = kTree.Nodes[0];
+			kTree.SelectedNode = kTerrain.Nodes[0];
+			kMoveDown.Invoke( kManager, new object[] { null, EventArgs.Empty } );
+			Assertion.AssertEquals( 2, kFirst.Layer );
+			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[1] );
+
+			kMoveUp.Invoke( kManager, new object[] { null, EventArgs.Empty } );
+			Assertion.AssertEquals( 4, kFirst.Layer );
+			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[0] );
+		}
+		finally
+		{
+			kManager.Document = kShown;
+		}
+	}
+
+	public void TestCloudLayerRangeChecks()
+	{
+		GameWorld kWorld = m_kDoc.World;
+		Assertion.AssertEquals( 500.0f, kWorld.CloudLayerStart );
+		Assertion.AssertEquals( 1500.0f, kWorld.CloudLayerEnd );
+		kWorld.CloudLayerStart = 1500.0f;
+		kWorld.CloudLayerEnd = 400.0f;
+		kWorld.CloudLayerStart = 0.0f;
+		kWorld.CloudThickness = 1.5f;
+		Assertion.AssertEquals( 500.0f, kWorld.CloudLayerStart );
+		Assertion.AssertEquals( 1500.0f, kWorld.CloudLayerEnd );
+		Assertion.AssertEquals( 0.25f, kWorld.CloudThickness );
+	}
+
+	/// <summary>
+	/// A read-only .evx keeps its text; the terrain is still saved.
+	/// </summary>
+	public void TestReadOnlyEvxNotWritten()
+	{
+		string sBefore = File.ReadAllText( m_sFilename );
+		File.SetAttributes( m_sFilename, FileAttributes.ReadOnly );
+		Terrain.SunIntensity = 1.5f;
+		m_kDoc.Serialize( m_sFilename );
+		Assertion.AssertEquals( sBefore, File.ReadAllText( m_sFilename ) );
+		Assertion.Assert( File.Exists( m_sFolder + "/env.ter" ) );
 	}
 }
 }
