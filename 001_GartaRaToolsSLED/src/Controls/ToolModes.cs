@@ -399,6 +399,8 @@ namespace GartaRa.Tools.SLED.Controls
 				Parent.Controls.Add( newPointer );
 				ControlList.Add( newPointer );
 				newPointer.EndCurve = e.Curve;
+				// New pointers show while the road controls do, like the ones Visible shows.
+				newPointer.ControlVisible = m_bVisible;
 
 			} else {
 				// Just add the new control
@@ -406,6 +408,7 @@ namespace GartaRa.Tools.SLED.Controls
 				Parent.Controls.Add( newPointerStart );
 				ControlList.Add( newPointerStart );
 				newPointerStart.StartCurve = e.Curve;
+				newPointerStart.ControlVisible = m_bVisible;
 				// hide the start control
 				newPointerStart.StartControl.Visible = false;
 
@@ -413,6 +416,7 @@ namespace GartaRa.Tools.SLED.Controls
 				Parent.Controls.Add( newPointerEnd );
 				ControlList.Add( newPointerEnd );
 				newPointerEnd.EndCurve = e.Curve;
+				newPointerEnd.ControlVisible = m_bVisible;
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace GartaRa.Tools.SLED.Data
         return m_sTextureMaskName;
       }
 
-      // Only a path that has both a backslash and a period changes the name, keeping the file
+      // Only a path that has both a backslash (or slash) and a period changes the name, keeping the file
       // stem: "a\\b.tga" gives "b". Update runs either way.
       set
       {

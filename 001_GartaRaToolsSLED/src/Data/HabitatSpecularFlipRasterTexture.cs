@@ -24,7 +24,7 @@ namespace GartaRa.Tools.SLED.Data
         return m_sTextureMaskName;
       }
 
-      // Only a path that has both a backslash and a period changes the stored name, keeping just
+      // Only a path that has both a backslash (or slash) and a period changes the stored name, keeping just
       // the file stem: "maps\\rock.dds" gives "rock". Anything else leaves the old name, but
       // Update still runs.
       set

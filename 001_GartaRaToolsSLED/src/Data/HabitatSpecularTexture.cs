@@ -25,7 +25,7 @@ namespace GartaRa.Tools.SLED.Data
         return m_sTextureMaskName;
       }
 
-      // Keeps only the file stem of a path that has both a backslash and a period; other input
+      // Keeps only the file stem of a path that has both a backslash (or slash) and a period; other input
       // keeps the old name, and Update still runs.
       set
       {

@@ -101,8 +101,8 @@ namespace GartaRa.Tools.SLED.Data
                 // still fires.
                 if (m_sFilename.Length > 0)
                 {
-                    // TextureName is the part between the last backslash and the last dot, e.g.
-                    // "C:\\masks\\grass.png" gives "grass"; a path with no backslash or no dot
+                    // TextureName is the part between the last backslash or slash and the last
+                    // dot, e.g. "C:\\masks\\grass.png" gives "grass"; a path with no separator or no dot
                     // leaves TextureName unchanged.
                     int i = m_sFilename.LastIndexOfAny(new char[] { '\\', '/' });
                     if (i > -1)

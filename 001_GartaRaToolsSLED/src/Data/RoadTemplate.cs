@@ -106,8 +106,8 @@ namespace GartaRa.Tools.SLED.Data
             set
             {
                 // A null value is ignored and the previous name is kept. Only a value with a
-                // backslash is lowercased and trimmed: "C:\Tex\Asphalt.DDS" becomes "asphalt". A
-                // name with no backslash is kept as given, with its case unchanged.
+                // backslash or slash is lowercased and trimmed: "C:\Tex\Asphalt.DDS" becomes
+                // "asphalt". A name with neither is kept as given, with its case unchanged.
                 string val = value;
                 if (value != null)
                 {
