@@ -199,6 +199,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			ComponentDisplay.Nodes.Add(m_kTemplates = new TreeNode("Templates", 4, 4));
 			EditRootPanel.Visible = false;
 			TreeDisplay.Nodes.Clear();
+			PropertyBox.SelectedObject = null;
 
 			// Only File > New creates a new remote file. Loading passes false because the loaded
 			// file supplies its own.
