@@ -247,13 +247,13 @@ namespace GartaRa.Tools.SLED
             // 
             // menuCameraFree
             // 
-            this.menuCameraFree.Checked = true;
             this.menuCameraFree.Index = 0;
             this.menuCameraFree.Text = "Free";
             this.menuCameraFree.Click += new System.EventHandler(this.menuCameraFree_Click);
             // 
             // menuCameraTopDown
             // 
+            this.menuCameraTopDown.Checked = true;
             this.menuCameraTopDown.Index = 1;
             this.menuCameraTopDown.Text = "Top Down ";
             this.menuCameraTopDown.Click += new System.EventHandler(this.menuCameraTopDown_Click);
