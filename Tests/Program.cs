@@ -18,8 +18,7 @@ namespace GartaRa.Tests
 			GartaRa.Tools.SLED.MainForm.theForm = new GartaRa.Tools.SLED.MainForm();
 			GartaRa.Tools.SLED.MainForm.theForm.Show();
 			// Saving counts the object pools of the open document, so one is opened as File > New does.
-			((System.Windows.Forms.MenuItem)typeof(GartaRa.Tools.SLED.MainForm).GetField("menuFileNew",
-				System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GartaRa.Tools.SLED.MainForm.theForm)).PerformClick();
+			GartaRa.Tools.SLED.Test.TestHelpers.ClickMenu(GartaRa.Tools.SLED.MainForm.theForm, "menuFileNew");
 			return NUnit.TextUI.TestRunner.Run(typeof(GartaRa.Tests.AllTests)) == 0 ? 0 : 1;
 		}
 	}

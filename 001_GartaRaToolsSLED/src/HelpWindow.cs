@@ -86,7 +86,7 @@ namespace GartaRa.Tools.SLED
 			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;
-				OkButton_Click(this, e);
+				Hide();
 			}
 			base.OnFormClosing(e);
 		}

@@ -1413,8 +1413,8 @@ namespace GartaRa.Tools.SLED
 				if( m_sLastActivatedChildName != string.Empty )
 				{
 					// The layout of the view being left is stored under its name before the new
-					// view's layout is restored. The name is empty only before any view has been
-					// activated.
+					// view's layout is restored. The name is empty before any view has been
+					// activated and after DestroyDocument has already stored the closed view's layout.
 					PaletteManager.SaveWindowConfiguration( m_sLastActivatedChildName );
 				}
 

@@ -84,16 +84,6 @@ namespace Crownwood.Magic.Docking
 			return content;
 		}
 
-		public int Count
-		{
-			get { return m_list.Count; }
-		}
-
-		public Content this[int index]
-		{
-			get { return (Content)m_list[index]; }
-		}
-
 		/// <summary>
 		/// The content with this title, or null if there is none.
 		/// </summary>

@@ -134,12 +134,7 @@ namespace NUnit.Framework
 
 		public static void AssertNull(object o)
 		{
-			AssertNull(null, o);
-		}
-
-		public static void AssertNull(string message, object o)
-		{
-			Assert(message == null ? "expected null" : message, o == null);
+			Assert("expected null", o == null);
 		}
 
 		public static void AssertNotNull(object o)
@@ -150,11 +145,6 @@ namespace NUnit.Framework
 		public static void AssertNotNull(string message, object o)
 		{
 			Assert(message == null ? "expected not null" : message, o != null);
-		}
-
-		public static void Fail()
-		{
-			Fail(null);
 		}
 
 		public static void Fail(string message)

@@ -424,8 +424,7 @@ namespace TeslaStandIn
 
 		static float Radius(RemoteObject o)
 		{
-			byte[] kRadius = (byte[])o.Values["Radius"];
-			float fRadius = kRadius != null ? Geometry.Float(kRadius, 0) : 0;
+			float fRadius = Value(o, "Radius");
 			return fRadius > 0 ? fRadius : Geometry.DEFAULT_RADIUS;
 		}
 

@@ -42,10 +42,7 @@ namespace GartaRa.Tools.SLED.Controls
 			{
 				if ( Template != null && Mask != null )
 				{
-					Vector3D point;
-					RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out point );
-					m_kStartPos = new Vector2D( point.x, point.z );
-					m_kBoxStart = new System.Drawing.Point( e.X, e.Y );
+					RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out m_kStartPos );
 
 					HabitatTextureMask kMask = Mask.Clone();
 					kMask.Center = m_kStartPos;

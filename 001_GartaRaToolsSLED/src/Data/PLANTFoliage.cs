@@ -56,7 +56,7 @@ namespace GartaRa.Tools.SLED.Data
 				m_sTextureName = value;
 				if (m_sTextureName != null && m_sTextureName.Length > 0)
 				{
-					// LastIndexOf returns -1 when there is no backslash, so iIndex is 0 there and
+					// LastIndexOfAny returns -1 when there is no backslash or slash, so iIndex is 0 there and
 					// the check below always passes.
 					int iIndex = m_sTextureName.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
 					if (iIndex > -1)

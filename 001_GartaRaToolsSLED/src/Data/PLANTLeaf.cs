@@ -73,7 +73,7 @@ namespace GartaRa.Tools.SLED.Data
 				m_sTextureName = value;
 				if (m_sTextureName != null && m_sTextureName.Length > 0)
 				{
-					// With no backslash iIndex is 0, so the whole name up to the last dot is kept.
+					// With no backslash or slash iIndex is 0, so the whole name up to the last dot is kept.
 					int iIndex = m_sTextureName.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
 					if (iIndex > -1)
 					{

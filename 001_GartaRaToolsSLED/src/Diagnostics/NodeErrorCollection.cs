@@ -16,11 +16,6 @@ namespace GartaRa.Tools.SLED.Diagnostics
 			get { return List[index] as NodeError; }
 		}
 
-		public int Add( NodeError error )
-		{
-			return List.Add( error );
-		}
-
 		/// <summary>
 		/// Appends to target without clearing it.
 		/// </summary>

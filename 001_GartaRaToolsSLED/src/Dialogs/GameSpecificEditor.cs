@@ -14,10 +14,6 @@ namespace GartaRa.Tools.SLED.Dialogs
 		private object m_EditObject;
 		private StringTable m_DataArgs;
 
-		public GameSpecificEditor()
-		{
-		}
-
 		/// <summary>
 		/// The parameter's data object; setting it lets the subclass reload its controls.
 		/// </summary>

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -52,7 +51,7 @@ public class DocumentTest : TestCase
 
 	private static object Call( string sMethod, params object[] kArgs )
 	{
-		return typeof(MainForm).GetMethod( sMethod, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( MainForm.theForm, kArgs );
+		return TestHelpers.Call( MainForm.theForm, sMethod, kArgs );
 	}
 
 	/// <summary>
@@ -81,7 +80,7 @@ public class DocumentTest : TestCase
 		MainForm.theForm.Touch = true;
 		try
 		{
-			((MenuItem)typeof(MainForm).GetField( "menuFileNew", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( MainForm.theForm )).PerformClick();
+			TestHelpers.ClickMenu( MainForm.theForm, "menuFileNew" );
 		}
 		finally
 		{

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 
 using NUnit.Framework;
@@ -21,14 +20,9 @@ namespace GartaRa.Tools.SLED.Test
 /// that looks straight down, with the renderer stand-in. Each test writes a fresh environment file
 /// and its images under SLED's home and removes them after.
 /// </summary>
-public class EnvironmentTest : TestCase
+public class EnvironmentTest : EnvironmentFileTestCase
 {
-	private string m_sFolder;
-	private string m_sFilename;
-	private SLEDDoc m_kDoc;
-	private PlacementView m_kView;
-
-	public EnvironmentTest( String name ) : base( name ) {}
+	public EnvironmentTest( String name ) : base( name, "EnvTest", "env" ) {}
 
 	public static ITest Suite
 	{
@@ -42,40 +36,20 @@ public class EnvironmentTest : TestCase
 
 	protected override void SetUp()
 	{
-		m_sFolder = App.TeslaDir + "EnvTest";
+		base.SetUp();
 		Directory.CreateDirectory( m_sFolder + "/textures" );
-		m_sFilename = m_sFolder + "/env.evx";
-		File.WriteAllText( m_sFilename, "<Environment><Terrain>EnvTest/env.ter</Terrain><Sun><R>1</R><G>1</G><B>1</B></Sun><OceanHeight>0</OceanHeight></Environment>" );
-		Open();
-	}
-
-	protected override void TearDown()
-	{
-		Close();
-		File.SetAttributes( m_sFilename, FileAttributes.Normal );
-		Directory.Delete( m_sFolder, true );
 	}
 
 	/// <summary>
-	/// Opens the file as MainForm.LoadDocument does, in a placement view that is not shown.
+	/// Opens the file as the base does, with the view's camera looking straight down from 5000.
 	/// </summary>
-	private void Open()
+	protected override void Open()
 	{
-		m_kDoc = new SLEDDoc();
-		m_kDoc.Filename = m_sFilename;
-		m_kDoc.World.EnvironmentFilename = m_sFilename;
-		m_kView = new PlacementView( MainForm.theForm );
-		m_kView.Document = m_kDoc;
+		base.Open();
 		m_kView.TeslaViewPanelSLED.SLEDCamera.ViewType = GartaRa.Common.Controls.ViewPanel.ViewType.TopDown;
 		m_kView.TeslaViewPanelSLED.SLEDCamera.Position = Vector3D.CreateVector3D( 0.0f, 5000.0f, 0.0f );
 		m_kView.TeslaViewPanelSLED.SLEDCamera.Update();
 		m_kView.TeslaViewPanelSLED.SLEDCamera.RefreshWorldToScreen();
-	}
-
-	private void Close()
-	{
-		m_kDoc.World.Cleanup();
-		m_kView.Dispose();
 	}
 
 	/// <summary>
@@ -86,16 +60,6 @@ public class EnvironmentTest : TestCase
 		m_kDoc.Serialize( m_sFilename );
 		Close();
 		Open();
-	}
-
-	private Terrain Terrain
-	{
-		get { return m_kDoc.World.Terrain; }
-	}
-
-	private TeslaViewPanelSLED Panel
-	{
-		get { return m_kView.TeslaViewPanelSLED; }
 	}
 
 	/// <summary>
@@ -111,13 +75,6 @@ public class EnvironmentTest : TestCase
 	private static MouseEventArgs Mouse( MouseButtons b, int x, int y )
 	{
 		return new MouseEventArgs( b, 1, x, y, 0 );
-	}
-
-	private Vector2D Ground( int x, int y )
-	{
-		Vector3D v;
-		Assertion.Assert( Panel.SLEDCamera.GetGroundPoint( x, y, out v ) );
-		return new Vector2D( v.x, v.z );
 	}
 
 	private static void Near( Vector2D a, Vector2D b )
@@ -181,10 +138,7 @@ public class EnvironmentTest : TestCase
 	/// </summary>
 	private static Control Palette( string sTitle )
 	{
-		Crownwood.Magic.Docking.DockingManager kDocking = (Crownwood.Magic.Docking.DockingManager)typeof(PaletteManager)
-			.GetField( "dockingManager", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( MainForm.theForm.PaletteManager );
-		TabPage kPage = (TabPage)typeof(Crownwood.Magic.Docking.Content)
-			.GetField( "m_page", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( kDocking.Contents[sTitle] );
+		TabPage kPage = (TabPage)TestHelpers.Field( TestHelpers.Palette( sTitle ), "m_page" );
 		return kPage.Controls[0];
 	}
 
@@ -392,20 +346,18 @@ public class EnvironmentTest : TestCase
 		Terrain.AddLayer( kSecond );
 
 		HabitatLayerManager kManager = (HabitatLayerManager)Palette( "Habitat Layer Manager" );
-		TreeView kTree = (TreeView)typeof(HabitatLayerManager).GetField( "HabitatTree", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( kManager );
-		MethodInfo kMoveUp = typeof(HabitatLayerManager).GetMethod( "MoveUp_Click", BindingFlags.NonPublic | BindingFlags.Instance );
-		MethodInfo kMoveDown = typeof(HabitatLayerManager).GetMethod( "MoveDown_Click", BindingFlags.NonPublic | BindingFlags.Instance );
+		TreeView kTree = (TreeView)TestHelpers.Field( kManager, "HabitatTree" );
 		SLEDDoc kShown = kManager.Document;
 		try
 		{
 			kManager.Document = m_kDoc;
 			TreeNode kTerrain = kTree.Nodes[0];
 			kTree.SelectedNode = kTerrain.Nodes[0];
-			kMoveDown.Invoke( kManager, new object[] { null, EventArgs.Empty } );
+			TestHelpers.Call( kManager, "MoveDown_Click", null, EventArgs.Empty );
 			Assertion.AssertEquals( 2, kFirst.Layer );
 			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[1] );
 
-			kMoveUp.Invoke( kManager, new object[] { null, EventArgs.Empty } );
+			TestHelpers.Call( kManager, "MoveUp_Click", null, EventArgs.Empty );
 			Assertion.AssertEquals( 4, kFirst.Layer );
 			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[0] );
 		}

@@ -121,8 +121,7 @@ public class GroupsTest : TestCase
 
 	private void Click( GroupsDlg dlg, string menu )
 	{
-		((MenuItem)typeof(GroupsDlg).GetField( menu, System.Reflection.BindingFlags.NonPublic |
-			System.Reflection.BindingFlags.Instance ).GetValue( dlg )).PerformClick();
+		TestHelpers.ClickMenu( dlg, menu );
 	}
 
 	/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 
 using NUnit.Framework;
@@ -10,6 +9,7 @@ using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
 using GartaRa.Tools.SLED.Dialogs;
 using GartaRa.Tools.SLED.Schema;
+using static GartaRa.Tools.SLED.Test.TestHelpers;
 
 namespace GartaRa.Tools.SLED.Test
 {
@@ -131,17 +131,6 @@ public class LogicTest : TestCase
 			}
 		}
 		return false;
-	}
-
-	private static object Field( object o, string sName )
-	{
-		for ( Type t = o.GetType(); t != null; t = t.BaseType )
-		{
-			FieldInfo f = t.GetField( sName, BindingFlags.NonPublic | BindingFlags.Instance );
-			if ( f != null )
-				return f.GetValue( o );
-		}
-		return null;
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 
 using NUnit.Framework;
@@ -127,7 +126,7 @@ public class PlacementTest : TestCase
 
 	private void Click( string sMenuItem )
 	{
-		((MenuItem)typeof(PlacementView).GetField( sMenuItem, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( m_kView )).PerformClick();
+		TestHelpers.ClickMenu( m_kView, sMenuItem );
 	}
 
 	/// <summary>

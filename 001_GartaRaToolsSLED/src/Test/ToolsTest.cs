@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -11,6 +10,7 @@ using GartaRa.Common.Collections;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Dialogs;
 using GartaRa.Tools.SLED.Dialogs.Logic;
+using static GartaRa.Tools.SLED.Test.TestHelpers;
 
 namespace GartaRa.Tools.SLED.Test
 {
@@ -48,14 +48,9 @@ public class ToolsTest : TestCase
 		}
 	}
 
-	private static object Field( object o, string sName )
-	{
-		return o.GetType().GetField( sName, BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( o );
-	}
-
 	private static void Click( string sMenuItem )
 	{
-		((MenuItem)Field( MainForm.theForm, sMenuItem )).PerformClick();
+		ClickMenu( MainForm.theForm, sMenuItem );
 	}
 
 	/// <summary>
@@ -125,12 +120,6 @@ public class ToolsTest : TestCase
 		XmlDocument x = new XmlDocument();
 		x.Load( sFile );
 		return x.SelectNodes( sPath );
-	}
-
-	private static Crownwood.Magic.Docking.Content Palette( string sTitle )
-	{
-		object kDocking = Field( MainForm.theForm.PaletteManager, "dockingManager" );
-		return ((Crownwood.Magic.Docking.DockingManager)kDocking).Contents[sTitle];
 	}
 
 	/// <summary>
@@ -263,7 +252,7 @@ public class ToolsTest : TestCase
 		MainForm.theForm.Touch = true;
 		try
 		{
-			typeof(MainForm).GetMethod( "DestroyDocument", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( MainForm.theForm, new object[] { MainForm.ActiveSLEDDoc } );
+			Call( MainForm.theForm, "DestroyDocument", MainForm.ActiveSLEDDoc );
 			Assertion.AssertNull( MainForm.ActiveSLEDDoc );
 
 			Assertion.Assert( !WhileUp( "menuToolsGoals", typeof(GoalsDlg), delegate( Form dlg ) {} ) );
@@ -471,7 +460,7 @@ public class ToolsTest : TestCase
 		{
 			if ( kTop.Text != "&Palettes" )
 				continue;
-			typeof(MenuItem).GetMethod( "OnPopup", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( kTop, new object[] { EventArgs.Empty } );
+			Call( kTop, "OnPopup", EventArgs.Empty );
 			foreach ( MenuItem m in kTop.MenuItems )
 			{
 				Assertion.AssertEquals( m.Text, Palette( m.Text ).Visible, m.Checked );

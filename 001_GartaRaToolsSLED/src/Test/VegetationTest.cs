@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -24,14 +23,9 @@ namespace GartaRa.Tools.SLED.Test
 /// that it is sent and saves them with the terrain. Each test writes a fresh environment under
 /// SLED's home and removes it after.
 /// </summary>
-public class VegetationTest : TestCase
+public class VegetationTest : EnvironmentFileTestCase
 {
-	private string m_sFolder;
-	private string m_sFilename;
-	private SLEDDoc m_kDoc;
-	private PlacementView m_kView;
-
-	public VegetationTest( String name ) : base( name ) {}
+	public VegetationTest( String name ) : base( name, "VegTest", "veg" ) {}
 
 	public static ITest Suite
 	{
@@ -43,59 +37,9 @@ public class VegetationTest : TestCase
 		}
 	}
 
-	protected override void SetUp()
-	{
-		m_sFolder = App.TeslaDir + "VegTest";
-		Directory.CreateDirectory( m_sFolder );
-		m_sFilename = Path.Combine( m_sFolder, "veg.evx" );
-		File.WriteAllText( m_sFilename, "<Environment><Terrain>VegTest/veg.ter</Terrain><Sun><R>1</R><G>1</G><B>1</B></Sun><OceanHeight>0</OceanHeight></Environment>" );
-		Open();
-	}
-
-	protected override void TearDown()
-	{
-		Close();
-		Directory.Delete( m_sFolder, true );
-	}
-
-	/// <summary>
-	/// Opens the file as MainForm.LoadDocument does, in a placement view that is not shown.
-	/// </summary>
-	private void Open()
-	{
-		m_kDoc = new SLEDDoc();
-		m_kDoc.Filename = m_sFilename;
-		m_kDoc.World.EnvironmentFilename = m_sFilename;
-		m_kView = new PlacementView( MainForm.theForm );
-		m_kView.Document = m_kDoc;
-	}
-
-	private void Close()
-	{
-		m_kDoc.World.Cleanup();
-		m_kView.Dispose();
-	}
-
-	private TeslaViewPanelSLED Panel
-	{
-		get { return m_kView.TeslaViewPanelSLED; }
-	}
-
-	private Terrain Terrain
-	{
-		get { return m_kDoc.World.Terrain; }
-	}
-
 	private MouseEventArgs Left( int x, int y )
 	{
 		return new MouseEventArgs( MouseButtons.Left, 1, x, y, 0 );
-	}
-
-	private Vector2D Ground( int x, int y )
-	{
-		Vector3D v;
-		Assertion.Assert( Panel.SLEDCamera.GetGroundPoint( x, y, out v ) );
-		return new Vector2D( v.x, v.z );
 	}
 
 	/// <summary>
@@ -178,7 +122,7 @@ public class VegetationTest : TestCase
 		kToolbox.ActiveVegetationLayer = AddLayer( "Oaks" );
 		kToolbox.SelectedVegetationBrush = (TerrainVegetationBrush)Brush( new TerrainVegetationBrush(), 50.0f );
 		kToolbox.VegetationDensity = ( Ground( 110, 200 ) - Ground( 100, 200 ) ).GetMagnitude() * 1.5f;
-		TreePlaceSingleMode kMode = (TreePlaceSingleMode)typeof(EnvironmentToolbox).GetField( "m_kTreePlaceSingleMode", BindingFlags.NonPublic | BindingFlags.Instance ).GetValue( kToolbox );
+		TreePlaceSingleMode kMode = (TreePlaceSingleMode)TestHelpers.Field( kToolbox, "m_kTreePlaceSingleMode" );
 		Panel.PushMode( kMode );
 		Assertion.Assert( kMode.HandleMouseDown( Left( 100, 80 ) ) );
 		kMode.HandleMouseDown( Left( 100, 200 ) );
@@ -283,7 +227,7 @@ public class VegetationTest : TestCase
 		PLANTBranchEditorDialog kBranchEditor = new PLANTBranchEditorDialog( (PLANTBranch)kDialog.EditingPlant.GetComponent( "oak" ) );
 		kBranchEditor.Show();
 		kBranchEditor.Close();
-		typeof(PLANTAssemblerDialog).GetMethod( "SaveFile", BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( kDialog, new object[] { Path.Combine( m_sFolder, "copy.plant" ) } );
+		TestHelpers.Call( kDialog, "SaveFile", Path.Combine( m_sFolder, "copy.plant" ) );
 		Assertion.AssertEquals( "copy.plant", kDialog.EditingPlant.Name );
 		Assertion.Assert( File.Exists( Path.Combine( m_sFolder, "copy.plant" ) ) );
 		kDialog.Close();
