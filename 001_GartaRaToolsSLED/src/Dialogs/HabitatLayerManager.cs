@@ -294,13 +294,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 					HabitatLayer nextL = ((HabitatLayerTreeNode)n.NextNode).Layer;
 
 					// The layer value is set just below the next layer, so reinsertion places it
-					// after that layer. Example: if the next layer is 3, this layer becomes 2. The
-					// value is clamped at 0. If the next layer is already 0, the tie puts this
-					// node at the end of the list.
+					// after that layer. Example: if the next layer is 3, this layer becomes 2.
 					int layerval = nextL.Layer - 1;
-
-					if (layerval < 0)
-						layerval = 0;
 
 					l.Layer = layerval;
 

@@ -333,7 +333,7 @@ public class EnvironmentTest : EnvironmentFileTestCase
 
 	/// <summary>
 	/// The Layer Manager's Move Up puts a layer one above the one before it, and Move Down one
-	/// below the one after it.
+	/// below the one after it, also below a layer of the default number.
 	/// </summary>
 	public void TestLayerOrderAfterMoveUpAndDown()
 	{
@@ -360,6 +360,15 @@ public class EnvironmentTest : EnvironmentFileTestCase
 			TestHelpers.Call( kManager, "MoveUp_Click", null, EventArgs.Empty );
 			Assertion.AssertEquals( 4, kFirst.Layer );
 			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[0] );
+
+			// A layer added with the default number -1 comes last; Move Down on the one above it
+			// puts that one below it, and the terrain is saved so.
+			Terrain.AddLayer( kTemplate.Clone() );
+			kTree.SelectedNode = kTerrain.Nodes[1];
+			TestHelpers.Call( kManager, "MoveDown_Click", null, EventArgs.Empty );
+			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[2] );
+			SaveAndReopen();
+			Assertion.AssertEquals( -2, ((HabitatLayer)Terrain.HabitatLayers[1]).Layer );
 		}
 		finally
 		{
