@@ -350,9 +350,9 @@ namespace GartaRa.Tools.SLED.Dialogs
 			{
 				if (m_kPlant != null)
 				{
+					Layer.Name					= LayerNameTB.Text;
 					Layer.Plant					= m_kPlant;
 					Layer.EditorPlant			= m_kEditorPlant;
-					Layer.Name					= LayerNameTB.Text;
 					this.DialogResult			= DialogResult.OK;
 					Close();
 				}

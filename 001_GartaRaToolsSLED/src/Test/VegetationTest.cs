@@ -98,9 +98,14 @@ public class VegetationTest : EnvironmentFileTestCase
 		return kTerrain.GetElementsByTagName( "Tree" ).Count;
 	}
 
+	/// <summary>
+	/// The layer is renamed in VegetationEditDialog before it is saved.
+	/// </summary>
 	public void TestLayerSavedWithItsPlants()
 	{
-		AddLayer( "Oaks" );
+		VegetationEditDialog kDialog = new VegetationEditDialog( AddLayer( "Elms" ) );
+		((TextBox)TestHelpers.Field( kDialog, "LayerNameTB" )).Text = "Oaks";
+		TestHelpers.Call( kDialog, "ButtonOk_Click", null, EventArgs.Empty );
 		m_kDoc.World.SerializeEnvironmentFile( m_sFilename );
 		Close();
 		Open();
