@@ -1335,7 +1335,8 @@ namespace GartaRa.Tools.SLED
 				{
 					Cursor.Current = Cursors.WaitCursor;
 					// Set before SaveDocument so the save writes to the chosen name rather than
-					// the old one.
+					// the old one; a conversion below puts the .mix name back.
+					string sMixFilename = ActiveSLEDView.Document.Filename;
 					ActiveSLEDView.Document.Filename = saveFileDlg.FileName;
 					if ( Settings.AdvancedMode )
 					{
@@ -1346,6 +1347,7 @@ namespace GartaRa.Tools.SLED
 						{
 							bFoundConvertToMix = true;
 							ActiveSLEDView.Document.SerializeConvertToSLD( saveFileDlg.FileName );
+							ActiveSLEDView.Document.Filename = sMixFilename;
 						}
 						else
 							SaveDocument();

@@ -122,6 +122,47 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
+	/// Runs the call, typing the file name into the file dialog it shows and clicking Save.
+	/// </summary>
+	private static void Answering( string sFile, MethodInvoker kCall )
+	{
+		Timer kTimer = new Timer();
+		kTimer.Interval = 50;
+		kTimer.Tick += delegate
+		{
+			Form kDlg = null;
+			foreach ( Form f in Application.OpenForms )
+			{
+				if ( f.GetType().Name == "DialogForm" )
+					kDlg = f;
+			}
+			if ( kDlg == null )
+				return;
+			kTimer.Stop();
+			foreach ( Control c in kDlg.Controls )
+			{
+				if ( c is ComboBox && c.Text == "" )
+					c.Text = sFile;
+			}
+			foreach ( Control c in kDlg.Controls )
+			{
+				if ( c is Button && c.Text == "Save" )
+					((Button)c).PerformClick();
+			}
+		};
+		kTimer.Start();
+		try
+		{
+			kCall();
+		}
+		finally
+		{
+			kTimer.Stop();
+			kTimer.Dispose();
+		}
+	}
+
+	/// <summary>
 	/// Opens a bundle as plain-mode File > Open does: load, join the mission properties dialog,
 	/// delete the extracted members.
 	/// </summary>
@@ -267,6 +308,34 @@ public class DocumentTest : TestCase
 		}
 		finally
 		{
+			NewEmpty();
+		}
+	}
+
+	/// <summary>
+	/// A7: advanced Save As .sld converts the mission into a bundle; the document goes on saving
+	/// as the .mix it was, and the bundle stays a zip.
+	/// </summary>
+	public void TestSaveAsBundleGoesOnAsMix()
+	{
+		string file = m_sFolder + "Convert.mix";
+		string bundle = m_sFolder + "Convert.sld";
+		SLEDDoc doc = MainForm.ActiveSLEDDoc;
+		try
+		{
+			doc.MissionProperties.Player1 = Create( doc, "Lead", "P40" );
+			doc.Filename = file;
+			Answering( bundle, delegate { TestHelpers.ClickMenu( MainForm.theForm, "menuFileSaveAs" ); } );
+			Call( "SaveDocument" );
+			Assertion.AssertEquals( file, doc.Filename );
+			Assertion.Assert( File.Exists( file ) );
+			using ( FileStream fs = File.OpenRead( bundle ) )
+				Assertion.AssertEquals( (int)'P', fs.ReadByte() );
+		}
+		finally
+		{
+			doc.RemoveSLDFiles();
+			CloseActive();
 			NewEmpty();
 		}
 	}
