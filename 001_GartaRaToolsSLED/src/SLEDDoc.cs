@@ -121,6 +121,14 @@ namespace GartaRa.Tools.SLED
 			set { m_sFilename = value; }
 		}
 
+		/// <summary>
+		/// The .tgl member last extracted from a bundle, under its own name.
+		/// </summary>
+		public string BundleTGLFile
+		{
+			get { return m_kSLDFileList[2]; }
+		}
+
 		public bool IsEnvironmentFile
 		{
 			// The check ignores case and looks at the ending only, so "mapevx" without a dot also

@@ -567,9 +567,10 @@ namespace GartaRa.Tools.SLED.Dialogs
 		/// <summary>
 		/// In plain mode the mission's strings live in the bundle's own .tgl, which nothing else
 		/// loads. This runs after a load and before the extracted files are deleted. The bundle is
-		/// extracted flat into the current folder and saved back from base name + ".tgl", so that
-		/// name is both where it is read from and where it is written to, even when missing.
-		/// Advanced mode never gets one, since it would rewrite the shared TGL file.
+		/// extracted flat into the current folder under its members' own names, which need not be
+		/// the bundle's; the strings are read from the extracted .tgl and written back to base
+		/// name + ".tgl", the name the bundle is saved under. Advanced mode never gets one, since
+		/// it would rewrite the shared TGL file.
 		/// </summary>
 		private void LoadTGLDatabase()
 		{
@@ -577,7 +578,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			if (!Settings.AdvancedMode && kProps.TGLDatabase == null)
 			{
 				string sTGL = Path.GetFileNameWithoutExtension(m_kDoc.Filename) + ".tgl";
-				kProps.TGLDatabase = LocalizationDatabase.Create(sTGL);
+				kProps.TGLDatabase = LocalizationDatabase.Create(m_kDoc.BundleTGLFile);
 				kProps.TGLDatabase.DatabaseFilename = sTGL;
 			}
 		}

@@ -246,12 +246,13 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A3/A6: a plain-mode bundle made from the template, reopened and saved in place, keeps all
-	/// five members, its objects and its strings.
+	/// A3/A6: a plain-mode bundle made from the template, copied under another name, reopened and
+	/// saved in place, keeps all five members under the copy's name, its objects and its strings.
 	/// </summary>
 	public void TestBundleKeepsItsMembers()
 	{
 		string bundle = m_sFolder + "Strike.sld";
+		string copy = m_sFolder + "Copy.sld";
 		Settings.AdvancedMode = false;
 		Settings.OpenFromTemplate = true;
 		SLEDDoc doc = OpenBundle( m_sTemplate );
@@ -260,18 +261,19 @@ public class DocumentTest : TestCase
 		Settings.OpenFromTemplate = false;
 		doc.RemoveSLDFiles();
 		doc.World.Cleanup();
+		File.Copy( bundle, copy );
 
-		SLEDDoc again = OpenBundle( bundle );
+		SLEDDoc again = OpenBundle( copy );
 		Assertion.Assert( MembersExtracted( "Strike" ) );
 		again.RemoveSLDFiles();
-		Assertion.Assert( again.Serialize( bundle ) );
+		Assertion.Assert( again.Serialize( copy ) );
 		again.RemoveSLDFiles();
 		again.World.Cleanup();
 
-		SLEDDoc third = OpenBundle( bundle );
+		SLEDDoc third = OpenBundle( copy );
 		try
 		{
-			Assertion.Assert( MembersExtracted( "Strike" ) );
+			Assertion.Assert( MembersExtracted( "Copy" ) );
 			Assertion.AssertEquals( 0, App.ErrorLog.Count );
 			Assertion.AssertEquals( 8, third.World.Objects.Count );
 			Assertion.AssertEquals( "Convoy Strike", third.MissionProperties.TGLDatabase.GetItem( "MissionName" ).Value );
