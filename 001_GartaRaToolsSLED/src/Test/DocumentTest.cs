@@ -303,6 +303,9 @@ public class DocumentTest : TestCase
 			Assertion.Assert( MainForm.theForm.Text.IndexOf( "BasicMission" ) < 0 );
 			Assertion.AssertEquals( 8, doc.World.Objects.Count );
 			Assertion.AssertEquals( 2, doc.Goals.Count );
+			// Each goal is named by a key of the template's own strings.
+			foreach ( Goal goal in doc.Goals )
+				Assertion.AssertNotNull( goal.Name, doc.MissionProperties.TGLDatabase.GetItem( goal.Name ) );
 			Assertion.AssertEquals( 5, doc.Logic.Pages[0].Nodes.Count );
 			Assertion.Assert( File.Exists( "BasicMission.mix" ) );
 			CloseActive();
