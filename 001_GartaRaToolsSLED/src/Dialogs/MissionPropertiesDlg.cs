@@ -78,6 +78,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 		{
 			InitializeComponent();
 			InitializeTeamControls();
+			// After "(none)" the Music list offers the schema's "Music" enumeration.
+			MusicCB.Items.AddRange(App.GameSchema.GetEnumerationTemplateByName("Music").Options.ToArray());
 
 			AIFilesEditor.RelativeRoot = App.TeslaDir;
 			TGLFilesEditor.RelativeRoot = App.TeslaDir;

@@ -272,8 +272,8 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D3: the player, wingman state and time set in Tools > Mission Properties are saved and
-	/// read back; removing the player's object clears the player.
+	/// D3: the player, wingman state, time and music set in Tools > Mission Properties are saved
+	/// and read back; removing the player's object clears the player.
 	/// </summary>
 	public void TestMissionPropertiesEditedAndReloaded()
 	{
@@ -287,6 +287,7 @@ public class ToolsTest : TestCase
 				((ComboBox)Field( dlg, "Player1CB" )).SelectedItem = kPlane;
 				((TextBox)Field( dlg, "Wingman1TB" )).Text = "Attack";
 				((NumericUpDown)Field( dlg, "HourUD" )).Value = 5;
+				((ComboBox)Field( dlg, "MusicCB" )).SelectedItem = "Battle";
 				((Button)Field( dlg, "ButtonOk" )).PerformClick();
 			} ) );
 			Assertion.AssertEquals( kPlane, doc.MissionProperties.Player1 );
@@ -296,6 +297,7 @@ public class ToolsTest : TestCase
 			Assertion.AssertEquals( "Lead", readDoc.MissionProperties.Player1.Name );
 			Assertion.AssertEquals( "Attack", readDoc.MissionProperties.P1WingmanState );
 			Assertion.AssertEquals( "05", readDoc.MissionProperties.Hour );
+			Assertion.AssertEquals( "Battle", readDoc.MissionProperties.MissionMusic );
 
 			doc.World.RemoveObject( "Lead" );
 			Assertion.AssertNull( doc.MissionProperties.Player1 );
@@ -306,6 +308,7 @@ public class ToolsTest : TestCase
 			if ( doc.World.GetObject( "Lead" ) != null )
 				doc.World.RemoveObject( "Lead" );
 			doc.MissionProperties.Player1 = null;
+			doc.MissionProperties.MissionMusic = "(none)";
 		}
 	}
 
