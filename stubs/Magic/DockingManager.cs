@@ -149,6 +149,8 @@ namespace Crownwood.Magic.Docking
 				Form form = new Form();
 				form.FormBorderStyle = FormBorderStyle.SizableToolWindow;
 				form.ShowInTaskbar = false;
+				// over the middle of the host, clear of the palettes docked at its edges
+				form.StartPosition = FormStartPosition.CenterParent;
 				form.Owner = m_host.FindForm();
 				form.Controls.Add(zone);
 				form.FormClosing += new FormClosingEventHandler(OnFloatClosing);

@@ -99,5 +99,20 @@ namespace GartaRa.Common.Test
 			Assertion.AssertNotNull(TabGroup(m_kA));
 			Assertion.AssertEquals(TabGroup(m_kA), TabGroup(m_kB));
 		}
+
+		/// <summary>
+		/// A floating palette opens clear of the palettes docked at the host's edges.
+		/// </summary>
+		public void TestFloatingPaletteClearOfDocked()
+		{
+			Form kHost = new Form();
+			kHost.Size = new System.Drawing.Size(800, 600);
+			PaletteManager kManager = NewLayout(kHost);
+			kManager.AddPalette(m_kA, "A", PaletteManager.DockState.Left);
+			kManager.AddPalette(m_kB, "B", PaletteManager.DockState.Floating);
+			kHost.Show();
+			Assertion.Assert(!m_kB.FindForm().Bounds.IntersectsWith(m_kA.RectangleToScreen(m_kA.ClientRectangle)));
+			kHost.Dispose();
+		}
 	}
 }
