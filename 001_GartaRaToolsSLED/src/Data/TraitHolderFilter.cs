@@ -25,6 +25,11 @@ namespace GartaRa.Tools.SLED.Data
 			OnFilterChanged();
 		}
 
+		public bool IsTypeFiltered(ObjectType type)
+		{
+			return m_kFilteredTypes.Contains(type);
+		}
+
 		/// <summary>
 		/// Only game objects are filtered, by their type; groups and other holders never are.
 		/// </summary>

@@ -9,8 +9,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 	/// <summary>
 	/// Shows or hides whole object categories through the main form's object filter. Hidden
 	/// objects leave the object lists and can't be selected. The filter belongs to the main form,
-	/// so this palette needs no document; the per-type checkboxes in Object Types are not kept in
-	/// step.
+	/// so this palette needs no document; a category shows checked while none of its types is
+	/// filtered, here or in Object Types.
 	/// </summary>
 	public class FilteringOptionsDlg : System.Windows.Forms.Form
 	{
@@ -18,6 +18,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 		private System.Windows.Forms.Panel ButtonPanel;
 		private System.Windows.Forms.Button ShowAll;
 		private System.Windows.Forms.Button HideAll;
+		private bool m_bShowingFilter = false;
 
 		/// <summary>
 		/// Required designer variable.
@@ -39,6 +40,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			{
 				CategoryList.Items.Add(c.Name, true);
 			}
+			MainForm.theForm.ObjectFilter.FilterChanged += new EventHandler(ObjectFilter_FilterChanged);
 		}
 
 		/// <summary>
@@ -129,6 +131,10 @@ namespace GartaRa.Tools.SLED.Dialogs
 		/// </summary>
 		private void CategoryList_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
 		{
+			if (m_bShowingFilter)
+			{
+				return;
+			}
 			ObjectCategory kCategory = (ObjectCategory)App.GameSchema.ObjectCategories[e.Index];
 
 			foreach (ObjectType kType in App.GameSchema.ObjectTypes)
@@ -145,6 +151,28 @@ namespace GartaRa.Tools.SLED.Dialogs
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Checks each category while none of its types is filtered.
+		/// </summary>
+		private void ObjectFilter_FilterChanged(object sender, System.EventArgs e)
+		{
+			m_bShowingFilter = true;
+			for (int i = 0; i < CategoryList.Items.Count; i++)
+			{
+				ObjectCategory kCategory = (ObjectCategory)App.GameSchema.ObjectCategories[i];
+				bool bShown = true;
+				foreach (ObjectType kType in App.GameSchema.ObjectTypes)
+				{
+					if (kType.Category == kCategory && MainForm.theForm.ObjectFilter.IsTypeFiltered(kType))
+					{
+						bShown = false;
+					}
+				}
+				CategoryList.SetItemChecked(i, bShown);
+			}
+			m_bShowingFilter = false;
 		}
 
 		private void ShowAll_Click(object sender, System.EventArgs e)

@@ -309,13 +309,16 @@ public class PlacementTest : TestCase
 
 	/// <summary>
 	/// B13: unchecking a type in Object Types filters its objects: they leave the mission list and
-	/// a click no longer selects them.
+	/// a click no longer selects them. Filtering Options shows the category filtered, and its Show
+	/// all clears the filter.
 	/// </summary>
 	public void TestFilteredTypeNotSelectable()
 	{
 		GameObject o = Drop( "P40", 60, 50 );
 		TreeNode kNode = MainForm.theForm.MissionObjectTypeTree.Nodes[0].Nodes[0];
 		Assertion.AssertEquals( "P40", kNode.Text );
+		Control kFilters = ((TabPage)TestHelpers.Field( TestHelpers.Palette( "Filtering Options" ), "m_page" )).Controls[0];
+		CheckedListBox kCategories = (CheckedListBox)TestHelpers.Field( kFilters, "CategoryList" );
 		kNode.Checked = false;
 		try
 		{
@@ -325,6 +328,10 @@ public class PlacementTest : TestCase
 			}
 			m_kMode.HandleMouseDown( Button( MouseButtons.Left, Mouse( 60, 50 ) ) );
 			Assertion.AssertEquals( 0, m_kWorld.SelectedObjects.Count );
+			Assertion.Assert( !kCategories.GetItemChecked( kCategories.Items.IndexOf( "Plane" ) ) );
+			TestHelpers.Call( kFilters, "ShowAll_Click", null, EventArgs.Empty );
+			Assertion.Assert( kCategories.GetItemChecked( kCategories.Items.IndexOf( "Plane" ) ) );
+			Assertion.Assert( !MainForm.theForm.ObjectFilter.IsTraitHolderFiltered( o ) );
 		}
 		finally
 		{
