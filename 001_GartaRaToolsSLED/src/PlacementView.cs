@@ -392,6 +392,7 @@ namespace GartaRa.Tools.SLED
             TeslaViewPanelSLED1.theCamera.ViewType = GartaRa.Common.Controls.ViewPanel.ViewType.Free;
             menuCameraFree.Checked = true;
             menuCameraTopDown.Checked = false;
+            CopyChecks(sender, menuItem1);
             TeslaViewPanelSLED1.theCamera.Update();
            
         }
@@ -406,6 +407,7 @@ namespace GartaRa.Tools.SLED
             TeslaViewPanelSLED1.theCamera.ViewType = GartaRa.Common.Controls.ViewPanel.ViewType.TopDown;
             menuCameraFree.Checked = false;
             menuCameraTopDown.Checked = true;
+            CopyChecks(sender, menuItem1);
             TeslaViewPanelSLED1.theCamera.Update();
 
         }
@@ -508,6 +510,19 @@ namespace GartaRa.Tools.SLED
         }
 
         /// <summary>
+        /// Mono shows the view's menus in the main window as merged copies, and a click there
+        /// reaches the handler from the copy: the copy's menu takes the marks of the view's own.
+        /// </summary>
+        private static void CopyChecks(object sender, MenuItem kOwnMenu)
+        {
+            Menu kShown = ((MenuItem)sender).Parent;
+            for (int i = 0; i < kOwnMenu.MenuItems.Count; i++)
+            {
+                kShown.MenuItems[i].Checked = kOwnMenu.MenuItems[i].Checked;
+            }
+        }
+
+        /// <summary>
         /// This event handler called when we clicked Animation None menu.
         /// </summary>
         /// <param name="sender">The sender of that event.</param>
@@ -516,6 +531,7 @@ namespace GartaRa.Tools.SLED
         {
             ClearAnimationChecks();
             MenuAnimationNone.Checked = true;
+            CopyChecks(sender, MenuAnimation);
             // Disabling the timer stops calls to AdvanceTime, which freezes the animation.
             AnimationTimer.Enabled = false;
 
@@ -530,6 +546,7 @@ namespace GartaRa.Tools.SLED
         {
             ClearAnimationChecks();
             MenuAnimation1.Checked = true;
+            CopyChecks(sender, MenuAnimation);
             AnimationTimer.Enabled = true;
             // 1000 ms per tick is 1 fps. 100, 50 and 33 ms give 10, 20 and about 30 fps.
             AnimationTimer.Interval = 1000;
@@ -544,6 +561,7 @@ namespace GartaRa.Tools.SLED
         {
             ClearAnimationChecks();
             MenuAnimation10.Checked = true;
+            CopyChecks(sender, MenuAnimation);
             AnimationTimer.Enabled = true;
             AnimationTimer.Interval = 100;
         }
@@ -557,6 +575,7 @@ namespace GartaRa.Tools.SLED
         {
             ClearAnimationChecks();
             MenuAnimation20.Checked = true;
+            CopyChecks(sender, MenuAnimation);
             AnimationTimer.Enabled = true;
             AnimationTimer.Interval = 50;
         }
@@ -570,6 +589,7 @@ namespace GartaRa.Tools.SLED
         {
             ClearAnimationChecks();
             MenuAnimation30.Checked = true;
+            CopyChecks(sender, MenuAnimation);
             AnimationTimer.Enabled = true;
             AnimationTimer.Interval = 33;
         }

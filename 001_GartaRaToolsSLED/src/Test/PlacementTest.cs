@@ -308,6 +308,40 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
+	/// The item of the view's menu as the main window shows it: Mono's merged copy.
+	/// </summary>
+	private MenuItem Shown( string sMenu, string sItem )
+	{
+		foreach ( MenuItem kTop in m_kView.MergedMenu.MenuItems )
+		{
+			foreach ( MenuItem m in kTop.MenuItems )
+			{
+				if ( kTop.Text == sMenu && m.Text == sItem )
+					return m;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// B10, B17: the mark of Camera > Free / Top Down and of Animation's rates moves to the item
+	/// chosen in the menu the main window shows.
+	/// </summary>
+	public void TestCameraAndAnimationMarksFollow()
+	{
+		Shown( "Camera", "Free" ).PerformClick();
+		Assertion.Assert( Shown( "Camera", "Free" ).Checked );
+		Assertion.Assert( !Shown( "Camera", "Top Down " ).Checked );
+		Shown( "Camera", "Top Down " ).PerformClick();
+		Assertion.Assert( !Shown( "Camera", "Free" ).Checked );
+		Shown( "Animation", "10 fps" ).PerformClick();
+		Assertion.Assert( Shown( "Animation", "10 fps" ).Checked );
+		Shown( "Animation", "None" ).PerformClick();
+		Assertion.Assert( Shown( "Animation", "None" ).Checked );
+		Assertion.Assert( !Shown( "Animation", "10 fps" ).Checked );
+	}
+
+	/// <summary>
 	/// B13: unchecking a type in Object Types filters its objects: they leave the mission list and
 	/// a click no longer selects them. Filtering Options shows the category filtered, and its Show
 	/// all clears the filter.
