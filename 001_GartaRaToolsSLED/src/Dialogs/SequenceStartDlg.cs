@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using GartaRa.Tools.SLED.Data.Logic;
 
@@ -68,6 +69,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		protected override DialogResult StoreValue()
 		{
+			// Mono's NumericUpDown may not yet have taken in the text typed, so it is committed first.
+			typeof(UpDownBase).GetMethod("ValidateEditText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(PriorityUpDown, null);
 			m_Node.Priority = (int)PriorityUpDown.Value;
 			return DialogResult.OK;
 		}

@@ -314,8 +314,8 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C9: the action set dialog adds the picked action to its node; the time delay dialog's OK
-	/// stores the delay.
+	/// C9: the action set dialog adds the picked action to its node; the time delay and sequence
+	/// start dialogs' OK stores the number typed.
 	/// </summary>
 	public void TestNodeDialogs()
 	{
@@ -337,10 +337,19 @@ public class LogicTest : TestCase
 		Assertion.AssertEquals( "Show Hello", a.Actions[0].ToString() );
 
 		TimeDelayNode t = (TimeDelayNode)m_kCanvas.Create( typeof(TimeDelayNode), 900, 240 ).DataNode;
-		dlg = t.GetDialog();
-		((NumericUpDown)Field( dlg, "DelayUpDown" )).Value = 12;
+		foreach ( int iTyped in new int[] { 12, 7 } )
+		{
+			dlg = t.GetDialog();
+			((NumericUpDown)Field( dlg, "DelayUpDown" )).Text = iTyped.ToString();
+			Ok( dlg );
+			Assertion.AssertEquals( iTyped, t.DelayLength );
+		}
+
+		SequenceStartNode s = (SequenceStartNode)m_kCanvas.Create( typeof(SequenceStartNode), 1200, 240 ).DataNode;
+		dlg = s.GetDialog();
+		((NumericUpDown)Field( dlg, "PriorityUpDown" )).Text = "4";
 		Ok( dlg );
-		Assertion.AssertEquals( 12, t.DelayLength );
+		Assertion.AssertEquals( 4, s.Priority );
 	}
 
 	/// <summary>
