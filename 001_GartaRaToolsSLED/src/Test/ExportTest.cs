@@ -226,8 +226,9 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// Every action and condition of the shipped schema, with its parameters set, exports; and a
-	/// target group parameter, which no shipped statement has, is written as its idmap id.
+	/// Every action and condition of the shipped schema, with its parameters set, exports, the
+	/// cutaway camera actions among them with the parameters the exporter reads; and a target
+	/// group parameter, which no shipped statement has, is written as its idmap id.
 	/// </summary>
 	public void TestEverySchemaStatementExports()
 	{
@@ -263,6 +264,10 @@ public class ExportTest : TestCase
 
 		Assertion.AssertEquals( App.GameSchema.Conditions.Count, root.SelectNodes( "teslalogic/datanode/conditions/andblock/condition" ).Count );
 		Assertion.AssertEquals( App.GameSchema.Actions.Count, root.SelectNodes( "teslalogic//statements/statement" ).Count );
+		XmlNode kCutaway = root.SelectSingleNode( "teslalogic//statement[template='Cutaway: Drop and Watch']/parameters" );
+		Assertion.AssertNotNull( "no cutaway camera action", kCutaway );
+		Assertion.AssertEquals( Id( root, "Lead" ), Text( kCutaway, "parameter[name='target']/value" ) );
+		Assertion.AssertEquals( "0", Text( kCutaway, "parameter[name='placementvert']/value" ) );
 
 		TargetGroupParameter p = new TargetGroupParameter();
 		p.Value = tg;
