@@ -28,6 +28,10 @@ namespace GartaRa.Tools.SLED.Controls
         public NodeControl(ControlManager manager, BasicNode kNode) : base(manager)
         {
             m_kTip = new ToolTip();
+            // Mono's ToolTip never finds the logic view, an MDI child, to be the active form, and
+            // may still pop up the tip of a node the mouse has only passed over.
+            m_kTip.ShowAlways = true;
+            m_kTip.Popup += delegate(object sender, PopupEventArgs e) { e.Cancel = !m_kTip.Active; };
 
             if (kNode != null)
             {
@@ -218,18 +222,19 @@ namespace GartaRa.Tools.SLED.Controls
             // If the preference is missing, it defaults to on.
             Preferences.Retrieve("ToolTipsOn", out toolTips, true);
 
+            // Mono's ToolTip decides whether to show only on MouseEnter or SetToolTip, so a tip it
+            // still counts as up from a pass over the node is cleared, and Active is set first.
+            m_kTip.Hide(Manager.LogicControl);
             // Error messages show on hover even when tooltips are turned off.
             if (DataNode.Error)
             {            
-                m_kTip.SetToolTip(Manager.LogicControl, DataNode.ErrorMsg);
                 m_kTip.Active = bHovering;                                
+                m_kTip.SetToolTip(Manager.LogicControl, DataNode.ErrorMsg);
             }            
             else
             {   
+                m_kTip.Active = bHovering && toolTips;
                 m_kTip.SetToolTip(Manager.LogicControl, DataNode.GetToolTip());
-                // With tooltips off, Active is left as it was.
-                if (toolTips)
-                    m_kTip.Active = bHovering;              
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using NUnit.Framework;
 
+using GartaRa.Common.Collections;
 using GartaRa.Tools.SLED.Controls;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
@@ -468,6 +469,54 @@ public class LogicTest : TestCase
 		a2.Actions.Add( kEnd );
 		Ok( a2.GetDialog() );
 		Assertion.AssertEquals( BasicNode.CutawayStates.ValidCutaway, a2.CutawayState );
+	}
+
+	/// <summary>
+	/// Lets the messages and timers of the shown windows run for a second, as while the mouse rests.
+	/// </summary>
+	private static void Rest()
+	{
+		for ( int i = 0; i < 20; i++ )
+		{
+			Application.DoEvents();
+			System.Threading.Thread.Sleep( 50 );
+		}
+	}
+
+	/// <summary>
+	/// D6: on a shown canvas, a node's tip pops up once the mouse rests on the node while Tool
+	/// Tips On is checked; never while it is not, nor after the mouse has only passed over it.
+	/// </summary>
+	public void TestNodeToolTipOnHover()
+	{
+		BasicNode n = m_kCanvas.Create( typeof(GateNode), 60, 60 ).DataNode;
+		int iShown = 0;
+		((ToolTip)Field( Control( n ), "m_kTip" )).Popup += delegate( object sender, PopupEventArgs e ) { iShown += e.Cancel ? 0 : 1; };
+		bool bToolTips;
+		Preferences.Retrieve( "ToolTipsOn", out bToolTips, true );
+		Form f = new Form();
+		f.Controls.Add( m_kCanvas );
+		f.Show();
+		Cursor.Position = m_kCanvas.PointToScreen( new Point( 10, 10 ) );
+		Rest();
+		Preferences.Store( "ToolTipsOn", true );
+		m_kCanvas.Hover( n.X + 5, n.Y + 5 );
+		m_kCanvas.Hover( 10, 10 );
+		m_kCanvas.Hover( 12, 12 );
+		Rest();
+		int iPassedOver = iShown;
+		foreach ( bool bOn in new bool[] { true, false } )
+		{
+			Preferences.Store( "ToolTipsOn", bOn );
+			m_kCanvas.Hover( n.X + 5, n.Y + 5 );
+			Rest();
+			m_kCanvas.Hover( 10, 10 );
+		}
+		Preferences.Store( "ToolTipsOn", bToolTips );
+		f.Controls.Remove( m_kCanvas );
+		f.Dispose();
+		Assertion.AssertEquals( 0, iPassedOver );
+		Assertion.AssertEquals( 1, iShown );
 	}
 }
 }
