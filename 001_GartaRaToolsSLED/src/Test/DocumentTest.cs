@@ -89,14 +89,32 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
+	/// Runs the call with a timer whose ticks answer the windows it shows.
+	/// </summary>
+	private static void Ticking( EventHandler kTick, MethodInvoker kCall )
+	{
+		Timer kTimer = new Timer();
+		kTimer.Interval = 50;
+		kTimer.Tick += kTick;
+		kTimer.Start();
+		try
+		{
+			kCall();
+		}
+		finally
+		{
+			kTimer.Stop();
+			kTimer.Dispose();
+		}
+	}
+
+	/// <summary>
 	/// Runs the call, closing each message box it shows; returns how many it showed.
 	/// </summary>
 	private static int Dismissing( MethodInvoker kCall )
 	{
 		int iShown = 0;
-		Timer kTimer = new Timer();
-		kTimer.Interval = 50;
-		kTimer.Tick += delegate
+		Ticking( delegate
 		{
 			foreach ( Form f in Application.OpenForms )
 			{
@@ -107,59 +125,36 @@ public class DocumentTest : TestCase
 					break;
 				}
 			}
-		};
-		kTimer.Start();
-		try
-		{
-			kCall();
-		}
-		finally
-		{
-			kTimer.Stop();
-			kTimer.Dispose();
-		}
+		}, kCall );
 		return iShown;
 	}
 
 	/// <summary>
-	/// Runs the call, typing the file name into the file dialog it shows and clicking Save.
+	/// Runs the call, typing the file name into the file dialog it shows and clicking Save once.
 	/// </summary>
 	private static void Answering( string sFile, MethodInvoker kCall )
 	{
-		Timer kTimer = new Timer();
-		kTimer.Interval = 50;
-		kTimer.Tick += delegate
+		bool bAnswered = false;
+		Ticking( delegate
 		{
-			Form kDlg = null;
 			foreach ( Form f in Application.OpenForms )
 			{
-				if ( f.GetType().Name == "DialogForm" )
-					kDlg = f;
+				if ( bAnswered || f.GetType().Name != "DialogForm" )
+					continue;
+				bAnswered = true;
+				foreach ( Control c in f.Controls )
+				{
+					if ( c is ComboBox && c.Text == "" )
+						c.Text = sFile;
+				}
+				foreach ( Control c in f.Controls )
+				{
+					if ( c is Button && c.Text == "Save" )
+						((Button)c).PerformClick();
+				}
+				break;
 			}
-			if ( kDlg == null )
-				return;
-			kTimer.Stop();
-			foreach ( Control c in kDlg.Controls )
-			{
-				if ( c is ComboBox && c.Text == "" )
-					c.Text = sFile;
-			}
-			foreach ( Control c in kDlg.Controls )
-			{
-				if ( c is Button && c.Text == "Save" )
-					((Button)c).PerformClick();
-			}
-		};
-		kTimer.Start();
-		try
-		{
-			kCall();
-		}
-		finally
-		{
-			kTimer.Stop();
-			kTimer.Dispose();
-		}
+		}, kCall );
 	}
 
 	/// <summary>
