@@ -149,9 +149,10 @@ namespace Crownwood.Magic.Docking
 				Form form = new Form();
 				form.FormBorderStyle = FormBorderStyle.SizableToolWindow;
 				form.ShowInTaskbar = false;
-				// over the middle of the host, clear of the palettes docked at its edges
-				form.StartPosition = FormStartPosition.CenterParent;
 				form.Owner = m_host.FindForm();
+				// beside the host where the screen has room, clear of its palettes and its view
+				form.StartPosition = FormStartPosition.Manual;
+				form.Location = new Point(Math.Min(form.Owner.Right, Screen.FromControl(form.Owner).WorkingArea.Right - form.Width), form.Owner.Top);
 				form.Controls.Add(zone);
 				form.FormClosing += new FormClosingEventHandler(OnFloatClosing);
 				zone.m_float = form;
