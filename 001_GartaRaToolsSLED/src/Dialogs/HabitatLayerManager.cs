@@ -290,22 +290,9 @@ namespace GartaRa.Tools.SLED.Dialogs
 				// The node must not already be last, so NextNode exists.
 				if (o.Nodes.Count > 1 && n.Index < o.Nodes.Count - 1)
 				{
-					HabitatLayer l = n.Layer;
-					HabitatLayer nextL = ((HabitatLayerTreeNode)n.NextNode).Layer;
-
-					// The layer value is set just below the next layer, so reinsertion places it
-					// after that layer. Example: if the next layer is 3, this layer becomes 2.
-					int layerval = nextL.Layer - 1;
-
-					l.Layer = layerval;
-
 					m_bSupressSelection = true;
-					// The node must be detached before AddLayer reinserts it by its new value. A
-					// TreeNode cannot be inserted while it still has a parent. The flag keeps the
-					// reselection from reopening an editor.
-					o.Nodes.Remove(n);
-
-					o.AddLayer(n);
+					// The flag keeps the reselection from reopening an editor.
+					o.MoveLayer(n, 1);
 
 					HabitatTree.SelectedNode = n;
 
@@ -326,18 +313,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 				// Index greater than 0 guarantees PrevNode exists.
 				if (o.Nodes.Count > 0 && n.Index > 0)
 				{
-					HabitatLayer l = n.Layer;
-					HabitatLayer prevL = ((HabitatLayerTreeNode)n.PrevNode).Layer;
-
-					// The layer value is set one above the previous layer. Example: if the
-					// previous layer is 4, this layer becomes 5. Because a tie is inserted after
-					// existing equal values, the node lands directly above the previous one.
-					l.Layer = prevL.Layer + 1;
-
 					m_bSupressSelection = true;
-					o.Nodes.Remove(n);
-
-					o.AddLayer(n);
+					o.MoveLayer(n, -1);
 
 					HabitatTree.SelectedNode = n;
 
@@ -797,6 +774,32 @@ namespace GartaRa.Tools.SLED.Dialogs
 				}
 
 				return result;
+			}
+
+			/// <summary>
+			/// Moves a child one place (iStep 1 down, -1 up), swapping its Layer value with the
+			/// child it passes. Values tied or out of order are then raised from the bottom up, so
+			/// the numbers saved keep the order shown. Example: -1, -1, -1 with the first moved
+			/// down gives 1, 0, -1.
+			/// </summary>
+			public void MoveLayer(HabitatLayerTreeNode n, int iStep)
+			{
+				int iIndex = n.Index + iStep;
+				HabitatLayer kPassed = ((HabitatLayerTreeNode)Nodes[iIndex]).Layer;
+				int iValue = kPassed.Layer;
+				kPassed.Layer = n.Layer.Layer;
+				n.Layer.Layer = iValue;
+
+				// A TreeNode cannot be inserted while it still has a parent.
+				Nodes.Remove(n);
+				Nodes.Insert(iIndex, n);
+
+				for (int i = Nodes.Count - 2; i >= 0; i--)
+				{
+					HabitatLayer kBelow = ((HabitatLayerTreeNode)Nodes[i + 1]).Layer;
+					if (((HabitatLayerTreeNode)Nodes[i]).Layer.Layer <= kBelow.Layer)
+						((HabitatLayerTreeNode)Nodes[i]).Layer.Layer = kBelow.Layer + 1;
+				}
 			}
 
 			/// <summary>

@@ -332,18 +332,15 @@ public class EnvironmentTest : EnvironmentFileTestCase
 	}
 
 	/// <summary>
-	/// The Layer Manager's Move Up puts a layer one above the one before it, and Move Down one
-	/// below the one after it, also below a layer of the default number.
+	/// The Layer Manager's Move Up and Move Down move a layer one place, with tied numbers (as
+	/// Add Global Texture leaves them) and with consecutive ones, and the terrain is saved so.
 	/// </summary>
 	public void TestLayerOrderAfterMoveUpAndDown()
 	{
-		HabitatTemplate kTemplate = AddTemplate( "Grass" );
-		HabitatLayer kFirst = kTemplate.Clone();
-		kFirst.Layer = 5;
-		Terrain.AddLayer( kFirst );
-		HabitatLayer kSecond = kTemplate.Clone();
-		kSecond.Layer = 3;
-		Terrain.AddLayer( kSecond );
+		foreach ( string sName in new string[] { "Grass", "Sand", "Rock" } )
+		{
+			Terrain.AddLayer( AddTemplate( sName ).Clone() );
+		}
 
 		HabitatLayerManager kManager = (HabitatLayerManager)Palette( "Habitat Layer Manager" );
 		TreeView kTree = (TreeView)TestHelpers.Field( kManager, "HabitatTree" );
@@ -351,29 +348,39 @@ public class EnvironmentTest : EnvironmentFileTestCase
 		try
 		{
 			kManager.Document = m_kDoc;
-			TreeNode kTerrain = kTree.Nodes[0];
-			kTree.SelectedNode = kTerrain.Nodes[0];
+			kTree.SelectedNode = kTree.Nodes[0].Nodes[0];
 			TestHelpers.Call( kManager, "MoveDown_Click", null, EventArgs.Empty );
-			Assertion.AssertEquals( 2, kFirst.Layer );
-			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[1] );
+			Assertion.AssertEquals( "Sand Grass Rock", Order( kTree ) );
+			Assertion.AssertEquals( kTree.SelectedNode, kTree.Nodes[0].Nodes[1] );
 
+			kTree.SelectedNode = kTree.Nodes[0].Nodes[2];
 			TestHelpers.Call( kManager, "MoveUp_Click", null, EventArgs.Empty );
-			Assertion.AssertEquals( 4, kFirst.Layer );
-			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[0] );
+			Assertion.AssertEquals( "Sand Rock Grass", Order( kTree ) );
 
-			// A layer added with the default number -1 comes last; Move Down on the one above it
-			// puts that one below it, and the terrain is saved so.
-			Terrain.AddLayer( kTemplate.Clone() );
-			kTree.SelectedNode = kTerrain.Nodes[1];
-			TestHelpers.Call( kManager, "MoveDown_Click", null, EventArgs.Empty );
-			Assertion.AssertEquals( kTree.SelectedNode, kTerrain.Nodes[2] );
 			SaveAndReopen();
-			Assertion.AssertEquals( -2, ((HabitatLayer)Terrain.HabitatLayers[1]).Layer );
+			kManager.Document = m_kDoc;
+			Assertion.AssertEquals( "Sand Rock Grass", Order( kTree ) );
+			kTree.SelectedNode = kTree.Nodes[0].Nodes[0];
+			TestHelpers.Call( kManager, "MoveDown_Click", null, EventArgs.Empty );
+			Assertion.AssertEquals( "Rock Sand Grass", Order( kTree ) );
 		}
 		finally
 		{
 			kManager.Document = kShown;
 		}
+	}
+
+	/// <summary>
+	/// The names of the terrain's layers as the Layer Manager lists them.
+	/// </summary>
+	private static string Order( TreeView kTree )
+	{
+		string s = string.Empty;
+		foreach ( TreeNode n in kTree.Nodes[0].Nodes )
+		{
+			s += ( s.Length > 0 ? " " : "" ) + n.Text.Substring( n.Text.IndexOf( ']' ) + 2 );
+		}
+		return s;
 	}
 
 	public void TestCloudLayerRangeChecks()
