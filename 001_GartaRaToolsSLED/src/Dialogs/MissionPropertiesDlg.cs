@@ -692,9 +692,9 @@ namespace GartaRa.Tools.SLED.Dialogs
 			kProps.P1WingmanState = Wingman1TB.Text;
 			kProps.P2WingmanState = Wingman2TB.Text;
 
-			kProps.Hour = ((int)HourUD.Value).ToString("00");
-			kProps.Minute = ((int)MinuteUD.Value).ToString("00");
-			kProps.Second = ((int)SecondUD.Value).ToString("00");
+			kProps.Hour = ((int)OkCancelDlgBase.TypedValue(HourUD)).ToString("00");
+			kProps.Minute = ((int)OkCancelDlgBase.TypedValue(MinuteUD)).ToString("00");
+			kProps.Second = ((int)OkCancelDlgBase.TypedValue(SecondUD)).ToString("00");
 			kProps.MissionMusic = MusicCB.Text;
 
 			if (kProps.TGLDatabase != null)
@@ -712,7 +712,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 				{
 					kProps.TeamInfo.SetRelationship(iFrom, iTo, (TeamInfo.Relationship)m_kRelationCB[iFrom, iTo].SelectedIndex);
 				}
-				kProps.TeamInfo.SetInsignia(iFrom, (int)m_kInsigniaUD[iFrom].Value);
+				kProps.TeamInfo.SetInsignia(iFrom, (int)OkCancelDlgBase.TypedValue(m_kInsigniaUD[iFrom]));
 			}
 
 			kProps.AIFiles.Clear();

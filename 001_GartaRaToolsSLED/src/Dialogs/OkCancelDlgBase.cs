@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace GartaRa.Tools.SLED.Dialogs
@@ -78,6 +79,16 @@ namespace GartaRa.Tools.SLED.Dialogs
 		protected virtual DialogResult StoreValue()
 		{
 			return DialogResult.OK;
+		}
+
+		/// <summary>
+		/// The value of an up-down with the text typed into it: Mono's NumericUpDown may not yet
+		/// have taken that text in, so it is committed first.
+		/// </summary>
+		internal static decimal TypedValue(NumericUpDown kUpDown)
+		{
+			typeof(UpDownBase).GetMethod("ValidateEditText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(kUpDown, null);
+			return kUpDown.Value;
 		}
 
 		private void ButtonOk_Click(object sender, System.EventArgs e)

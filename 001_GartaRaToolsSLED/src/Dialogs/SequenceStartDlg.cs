@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using GartaRa.Tools.SLED.Data.Logic;
 
@@ -69,9 +68,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		protected override DialogResult StoreValue()
 		{
-			// Mono's NumericUpDown may not yet have taken in the text typed, so it is committed first.
-			typeof(UpDownBase).GetMethod("ValidateEditText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(PriorityUpDown, null);
-			m_Node.Priority = (int)PriorityUpDown.Value;
+			m_Node.Priority = (int)TypedValue(PriorityUpDown);
 			return DialogResult.OK;
 		}
 	}

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using GartaRa.Tools.SLED.Data.Logic;
 
@@ -68,9 +67,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		protected override DialogResult StoreValue()
 		{
-			// Mono's NumericUpDown may not yet have taken in the text typed, so it is committed first.
-			typeof(UpDownBase).GetMethod("ValidateEditText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(DelayUpDown, null);
-			m_Node.DelayLength = (int)DelayUpDown.Value;
+			m_Node.DelayLength = (int)TypedValue(DelayUpDown);
 			return DialogResult.OK;
 		}
 	}

@@ -286,7 +286,9 @@ public class ToolsTest : TestCase
 			{
 				((ComboBox)Field( dlg, "Player1CB" )).SelectedItem = kPlane;
 				((TextBox)Field( dlg, "Wingman1TB" )).Text = "Attack";
-				((NumericUpDown)Field( dlg, "HourUD" )).Value = 5;
+				// The hour and team 1's insignia are typed, not stepped.
+				((NumericUpDown)Field( dlg, "HourUD" )).Text = "5";
+				((NumericUpDown[])Field( dlg, "m_kInsigniaUD" ))[0].Text = "3";
 				((ComboBox)Field( dlg, "MusicCB" )).SelectedItem = "Battle";
 				((Button)Field( dlg, "ButtonOk" )).PerformClick();
 			} ) );
@@ -297,6 +299,15 @@ public class ToolsTest : TestCase
 			Assertion.AssertEquals( "Lead", readDoc.MissionProperties.Player1.Name );
 			Assertion.AssertEquals( "Attack", readDoc.MissionProperties.P1WingmanState );
 			Assertion.AssertEquals( "05", readDoc.MissionProperties.Hour );
+			Assertion.AssertEquals( 3, readDoc.MissionProperties.TeamInfo.GetInsignia( 0 ) );
+
+			// Reopened, the dialog shows the hour saved; a new hour typed over it is stored too.
+			Assertion.Assert( WhileUp( "menuToolsMissionProperties", typeof(MissionPropertiesDlg), delegate( Form dlg )
+			{
+				((NumericUpDown)Field( dlg, "HourUD" )).Text = "7";
+				((Button)Field( dlg, "ButtonOk" )).PerformClick();
+			} ) );
+			Assertion.AssertEquals( "07", doc.MissionProperties.Hour );
 			Assertion.AssertEquals( "Battle", readDoc.MissionProperties.MissionMusic );
 
 			doc.World.RemoveObject( "Lead" );
@@ -309,6 +320,7 @@ public class ToolsTest : TestCase
 				doc.World.RemoveObject( "Lead" );
 			doc.MissionProperties.Player1 = null;
 			doc.MissionProperties.MissionMusic = "(none)";
+			doc.MissionProperties.TeamInfo.SetInsignia( 0, 0 );
 		}
 	}
 
