@@ -689,11 +689,13 @@ namespace GartaRa.Tools.SLED
 					WriteMiniXMLFile( sBasename, false );
 			
 					// For a plain save, the mission and header are written to the extracted .mix
-					// and .mhx names rather than to the bundle path the caller passed.
+					// and .mhx names rather than to the bundle path the caller passed, and the
+					// TGL reference names the .tgl member saved with them.
 					if (!bSaveAs)
 					{
 						filename = m_kSLDFileList[0];
 						sMHXFile = m_kSLDFileList[1];
+						this.MissionProperties.ReplaceTGLFile(m_kSLDFileList[2], "Custom");
 					}
 					else
 					{

@@ -242,7 +242,8 @@ public class DocumentTest : TestCase
 
 	/// <summary>
 	/// A3/A6: a plain-mode bundle made from the template, copied under another name, reopened and
-	/// saved in place, keeps all five members under the copy's name, its objects and its strings.
+	/// saved in place, keeps all five members under the copy's name, its objects and its strings,
+	/// and names the copy's .tgl as its TGL file.
 	/// </summary>
 	public void TestBundleKeepsItsMembers()
 	{
@@ -272,6 +273,7 @@ public class DocumentTest : TestCase
 			Assertion.AssertEquals( 0, App.ErrorLog.Count );
 			Assertion.AssertEquals( 8, third.World.Objects.Count );
 			Assertion.AssertEquals( "Convoy Strike", third.MissionProperties.TGLDatabase.GetItem( "MissionName" ).Value );
+			Assertion.AssertEquals( @"Custom\Copy.tgl", third.MissionProperties.GetFirstTGL() );
 		}
 		finally
 		{
