@@ -688,30 +688,20 @@ namespace GartaRa.Tools.SLED
 
 					WriteMiniXMLFile( sBasename, false );
 			
-					// For a plain save, the mission and header are written to the extracted .mix
-					// and .mhx names rather than to the bundle path the caller passed, and the
+					// Plain save or save-as, the mission and header are written to the extracted
+					// .mix and .mhx names rather than to the bundle path the caller passed, and the
 					// TGL reference names the .tgl member saved with them.
-					if (!bSaveAs)
+					try
 					{
-						filename = m_kSLDFileList[0];
 						sMHXFile = m_kSLDFileList[1];
+						filename = m_kSLDFileList[0];
+				
 						this.MissionProperties.ReplaceTGLFile(m_kSLDFileList[2], "Custom");
 					}
-					else
+					catch(ArgumentOutOfRangeException e)
 					{
-						// Save mission to new name
-						try
-						{
-							sMHXFile = m_kSLDFileList[1];
-							filename = m_kSLDFileList[0];
-				
-							this.MissionProperties.ReplaceTGLFile(m_kSLDFileList[2], "Custom");
-						}
-						catch(ArgumentOutOfRangeException e)
-						{
-							System.Console.WriteLine( e.ToString() );
-							return false;
-						}
+						System.Console.WriteLine( e.ToString() );
+						return false;
 					}
 				}
 				// Check to see if any of the mission's "app-required" files are writeable

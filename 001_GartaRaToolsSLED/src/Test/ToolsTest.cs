@@ -300,6 +300,7 @@ public class ToolsTest : TestCase
 			Assertion.AssertEquals( "Attack", readDoc.MissionProperties.P1WingmanState );
 			Assertion.AssertEquals( "05", readDoc.MissionProperties.Hour );
 			Assertion.AssertEquals( 3, readDoc.MissionProperties.TeamInfo.GetInsignia( 0 ) );
+			Assertion.AssertEquals( "Battle", readDoc.MissionProperties.MissionMusic );
 
 			// Reopened, the dialog shows the hour saved; a new hour typed over it is stored too.
 			Assertion.Assert( WhileUp( "menuToolsMissionProperties", typeof(MissionPropertiesDlg), delegate( Form dlg )
@@ -308,7 +309,6 @@ public class ToolsTest : TestCase
 				((Button)Field( dlg, "ButtonOk" )).PerformClick();
 			} ) );
 			Assertion.AssertEquals( "07", doc.MissionProperties.Hour );
-			Assertion.AssertEquals( "Battle", readDoc.MissionProperties.MissionMusic );
 
 			doc.World.RemoveObject( "Lead" );
 			Assertion.AssertNull( doc.MissionProperties.Player1 );
