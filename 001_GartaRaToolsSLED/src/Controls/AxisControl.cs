@@ -325,7 +325,7 @@ namespace GartaRa.Tools.SLED.Controls
 
 			//if the picking is too far away from the arc then
 			//don't intersect
-			if(testDist > m_fGroupRadius*.1f)
+			if(testDist > (m_fGroupRadius*.1f)*(m_fGroupRadius*.1f))
 			{
 				m_SelectedAxis = Axis.NONE;
 			}
