@@ -329,6 +329,12 @@ namespace GartaRa.Tools.SLED.Controls
         SLEDCamera  pkCamera = RealParent.SLEDCamera;            
         GameWorld   pkWorld = RealParent.World;
 
+		// Without focus no key-up can arrive, so the held-key flags are dropped.
+		if (!RealParent.ContainsFocus)
+		{
+			m_bUp = m_bDown = m_bBack = m_bForward = m_bRight = m_bLeft = false;
+		}
+
 		// With no key held the timer stops itself, so a key-down must restart it.
 		if (!m_bUp && !m_bDown && !m_bForward && !m_bBack && !m_bLeft && !m_bRight)
 		{
