@@ -44,6 +44,8 @@ public class CurveAnchorEditMode : WidgetMode {
             ArrayList lstWidgetsToRemove = new ArrayList(this.RealParent.TeslaWorld.Widgets);
             foreach(TeslaViewPanelWidget w in lstWidgetsToRemove){
                 if( w is CurveAnchorWidget ){
+                    // Not through Selected, whose setter would put the old owner back in the property grid.
+                    TeslaViewPanelWidget.SelectedList.Remove( w );
                     this.RealParent.TeslaWorld.Widgets.Remove( (CurveAnchorWidget)w );
                 }
             }
