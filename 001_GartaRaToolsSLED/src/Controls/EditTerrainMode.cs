@@ -37,10 +37,11 @@ public class EditTerrainMode : GartaRa.Common.Controls.ViewPanel.ToolMode {
 
             if( Brush != null ){
                 Vector3D vDownPos;
-                ((SLEDCamera)RealParent.theCamera).GetGroundPoint(e.X, e.Y, out vDownPos);
+                if( ((SLEDCamera)RealParent.theCamera).GetGroundPoint(e.X, e.Y, out vDownPos) ){
 
-                TeslaClientSLED.SLEDInstance.ApplyHeightBrush( RealParent.World.Terrain, Brush, vDownPos.x, vDownPos.z );
-                RealParent.Refresh();
+                    TeslaClientSLED.SLEDInstance.ApplyHeightBrush( RealParent.World.Terrain, Brush, vDownPos.x, vDownPos.z );
+                    RealParent.Refresh();
+                }
             }
 
             return true;
@@ -55,11 +56,11 @@ public class EditTerrainMode : GartaRa.Common.Controls.ViewPanel.ToolMode {
     /// </summary>
     public override bool HandleMouseMove( MouseEventArgs e, Point delta ){ 
         Vector3D ptCursorPos;
-        ((SLEDCamera)RealParent.theCamera).GetGroundPoint(e.X, e.Y, out ptCursorPos);
+        bool bOnGround = ((SLEDCamera)RealParent.theCamera).GetGroundPoint(e.X, e.Y, out ptCursorPos);
         
         if( e.Button == MouseButtons.Left ){              
             
-            if( Brush != null ){
+            if( Brush != null && bOnGround ){
                 TeslaClientSLED.SLEDInstance.ApplyHeightBrush( RealParent.World.Terrain, Brush, ptCursorPos.x, ptCursorPos.z );
                 RealParent.Refresh();
             }
