@@ -218,7 +218,14 @@ namespace GartaRa.Tools.SLED.Controls
 		public void Close() 
 		{ 
 			// Set the value on the property
-			m_EditProperty.Value = float.Parse( m_EditControl.TextBox.Text );
+			try
+			{
+				m_EditProperty.Value = float.Parse( m_EditControl.TextBox.Text );
+			}
+			catch( FormatException )
+			{
+				// Text is not a number; keep the previous value
+			}
 			
 			// Release the control
 			m_EditControl.Dispose();
