@@ -342,12 +342,12 @@ namespace GartaRa.Tools.SLED.Controls
             int iWidth = this.Width;
             int iHeight = this.Height;
             float fRatio = (float)this.Width / (float)this.Height;
-            if (fRatio > 1.25f)
+            if (fRatio > 1.333333333f)
             {
                 iHeight = this.Height;
                 iWidth = (int)(this.Height * 1.333333333f);
             }
-            else if (fRatio < 1.25f)
+            else if (fRatio < 1.333333333f)
             {
                 iWidth = this.Width;
                 iHeight = (int)(this.Width * 0.75f);
