@@ -93,6 +93,8 @@ namespace GartaRa.Tools.SLED.Controls
 
         public void Refresh()
         {
+            if (!m_bVisible)
+                return;
             World.DeleteLineGroup(GridLineGroup);
             GridLineGroup = null;
             CreateGrid(40 * 1000, m_fSpacing);
@@ -149,13 +151,13 @@ namespace GartaRa.Tools.SLED.Controls
             float maxSize = fSize / 2;
 
 			// A float loop counter can drift, so the last line at maxSize may be skipped. The
-			// array's extra slot absorbs an extra step.
-			for (float i = minSize; i <= maxSize; i += fSpacing) 
+			// loops are also bounded by their share of the array.
+			for (float i = minSize; i <= maxSize && idx < cnt; i += fSpacing) 
             {
 				GridLines[idx++] = GridLineGroup.AddLine(new Vector3D(minSize, 0, i), new Vector3D(maxSize, 0, i), new Color4(255, 255, 255, 255), new Color4(255, 255, 255, 255));
 			}
 
-			for (float i = minSize; i <= maxSize; i += fSpacing) 
+			for (float i = minSize; i <= maxSize && idx < cnt * 2; i += fSpacing) 
             {
 				GridLines[idx++] = GridLineGroup.AddLine(new Vector3D(i, 0, minSize), new Vector3D(i, 0, maxSize), new Color4(255, 255, 255, 255), new Color4(255, 255, 255, 255));
 			}
