@@ -424,6 +424,20 @@ namespace GartaRa.Tools.SLED.Controls.Logic
                 // width change makes the control recompute its own height.
                 StatementControls[i].Control.Width = this.ClientSize.Width;
             }
+
+            // Heights may have changed, so recompute scrolling need and positions
+            if (IsScrollingRequired())
+            {
+                vScrollBar.Minimum = 0;
+                vScrollBar.Maximum = StatementControls.ActiveControls;
+                vScrollBar.Enabled = true;
+            }
+            else
+            {
+                vScrollBar.Value = 0;
+                vScrollBar.Enabled = false;
+            }
+            RepositionControls();
         }
 	}
 }
