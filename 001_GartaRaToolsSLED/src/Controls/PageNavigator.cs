@@ -51,6 +51,7 @@ namespace GartaRa.Tools.SLED.Controls
         public PageNavigator()
         {
             InitializeComponent();
+            listBoxPages.Enabled = false;
             PageAddedHandler = new PageEventHandler(Logic_PageAdded);
             PageDeletedHandler = new PageEventHandler(Logic_PageDeleted);
             PageChangedHandler = new EventHandler(Logic_PageChanged);
@@ -91,6 +92,11 @@ namespace GartaRa.Tools.SLED.Controls
                 }
 
                 m_Logic = value;
+                if (m_Logic == null)
+                {
+                    ClearPages();
+                }
+                listBoxPages.Enabled = (m_Logic != null);
 
                 // Add events to new logic
                 if (m_Logic != null)
