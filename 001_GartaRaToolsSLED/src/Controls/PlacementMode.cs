@@ -481,8 +481,13 @@ namespace GartaRa.Tools.SLED.Controls
         public override bool HandleDragDrop(System.Windows.Forms.DragEventArgs e)
         {
             // The dropped text is used as the object type name. GetData returns null for non-text
-            // drops, so ToString would then throw.
-            string typelocation = e.Data.GetData(DataFormats.Text).ToString();
+            // drops, which are ignored.
+            object data = e.Data.GetData(DataFormats.Text);
+            if(data == null)
+            {
+                return false;
+            }
+            string typelocation = data.ToString();
             CreateObject(typelocation, false);
 
             return true;
