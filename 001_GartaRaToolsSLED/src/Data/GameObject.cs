@@ -736,8 +736,8 @@ namespace GartaRa.Tools.SLED.Data
 
 				if( HasTrait("IsLockedToSea") )
 				{
-					Vector3D kPosition = Position;
-					World.GetGroundHeight( ref kPosition );
+					Vector3D kPosition = new Vector3D( Position );
+					kPosition.y = World.SeaLevel;
 					Position = kPosition;
 				}
 			}
