@@ -83,8 +83,8 @@ namespace GartaRa.Tools.SLED.Data
 			StringTable kDataArgsCopy = new StringTable();
 			foreach (XmlElement Elem in ParameterData)
 			{
-				// Assumes every element has a child node; an empty element throws here.
-				kDataArgsCopy[Elem.Name] = Elem.FirstChild.InnerText;
+				// An element with no child node maps to an empty string.
+				kDataArgsCopy[Elem.Name] = Elem.FirstChild != null ? Elem.FirstChild.InnerText : string.Empty;
 			}
 			// hand the data off to the dialog
 			Dialog.DataArgs = kDataArgsCopy;
