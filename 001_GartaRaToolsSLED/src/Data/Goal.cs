@@ -122,9 +122,9 @@ namespace GartaRa.Tools.SLED.Data
 		{
 			m_sName = XmlHelper.GetTextValue( kParent, "name" );
 			string _s = XmlHelper.GetTextValue( kParent, "goaltype" );
-			// GetByName returns null for an unknown or missing type, and Serialize then throws on
-			// m_GoalType.ToString().
-			m_GoalType = GoalTypes.GetByName(_s);
+			// GetByName returns null for an unknown or missing type; the current type is kept
+			// then.
+			m_GoalType = GoalTypes.GetByName(_s) ?? m_GoalType;
 			// State and team bits fall back to their current values, "Hidden" and 0x1, when the
 			// element is missing.
 			m_sGoalState = XmlHelper.GetTextValue( kParent, "goalstate", m_sGoalState );
