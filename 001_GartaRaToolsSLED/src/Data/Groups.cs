@@ -237,14 +237,13 @@ namespace GartaRa.Tools.SLED.Data
 
 				if( g is AIGroup )
 				{
-					// The path selects the child with this name, so an existing element is reused
-					// and overwritten instead of duplicated. A name containing a single quote
-					// breaks the expression.
-					kNode = XmlHelper.SafeCreateElement( kParent, DataLabel.AIGroup + "[" + DataLabel.Name + "='" + g.Name + "']");
+					// The child with this name is selected, so an existing element is reused
+					// and overwritten instead of duplicated.
+					kNode = GetGroupNode( kParent, DataLabel.AIGroup, g.Name );
 				}
 				else
 				{
-					kNode = XmlHelper.SafeCreateElement( kParent, DataLabel.Group + "[" + DataLabel.Name + "='" + g.Name + "']");
+					kNode = GetGroupNode( kParent, DataLabel.Group, g.Name );
 				}
 				g.Serialize( kNode );
 			}
@@ -252,6 +251,28 @@ namespace GartaRa.Tools.SLED.Data
 			// Removes elements for deleted groups and any element stored under the wrong tag for
 			// its type.
 			TrimExtraneousNodes( kParent );
+		}
+
+		/// <summary>
+		/// Finds or creates the child element with the given tag whose Name is the given name
+		/// </summary>
+		private XmlNode GetGroupNode( XmlNode kParent, string tag, string name )
+		{
+			if( name.IndexOf( '\'' ) < 0 )
+				return XmlHelper.SafeCreateElement( kParent, tag + "[" + DataLabel.Name + "='" + name + "']");
+
+			foreach( XmlNode node in kParent.SelectNodes( tag ) )
+			{
+				if( name.Equals( XmlHelper.GetTextValue( node, DataLabel.Name ) ) )
+					return node;
+			}
+			XmlDocument doc = kParent.OwnerDocument;
+			XmlNode kNode = doc.CreateElement( tag );
+			XmlNode kName = doc.CreateElement( DataLabel.Name );
+			kName.InnerText = name;
+			kNode.AppendChild( kName );
+			kParent.AppendChild( kNode );
+			return kNode;
 		}
 
 		/// <summary>
