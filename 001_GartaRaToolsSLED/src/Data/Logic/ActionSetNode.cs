@@ -115,7 +115,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 					object oVal = (object)s.Parameters["target"];
 					// For Set Player actions the target must name an existing world object; Set
 					// Player Target may also name a group when any groups exist.
-					bool bValid = MainForm.ActiveSLEDDoc.World.GetObject( oVal.ToString() ) != null;
+					bool bValid = oVal != null && MainForm.ActiveSLEDDoc.World.GetObject( oVal.ToString() ) != null;
 
 					if(st.Equals( "Set Player Target" ) && bValid == false
 						&& oVal != null
@@ -133,7 +133,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 						e.Message = "Error in " +
 							st +
 							". This mission no longer contains the object '" +
-							oVal.ToString();
+							oVal;
 
 						m_kErrors.Add( e );
 						this.ErrorMsg += e.Message + "\n";
