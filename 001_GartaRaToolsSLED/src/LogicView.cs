@@ -197,7 +197,7 @@ namespace GartaRa.Tools.SLED
 			// Center the selected node
 			if (kNode.MaxX > ClientSize.Width / 2)
 			{
-				hScrollBar.Value = kNode.MidX;
+				hScrollBar.Value = Math.Max( hScrollBar.Minimum, Math.Min( hScrollBar.Maximum, kNode.MidX - ClientSize.Width / 2 ) );
 				LogicControl.EditPage.ScrollPositionX = hScrollBar.Value;
 			}
 			else
@@ -207,7 +207,7 @@ namespace GartaRa.Tools.SLED
 			}
 			if (kNode.MaxY > ClientSize.Height / 2)
 			{
-				vScrollBar.Value = kNode.MidY;
+				vScrollBar.Value = Math.Max( vScrollBar.Minimum, Math.Min( vScrollBar.Maximum, kNode.MidY - ClientSize.Height / 2 ) );
 				LogicControl.EditPage.ScrollPositionY = vScrollBar.Value;
 			}
 			else

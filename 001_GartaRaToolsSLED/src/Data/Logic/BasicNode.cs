@@ -173,13 +173,12 @@ namespace GartaRa.Tools.SLED.Data.Logic
 		}	
 		public int MidX
 		{
-			// The half-size offset is halved again, so for X=100, Width=200 this gives 100, not
-			// the box centre of 200.
-			get{ return (m_Position.X + (m_Size.Width / 2)) / 2; }
+			// The box centre: for X=100, Width=200 this gives 200.
+			get{ return m_Position.X + (m_Size.Width / 2); }
 		}
 		public int MidY
 		{
-			get{ return (m_Position.Y + (m_Size.Height / 2)) / 2; }
+			get{ return m_Position.Y + (m_Size.Height / 2); }
 		}
 		public  Size Size
 		{
