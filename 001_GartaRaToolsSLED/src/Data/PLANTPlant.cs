@@ -72,7 +72,7 @@ namespace GartaRa.Tools.SLED.Data
 					if (iIndex > -1)
 					{
 						int iExtensionIndex = m_sMasterTextureName.LastIndexOf('.');
-						if (iExtensionIndex > -1)
+						if (iExtensionIndex >= iIndex)
 						{
 							m_sMasterTextureName = m_sMasterTextureName.Substring(iIndex, iExtensionIndex - iIndex);
 							UpdateRemote();
