@@ -131,7 +131,7 @@ namespace GartaRa.Tools.SLED.Data
 			m_Builder.Remove(0, m_Builder.Length);
 			foreach (object theObject in GrammarChain)
 			{
-				m_Builder.Append(theObject.ToString());
+				m_Builder.Append(theObject);
 			}
 			return m_Builder.ToString();
 		}

@@ -81,7 +81,7 @@ namespace GartaRa.Tools.SLED.Controls.Logic
 
             foreach (object grammar in Statement.GrammarChain)
             {
-                string str = grammar.ToString();
+                string str = Convert.ToString(grammar);
                 end = start + str.Length;
 
                 
