@@ -413,7 +413,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 		/// </summary>
 		private void PlacementMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && PlacementMode.Checked)
+			if (!m_bSupressChange && PlacementMode.Checked && CurrentView != null)
 			{
 				// Pop off the last mode
 				CurrentView.PopMode();
@@ -424,7 +424,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void HabitatCreationMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && HabitatCreationMode.Checked)
+			if (!m_bSupressChange && HabitatCreationMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -434,7 +434,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void HabitatEditMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && HabitatEditMode.Checked)
+			if (!m_bSupressChange && HabitatEditMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -444,7 +444,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void RoadEditMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && RoadEditMode.Checked)
+			if (!m_bSupressChange && RoadEditMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -454,7 +454,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void HabitatPaintMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && HabitatPaintMode.Checked)
+			if (!m_bSupressChange && HabitatPaintMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -464,7 +464,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void TerrainEditMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && TerrainEditMode.Checked)
+			if (!m_bSupressChange && TerrainEditMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -474,7 +474,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void TreeEraseMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && TreeEraseMode.Checked)
+			if (!m_bSupressChange && TreeEraseMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -484,7 +484,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void TreePlacementMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && TreePlacementMode.Checked)
+			if (!m_bSupressChange && TreePlacementMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
@@ -494,7 +494,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void TreeEraseBrushMode_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if (!m_bSupressChange && TreeEraseBrushMode.Checked)
+			if (!m_bSupressChange && TreeEraseBrushMode.Checked && CurrentView != null)
 			{
 				CurrentView.PopMode();
 
