@@ -453,6 +453,11 @@ namespace GartaRa.Tools.SLED.Dialogs
                     }
                 }
             }
+            else if (RasterGroupBox.Visible)
+            {
+                RasterGroupBox.Visible = false;
+                Width -= RasterGroupBox.Width;
+            }
         }
 
         private void PreviewBox_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
