@@ -387,7 +387,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			{
 				m_kWorld = value;
 
-				// With a null world or terrain the lists keep their previous contents.
+				// With a null world or terrain the lists are emptied.
 				if (m_kWorld != null && m_kWorld.Terrain != null)
 				{
 					m_kWorld.Terrain.TemplateAdded += new HabitatEventHandler(HandleTemplateAdded);
@@ -413,6 +413,11 @@ namespace GartaRa.Tools.SLED.Dialogs
 							BinaryLayerList.Items.Add(kLayer);
 						}
 					}
+				}
+				else
+				{
+					TemplateList.Items.Clear();
+					BinaryLayerList.Items.Clear();
 				}
 			}
 		}
@@ -450,6 +455,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void TemplateAdd_Click(object sender, System.EventArgs e)
 		{
+			if (m_kWorld == null || m_kWorld.Terrain == null)
+				return;
 			HabitatNameDialog kNameDialog = new HabitatNameDialog();
 			kNameDialog.ShowDialog(this);
 
@@ -647,6 +654,8 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void BinaryAdd_Click(object sender, System.EventArgs e)
 		{
+			if (World == null || World.Terrain == null)
+				return;
 			HabitatTemplateSelectionDialog kPotentialTemplates = new HabitatTemplateSelectionDialog();
 			if(World.Terrain.HabitatTemplates.Count > 0)
 			{
