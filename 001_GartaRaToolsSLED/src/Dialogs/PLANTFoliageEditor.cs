@@ -111,6 +111,11 @@ namespace GartaRa.Tools.SLED.Dialogs
 		/// preview is cleared, so an old image never stays for a new name.
 		/// </summary>
 		private void HandleTextureNameChanged(object sender, EventArgs e) {
+			if ( TexturePreview.Image != null ) {
+				Image kOldImage = TexturePreview.Image;
+				TexturePreview.Image = null;
+				kOldImage.Dispose();
+			}
 			string kTextureName = Foliage.TextureName;
 			string kTexturePath = App.TeslaDir + "pc/textures/";
 			string kFullPath    = kTexturePath + kTextureName + ".png";
