@@ -98,9 +98,19 @@ namespace GartaRa.Tools.SLED.Dialogs
 
 		private void TargetGroup_TargetGroupEntryPropertiesChanged(object sender, TargetGroupEntryEventArgs e)
 		{
-			// The row is found by entry name, so the name must still match the label set when the
-			// row was added; a rename or a missing row would leave no item to refresh here.
-			ListViewItem lvi = GroupMembers.GetListViewItem(e.tge.Name);
+			// The row is found by the entry held in its tag, so a rename still finds it; a missing
+			// row leaves no item to refresh here.
+			ListViewItem lvi = null;
+			foreach (ListViewItem item in GroupMembers.Items)
+			{
+				if (item.Tag == e.tge)
+				{
+					lvi = item;
+					break;
+				}
+			}
+			if (lvi == null)
+				return;
 			// Clearing drops the first subitem too, which holds the item text; UpdateItemLabels
 			// resets the text and then appends priority so the row has exactly one priority
 			// column.
