@@ -274,7 +274,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 				{
 					PLANTFile kFile = (PLANTFile)kHolder;
 					PLANTPlant kPlant = kFile.ExtractPlant();
-					kPlant.Fixup(kFile);
+					if (kPlant != null) kPlant.Fixup(kFile);
 					m_kPlant = kPlant;
 					if (kPlant != null)
 					{	
@@ -313,7 +313,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 				{
 					PLANTFile kFile = (PLANTFile)kHolder;
 					PLANTPlant kPlant = kFile.ExtractPlant();
-					kPlant.Fixup(kFile);
+					if (kPlant != null) kPlant.Fixup(kFile);
 					m_kEditorPlant = kPlant;
 					if (kPlant != null)
 					{
