@@ -86,6 +86,10 @@ namespace GartaRa.Tools.SLED
 		/// </summary>
 		private string m_sInitialFilename = null;
 		private bool m_bTouch = false;
+		/// <summary>
+		/// true if the last call to SaveDocument wrote the document
+		/// </summary>
+		private bool m_bLastSaveSucceeded = false;
 
 		/// <summary>
 		/// mix only pallets
@@ -254,7 +258,7 @@ namespace GartaRa.Tools.SLED
             if(pname.Length > 1)
             {
                 System.Windows.Forms.MessageBox.Show("You already have another instance of SLED open. \nPlease save and close that application before opening another.", "Error");
-                pname[0].Kill();
+                System.Diagnostics.Process.GetCurrentProcess().Kill();
             }
                 
 			// show splash as soon as possible
@@ -887,6 +891,10 @@ namespace GartaRa.Tools.SLED
 					if ( drSaveChangesDialog == DialogResult.Yes )
 					{
 						SaveDocument();
+						if ( !m_bLastSaveSucceeded )
+						{
+							return bDocDestroyed = false;
+						}
 					}
 					else if ( drSaveChangesDialog == DialogResult.Cancel )
 					{
@@ -1066,6 +1074,7 @@ namespace GartaRa.Tools.SLED
 		/// </summary>
 		private void SaveDocument()
 		{
+			m_bLastSaveSucceeded = false;
 			if( ActiveSLEDView != null )
 			{
 				// Cleared first so the list holds only errors from this validation.
@@ -1104,6 +1113,7 @@ namespace GartaRa.Tools.SLED
 							// failed write, the next save still asks for a name and the title
 							// still shows no filename.
 							Settings.OpenFromTemplate = false;
+							m_bLastSaveSucceeded = true;
 						}
 						
 						// The filename is taken from the dialog whether or not the write
@@ -1148,6 +1158,7 @@ namespace GartaRa.Tools.SLED
 
 						UpdateApplicationTitlebar();
 					}
+					m_bLastSaveSucceeded = true;
 				}
 			}
 		}
@@ -1367,11 +1378,13 @@ namespace GartaRa.Tools.SLED
 		private void menuFileClose_Click(object sender, System.EventArgs e)
 		{
 			Cursor.Current = Cursors.WaitCursor;
-			DestroyDocument( ActiveSLEDDoc );
-			UpdateApplicationTitlebar();
-			menuFileSave.Enabled = false;
-			menuFileSaveAs.Enabled = false;
-			menuFileClose.Enabled = false;
+			if( DestroyDocument( ActiveSLEDDoc ) )
+			{
+				UpdateApplicationTitlebar();
+				menuFileSave.Enabled = false;
+				menuFileSaveAs.Enabled = false;
+				menuFileClose.Enabled = false;
+			}
 			Cursor.Current = Cursors.Default;
 		}
 
