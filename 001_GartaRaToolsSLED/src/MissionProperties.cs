@@ -374,9 +374,9 @@ namespace GartaRa.Tools.SLED
 			XmlNodeList kFileNodes = kParent.SelectNodes(DataLabel.AIFiles+"/"+DataLabel.Filename);
 			foreach(XmlNode kNode in kFileNodes)
 			{
-				// A Filename element with no text throws here, unlike the TGL loop below, which
-				// skips such entries.
-				AIFiles.Add(kNode.FirstChild.Value);
+				// A Filename element with no text is skipped, as in the TGL loop below.
+				if(kNode.FirstChild != null)
+					AIFiles.Add(kNode.FirstChild.Value);
 			}
 
 			TGLFiles.Clear();
