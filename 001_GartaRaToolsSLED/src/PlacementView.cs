@@ -614,6 +614,9 @@ namespace GartaRa.Tools.SLED
 
         private void menuEditTerrainEffects_Click(object sender, System.EventArgs e)
         {
+            // Does nothing when no terrain is present.
+            if (m_kDocument.World.Terrain == null)
+                return;
             TerrainEffectsDialog dialog = new TerrainEffectsDialog(m_kDocument.World.Terrain.GroundExpLargeEffect
                 );
             // The terrain effect is written back only when the dialog returns OK.
