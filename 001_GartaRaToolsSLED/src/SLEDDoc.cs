@@ -222,7 +222,8 @@ namespace GartaRa.Tools.SLED
 			{
 				// Outside advanced mode, strings come only from the mission's own database and not
 				// from the listed TGL files.
-				full = this.MissionProperties.TGLDatabase.Items;
+				if (this.MissionProperties.TGLDatabase != null)
+					full = this.MissionProperties.TGLDatabase.Items;
 			}
 
 			return full;
@@ -967,8 +968,8 @@ namespace GartaRa.Tools.SLED
 		/// Packs slots 0 to 4 of the file list (.mix, .mhx, .tgl, _desc.tgl, .xml) into one zip
 		/// under a "Custom\" folder. Slot 5 is the bundle path itself and is never packed. When
 		/// this is not a save-as, the zip goes to "&lt;bundle&gt;.tmp" so the existing bundle stays
-		/// intact until the caller copies the temp over it. Exceptions are caught and only logged
-		/// here, so callers never see a packing failure through an exception.
+		/// intact until the caller copies the temp over it. Exceptions are logged here and then
+		/// rethrown, so callers see a packing failure through an exception.
 		/// </summary>
 		private void ZipSLDBundle( bool bSaveAs )
 		{
@@ -1021,6 +1022,7 @@ namespace GartaRa.Tools.SLED
 			catch ( Exception e )
 			{
 				System.Console.WriteLine (e.ToString() );
+				throw;
 			}
 			finally
 			{
