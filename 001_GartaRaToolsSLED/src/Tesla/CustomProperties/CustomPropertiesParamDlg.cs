@@ -164,7 +164,7 @@ namespace GartaRa.Tools.SLED.Tesla.CustomProperties
 		private void RefreshCheckboxList()
 		{
 			// Clearing and re-adding items with a check state does not seem to go through
-			// ItemCheck, so the stub is not rebuilt when the object changes.
+			// ItemCheck, so the stub is rebuilt separately when the object changes.
 			listProperties.Items.Clear();
 			if (SelectedObject != null)
 			{
@@ -276,7 +276,19 @@ namespace GartaRa.Tools.SLED.Tesla.CustomProperties
 
 		private void comboObject_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			StubHolder = new SLEDPropertyHolder();
+			propertyEditor.SelectedObject = StubHolder;
 			RefreshCheckboxList();
+			if ((SelectedObject != null) && (SelectedObject == CustomPropertiesData.EditObject))
+			{
+				SetupStubObject();
+			}
+			else
+			{
+				foreach (AddedProperty ap in listProperties.CheckedItems)
+					AddStubProperty(ap);
+			}
+			propertyEditor.RefreshPropertyList();
 		}
 
 		/// <summary>
