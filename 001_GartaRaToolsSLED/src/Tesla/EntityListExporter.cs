@@ -73,9 +73,12 @@ namespace GartaRa.Tools.SLED.Tesla
 				if(kObj.External)
 				{
 					// Looking up by name reuses an existing entry, so an object exported twice
-					// updates one node instead of adding a duplicate. A name containing a quote
-					// would break this path.
-					XmlElement objectNode = XmlHelper.SafeCreateElement(environmentNode, DataLabel.Object+"["+DataLabel.Name+"='"+kObj.Name+"']");
+					// updates one node instead of adding a duplicate.
+					XmlElement objectNode = FindEnvironmentObject(environmentNode, kObj.Name);
+					if(objectNode == null)
+					{
+						objectNode = XmlHelper.AppendElement(environmentNode, DataLabel.Object);
+					}
 
 					// The name of the object.
 					XmlHelper.SafeReplaceValue(objectNode, DataLabel.Name, kObj.Name);
@@ -106,6 +109,23 @@ namespace GartaRa.Tools.SLED.Tesla
 					SerializeCustomProperties(propertiesNode, kObj.PropertySet, IDTable);
 				}
 			}
+		}
+
+		private static XmlElement FindEnvironmentObject(XmlNode environmentNode, string name)
+		{
+			foreach(XmlNode child in environmentNode.ChildNodes)
+			{
+				XmlElement elem = child as XmlElement;
+				if(elem != null && elem.Name == DataLabel.Object)
+				{
+					XmlElement nameNode = elem[DataLabel.Name];
+					if(nameNode != null && nameNode.InnerText == name)
+					{
+						return elem;
+					}
+				}
+			}
+			return null;
 		}
 
 		void SerializeObjects(XmlNode kParent)
