@@ -161,10 +161,14 @@ namespace GartaRa.Tools.SLED.Tesla
                 {
                     RadioChatterData    dData = (RadioChatterData)gsParameter.Data;
                     // This is appended by hand instead of through SerializeParameter, because the
-                    // value comes from the chatter data and not from the parameter itself.
-                    XmlElement          kParam = XmlHelper.AppendElement( kParameters, DataLabel.Parameter );
-                    XmlHelper.SafeReplaceValue( kParam, DataLabel.Name, "label" );
-                    XmlHelper.SafeReplaceValue( kParam, DataLabel.Value, dData.Items[0] );
+                    // value comes from the chatter data and not from the parameter itself. With no
+                    // items, no label is written.
+                    if ( dData.Items.Count > 0 )
+                    {
+                        XmlElement          kParam = XmlHelper.AppendElement( kParameters, DataLabel.Parameter );
+                        XmlHelper.SafeReplaceValue( kParam, DataLabel.Name, "label" );
+                        XmlHelper.SafeReplaceValue( kParam, DataLabel.Value, dData.Items[0] );
+                    }
                 }
             }
             else if ( s.Template.Name.Equals( "Set Timer Time" ) )
