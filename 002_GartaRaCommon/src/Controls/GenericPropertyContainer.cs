@@ -136,7 +136,7 @@ namespace GartaRa.Common.Controls
 
         public void Clear()
         {
-            m_kChildren.Clear();
+            this.RemoveAll();
         }
 
         public bool Contains(object value)
@@ -151,11 +151,23 @@ namespace GartaRa.Common.Controls
 
         public void Insert(int index, object value)
         {
+            if (value is IPropertyContained)
+            {
+                this.Insert(index, (IPropertyContained)value);
+                return;
+            }
+
             m_kChildren.Insert(index, value);
         }
 
         public void Remove(object value)
         {
+            if (value is IPropertyContained)
+            {
+                this.Remove((IPropertyContained)value);
+                return;
+            }
+
             m_kChildren.Remove(value);
         }
 
