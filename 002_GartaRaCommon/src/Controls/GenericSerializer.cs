@@ -208,6 +208,10 @@ namespace GartaRa.Common.Controls
                     o = ms_kObjectStore[iID];
                     return;
                 }
+                if (o != null)
+                {
+                    ms_kObjectStore[iID] = o;
+                }
             }
 
             bool bUnserialized = true;
@@ -250,6 +254,11 @@ namespace GartaRa.Common.Controls
                 o = kSerializer.Deserialize(kStringReader);
             }
 
+            if (iID > -1 && o != null)
+            {
+                ms_kObjectStore[iID] = o;
+            }
+
             if (o != null && o is IList)
             {
                 XmlNodeList kNodeList = kParent.SelectNodes("CHILDOBJECT");
@@ -272,7 +281,7 @@ namespace GartaRa.Common.Controls
             // store it for future back-referencing
             if (iID > -1)
             {
-                ms_kObjectStore.Add(iID, o);
+                ms_kObjectStore[iID] = o;
             }
         }
 
