@@ -106,8 +106,10 @@ namespace GartaRa.Common.TypeEditors {
 		/// and control value extraction.
 		/// </summary>
 		protected virtual void ExtractControlValue() {
-			// Assumes the property holds a FloatRange, so a null value throws here. Min and Max
+			// A null value leaves no FloatRange to copy onto, so nothing is extracted. Min and Max
 			// are copied onto that held object rather than replacing the property's Value.
+			if (EditProperty == null || EditProperty.Value == null)
+				return;
 			FloatRange Range = (FloatRange)EditProperty.Value;
 			Range.Min = this.m_EditControl.Range.Min;
 			Range.Max = this.m_EditControl.Range.Max;
