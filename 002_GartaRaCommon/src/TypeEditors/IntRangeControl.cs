@@ -231,6 +231,8 @@ namespace GartaRa.Common.TypeEditors
 			if( this.MinBar.Value > this.MaxBar.Value )
 			{
 				this.MaxBar.Value = this.MinBar.Value;
+				m_kRange.Max = this.MaxBar.Value;
+				this.MaxTextBox.Text = m_kRange.Max.ToString();
 			}
 
 			m_kRange.Min = this.MinBar.Value;
@@ -242,6 +244,8 @@ namespace GartaRa.Common.TypeEditors
 			if( this.MaxBar.Value < this.MinBar.Value )
 			{
 				this.MinBar.Value = this.MaxBar.Value;
+				m_kRange.Min = this.MinBar.Value;
+				this.MinTextBox.Text = m_kRange.Min.ToString();
 			}
 			
 			m_kRange.Max = this.MaxBar.Value;
