@@ -112,6 +112,12 @@ namespace GartaRa.Common.TypeEditors
 		{
 			// The existing IntRange object is changed in place rather than replaced, so holders
 			// sharing that object see the new Min and Max.
+			// With no existing IntRange to update, the control's range becomes the value.
+			if ( EditProperty.Value == null )
+			{
+				EditProperty.Value = m_EditControl.Range;
+				return;
+			}
 			IntRange ir = (IntRange) EditProperty.Value;
 			ir.Min = m_EditControl.Range.Min;
 			ir.Max = m_EditControl.Range.Max;
