@@ -131,15 +131,15 @@ namespace Belief.Math3D
 			elements[ 0] = temp[ 0] * t2[ 0] + temp[ 1] * t2[ 4] + temp[ 2] * t2[ 8] + temp[ 3] * t2[12];
 			elements[ 1] = temp[ 0] * t2[ 1] + temp[ 1] * t2[ 5] + temp[ 2] * t2[ 9] + temp[ 3] * t2[13];
 			elements[ 2] = temp[ 0] * t2[ 2] + temp[ 1] * t2[ 6] + temp[ 2] * t2[10] + temp[ 3] * t2[14];
-			elements[ 3] = 0;
+			elements[ 3] = temp[ 0] * t2[ 3] + temp[ 1] * t2[ 7] + temp[ 2] * t2[11] + temp[ 3] * t2[15];
 			elements[ 4] = temp[ 4] * t2[ 0] + temp[ 5] * t2[ 4] + temp[ 6] * t2[ 8] + temp[ 7] * t2[12];
 			elements[ 5] = temp[ 4] * t2[ 1] + temp[ 5] * t2[ 5] + temp[ 6] * t2[ 9] + temp[ 7] * t2[13];
 			elements[ 6] = temp[ 4] * t2[ 2] + temp[ 5] * t2[ 6] + temp[ 6] * t2[10] + temp[ 7] * t2[14];
-			elements[ 7] = 0;
+			elements[ 7] = temp[ 4] * t2[ 3] + temp[ 5] * t2[ 7] + temp[ 6] * t2[11] + temp[ 7] * t2[15];
 			elements[ 8] = temp[ 8] * t2[ 0] + temp[ 9] * t2[ 4] + temp[10] * t2[ 8] + temp[11] * t2[12];
 			elements[ 9] = temp[ 8] * t2[ 1] + temp[ 9] * t2[ 5] + temp[10] * t2[ 9] + temp[11] * t2[13];
 			elements[10] = temp[ 8] * t2[ 2] + temp[ 9] * t2[ 6] + temp[10] * t2[10] + temp[11] * t2[14];
-			elements[11] = 0;
+			elements[11] = temp[ 8] * t2[ 3] + temp[ 9] * t2[ 7] + temp[10] * t2[11] + temp[11] * t2[15];
 			elements[12] = temp[12] * t2[ 0] + temp[13] * t2[ 4] + temp[14] * t2[ 8] + temp[15] * t2[12];
 			elements[13] = temp[12] * t2[ 1] + temp[13] * t2[ 5] + temp[14] * t2[ 9] + temp[15] * t2[13];
 			elements[14] = temp[12] * t2[ 2] + temp[13] * t2[ 6] + temp[14] * t2[10] + temp[15] * t2[14];
@@ -355,14 +355,14 @@ namespace Belief.Math3D
 				{
 					float fRmY = (float)Math.Atan2((double)this[1, 0], (double)this[1, 1]);
 					fZangle = 0.0f;  // any angle works
-					fXangle = fRmY-fZangle;
+					fXangle = fZangle-fRmY;
 				}
 			}
 			else // WARNING. Not unique. XA + ZA = atan2(m[1][0],m[1][1])
 			{
 				float fRpY = (float)Math.Atan2((double)this[1, 0], (double)this[1, 1]);
 				fZangle = 0.0f;  // any angle works
-				fXangle = fZangle - fRpY;
+				fXangle = fRpY - fZangle;
 			}
 		}
 
