@@ -474,28 +474,33 @@ namespace GartaRa.Common.Asset
 
 			// Always saved without speaker data, so speaker names are dropped from files written
 			// this way.
-			Save(true);
-
-			// Restore the items if they were swapped.
-			if (filename.EndsWith("desc.tgl"))
+			try
 			{
-				Items.Clear();
-				foreach (LocalizationItem originalItem in originalItems)
+				Save(true);
+			}
+			finally
+			{
+				// Restore the items if they were swapped.
+				if (filename.EndsWith("desc.tgl"))
 				{
-					m_Items.Add(originalItem);
-				}
+					Items.Clear();
+					foreach (LocalizationItem originalItem in originalItems)
+					{
+						m_Items.Add(originalItem);
+					}
 
-				if (descItems != null)
-				{
-					descItems.Clear();
+					if (descItems != null)
+					{
+						descItems.Clear();
+					}
+					if (originalItems != null)
+					{
+						originalItems.Clear();
+					}
+					// The filename is restored only for desc.tgl saves; other saves keep the new
+					// filename as the database's target.
+					m_pcDatabaseFilename = originalFilename;
 				}
-				if (originalItems != null)
-				{
-					originalItems.Clear();
-				}
-				// The filename is restored only for desc.tgl saves; other saves keep the new
-				// filename as the database's target.
-				m_pcDatabaseFilename = originalFilename;
 			}
 		}
 
@@ -533,7 +538,8 @@ namespace GartaRa.Common.Asset
 				binaryWriter.Write((int)0);
 				// Each item's speaker index slot is its own position, matching the per-item byte
 				// written by SaveSpeakerIndexBlock.
-				binaryWriter.Write(iSpeakerIndexOffset);
+				if (m_uiMinorVersionNum == 1)
+					binaryWriter.Write(iSpeakerIndexOffset);
 
 				// The +1 reserves each terminating zero; e.g. keys "A" and "BC" give offsets 0 and
 				// 2 and an ID block size of 5.
