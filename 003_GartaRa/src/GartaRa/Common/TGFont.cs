@@ -55,11 +55,12 @@ namespace GartaRa.Common {
         private int m_iCharSpacing = 0;
         private string m_sFilename = "";
         /// <summary>
-        /// The field is assigned directly, so the Name setter never runs here and m_sBitmapFiles
-        /// stays all null until Name is set or a file is loaded.
+        /// The field is assigned directly; the constructor then runs the Name setter so that
+        /// m_sBitmapFiles is filled from the default name.
         /// </summary>
         private string m_sName = TGFont.DefaultName;
         private string[] m_sBitmapFiles = new string[(int)BitmapCount.MAX_BITMAPS];
+        private string m_sLoadFolder = "";
 
         /// <summary>
         /// kSize is not used; every sheet is always 256x256. Each sheet is filled with fully
@@ -82,6 +83,8 @@ namespace GartaRa.Common {
                 g = Graphics.FromImage(kSheet);
                 g.FillRectangle(new SolidBrush(BlackAlpha), new Rectangle(0, 0, kSheet.Width, kSheet.Height));
             }
+
+            Name = m_sName;
         }
 
         /// <summary>
@@ -204,9 +207,9 @@ namespace GartaRa.Common {
                 return false;
 
             Graphics kGraphics = Graphics.FromImage((Bitmap)m_kBitmaps[kGlyph.BitmapIndex]);
-            // Blends with alpha 0 under the default compositing mode, so the old pixels may stay
-            // on the sheet. The freed area can still be reused, because placement checks only
-            // glyph bounds.
+            // SourceCopy makes the transparent fill replace the old pixels. The freed area can be
+            // reused, because placement checks only glyph bounds.
+            kGraphics.CompositingMode = CompositingMode.SourceCopy;
             kGraphics.FillRectangle(new SolidBrush(BlackAlpha), kGlyph.Bounds);
             m_kGlyphs.Remove(kGlyph);
             return true;
@@ -743,6 +746,7 @@ namespace GartaRa.Common {
             kXMLConfig = new XmlDocument();
             kXMLConfig.XmlResolver = null;
             if (File.Exists(sFilename)) {
+                m_sLoadFolder = Path.GetDirectoryName(Path.GetFullPath(sFilename));
                 try {
                     kXMLConfig.Load(sFilename);
 
@@ -780,9 +784,8 @@ namespace GartaRa.Common {
 
         public void UnserializeImages() {
             for (int i = 0; i < (int)BitmapCount.MAX_BITMAPS; i++) {
-                // Paths are used as stored, so they resolve against the current working directory,
-                // not the XML file's folder.
-                m_kBitmaps[i] = System.Drawing.Image.FromFile(m_sBitmapFiles[i]);
+                // Paths are resolved against the folder of the last loaded XML file.
+                m_kBitmaps[i] = System.Drawing.Image.FromFile(Path.Combine(m_sLoadFolder, m_sBitmapFiles[i]));
             }
         }
 
