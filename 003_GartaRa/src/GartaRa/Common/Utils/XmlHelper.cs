@@ -171,9 +171,9 @@ namespace GartaRa.Common.Utils
 		public static void SafeReplaceValue(XmlNode kParent,
 			string sElementName, Color kColor)
 		{
-			// Unlike the other overloads, this appends a new element every time, so repeated calls
-			// create duplicates.
-			XmlElement kChild = AppendElement(kParent, sElementName);
+			// Like the other overloads, this reuses an existing element of the same name, so
+			// repeated calls overwrite the stored values.
+			XmlElement kChild = SafeCreateElement(kParent, sElementName);
 			SafeReplaceValue(kChild, "R", kColor.R);
 			SafeReplaceValue(kChild, "G", kColor.G);
 			SafeReplaceValue(kChild, "B", kColor.B);
@@ -183,8 +183,8 @@ namespace GartaRa.Common.Utils
 		public static void SafeReplaceValue(XmlNode kParent,
 			string sElementName, Rectangle kRect)
 		{
-			// This also appends rather than replaces.
-			XmlElement kChild = AppendElement(kParent, sElementName);
+			// This also replaces rather than appends.
+			XmlElement kChild = SafeCreateElement(kParent, sElementName);
 			SafeReplaceValue(kChild, "X", kRect.X);
 			SafeReplaceValue(kChild, "Y", kRect.Y);
 			SafeReplaceValue(kChild, "W", kRect.Width);
