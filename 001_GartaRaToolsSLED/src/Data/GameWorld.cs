@@ -809,7 +809,7 @@ namespace GartaRa.Tools.SLED.Data {
 				// External objects belong to the environment file and are not written into the
 				// mission.
 				if ( !go.External ) {
-					XmlNode kObj = XmlHelper.SafeCreateElement( kParent, DataLabel.Object + "[" + DataLabel.Name + "='" + go.Name + "']" );
+					XmlNode kObj = XmlHelper.SafeCreateElement( kParent, DataLabel.Object + "[" + DataLabel.Name + "=" + XmlHelper.XPathLiteral( go.Name ) + "]" );
 					go.Serialize( kObj );
 				}
 			}
@@ -939,7 +939,7 @@ namespace GartaRa.Tools.SLED.Data {
 				XmlNode klist = XmlHelper.SafeCreateElement( doc.DocumentElement, DataLabel.Objects );
 
 				foreach ( GameObject go in m_ObjectHashtable.Values ) {
-					XmlNode objnode = XmlHelper.SafeCreateElement( klist, DataLabel.Object + "[" + DataLabel.Name + "='" + go.Name + "']" );
+					XmlNode objnode = XmlHelper.SafeCreateElement( klist, DataLabel.Object + "[" + DataLabel.Name + "=" + XmlHelper.XPathLiteral( go.Name ) + "]" );
 					go.Serialize( objnode );
 				}
 				handled.Add( DataLabel.Objects );

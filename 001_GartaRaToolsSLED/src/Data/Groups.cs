@@ -237,13 +237,13 @@ namespace GartaRa.Tools.SLED.Data
 
 				if( g is AIGroup )
 				{
-					// The child with this name is selected, so an existing element is reused
+					// The path selects the child with this name, so an existing element is reused
 					// and overwritten instead of duplicated.
-					kNode = GetGroupNode( kParent, DataLabel.AIGroup, g.Name );
+					kNode = XmlHelper.SafeCreateElement( kParent, DataLabel.AIGroup + "[" + DataLabel.Name + "=" + XmlHelper.XPathLiteral( g.Name ) + "]");
 				}
 				else
 				{
-					kNode = GetGroupNode( kParent, DataLabel.Group, g.Name );
+					kNode = XmlHelper.SafeCreateElement( kParent, DataLabel.Group + "[" + DataLabel.Name + "=" + XmlHelper.XPathLiteral( g.Name ) + "]");
 				}
 				g.Serialize( kNode );
 			}
@@ -251,28 +251,6 @@ namespace GartaRa.Tools.SLED.Data
 			// Removes elements for deleted groups and any element stored under the wrong tag for
 			// its type.
 			TrimExtraneousNodes( kParent );
-		}
-
-		/// <summary>
-		/// Finds or creates the child element with the given tag whose Name is the given name
-		/// </summary>
-		private XmlNode GetGroupNode( XmlNode kParent, string tag, string name )
-		{
-			if( name.IndexOf( '\'' ) < 0 )
-				return XmlHelper.SafeCreateElement( kParent, tag + "[" + DataLabel.Name + "='" + name + "']");
-
-			foreach( XmlNode node in kParent.SelectNodes( tag ) )
-			{
-				if( name.Equals( XmlHelper.GetTextValue( node, DataLabel.Name ) ) )
-					return node;
-			}
-			XmlDocument doc = kParent.OwnerDocument;
-			XmlNode kNode = doc.CreateElement( tag );
-			XmlNode kName = doc.CreateElement( DataLabel.Name );
-			kName.InnerText = name;
-			kNode.AppendChild( kName );
-			kParent.AppendChild( kNode );
-			return kNode;
 		}
 
 		/// <summary>

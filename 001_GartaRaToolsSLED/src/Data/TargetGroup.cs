@@ -237,14 +237,6 @@ namespace GartaRa.Tools.SLED.Data {
 			SerializeMembers(membersElement);
 		}
 		
-		private static string XPathLiteral(string s)
-		{
-			if (s == null) s = "";
-			if (s.IndexOf('\'') < 0) return "'" + s + "'";
-			if (s.IndexOf('"') < 0) return "\"" + s + "\"";
-			return "concat('" + s.Replace("'", "',\"'\",'") + "')";
-		}
-
 		private void SerializeMembers(XmlNode kParent)
 		{
 			foreach (TargetGroupEntry entry in List)
@@ -252,7 +244,7 @@ namespace GartaRa.Tools.SLED.Data {
 				// Entries are found by name through an XPath predicate, with the name quoted as
 				// an XPath literal.
 				XmlElement entryElement = XmlHelper.SafeCreateElement(kParent, 
-						DataLabel.TargetGroupEntry + "[" + DataLabel.Name + "=" + XPathLiteral(entry.Name) + "]"); 
+						DataLabel.TargetGroupEntry + "[" + DataLabel.Name + "=" + XmlHelper.XPathLiteral(entry.Name) + "]"); 
 				entry.Serialize(entryElement);
 			}
 			// update based on sled 1.1 style data - 

@@ -191,7 +191,7 @@ namespace GartaRa.Tools.SLED.Data
                 // the existing node for each group instead of appending a duplicate.
                 XmlNode kElement = XmlHelper.SafeCreateElement(kParent,
                     DataLabel.TargetGroup + "[" +
-                    DataLabel.Name + "='" + kObj.Name + "']");
+                    DataLabel.Name + "=" + XmlHelper.XPathLiteral(kObj.Name) + "]");
                 kObj.Serialize(kElement);
             }
 

@@ -195,21 +195,13 @@ namespace GartaRa.Tools.SLED.Data
                 // The node is found or created by name, so a second save updates the matching node
                 // instead of adding a duplicate; variables sharing a name land on the same node.
                 XmlNode kVarElement = XmlHelper.SafeCreateElement(parent,
-                    DataLabel.Variable + "[" + DataLabel.Name + "=" + XPathLiteral(var.Name) + "]");
+                    DataLabel.Variable + "[" + DataLabel.Name + "=" + XmlHelper.XPathLiteral(var.Name) + "]");
 
                 var.Serialize(kVarElement);
             }
 
             // Remove any old ones
             TrimExtraneousNodes(parent);
-        }
-
-        private static string XPathLiteral(string s)
-        {
-            if (s == null) s = "";
-            if (s.IndexOf('\'') == -1) return "'" + s + "'";
-            if (s.IndexOf('"') == -1) return "\"" + s + "\"";
-            return "concat('" + s.Replace("'", "', \"'\", '") + "')";
         }
 
         /// <summary>

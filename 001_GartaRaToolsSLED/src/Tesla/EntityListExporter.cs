@@ -74,11 +74,7 @@ namespace GartaRa.Tools.SLED.Tesla
 				{
 					// Looking up by name reuses an existing entry, so an object exported twice
 					// updates one node instead of adding a duplicate.
-					XmlElement objectNode = FindEnvironmentObject(environmentNode, kObj.Name);
-					if(objectNode == null)
-					{
-						objectNode = XmlHelper.AppendElement(environmentNode, DataLabel.Object);
-					}
+					XmlElement objectNode = XmlHelper.SafeCreateElement(environmentNode, DataLabel.Object+"["+DataLabel.Name+"="+XmlHelper.XPathLiteral(kObj.Name)+"]");
 
 					// The name of the object.
 					XmlHelper.SafeReplaceValue(objectNode, DataLabel.Name, kObj.Name);
@@ -109,23 +105,6 @@ namespace GartaRa.Tools.SLED.Tesla
 					SerializeCustomProperties(propertiesNode, kObj.PropertySet, IDTable);
 				}
 			}
-		}
-
-		private static XmlElement FindEnvironmentObject(XmlNode environmentNode, string name)
-		{
-			foreach(XmlNode child in environmentNode.ChildNodes)
-			{
-				XmlElement elem = child as XmlElement;
-				if(elem != null && elem.Name == DataLabel.Object)
-				{
-					XmlElement nameNode = elem[DataLabel.Name];
-					if(nameNode != null && nameNode.InnerText == name)
-					{
-						return elem;
-					}
-				}
-			}
-			return null;
 		}
 
 		void SerializeObjects(XmlNode kParent)

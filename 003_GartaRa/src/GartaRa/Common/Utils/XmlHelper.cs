@@ -227,6 +227,18 @@ namespace GartaRa.Common.Utils
 		}
 
 		/// <summary>
+		/// Quotes a value as an XPath string literal, so a name holding quote characters can
+		/// stand in a predicate such as "Item[Name=...]".
+		/// </summary>
+		public static string XPathLiteral(string s)
+		{
+			if (s == null) s = "";
+			if (s.IndexOf('\'') < 0) return "'" + s + "'";
+			if (s.IndexOf('"') < 0) return "\"" + s + "\"";
+			return "concat('" + s.Replace("'", "',\"'\",'") + "')";
+		}
+
+		/// <summary>
 		/// Wrapper for SelectSingleNode, casting the result to an XmlElement. If the
 		/// named element does not exist, an ElementNotFoundException is thrown.
 		/// </summary>
