@@ -25,7 +25,7 @@ namespace GartaRa.Tools.SLED.Data
         return m_sTextureMaskName;
       }
 
-      // Only a path that has both a backslash (or slash) and a period changes the name, keeping the file
+      // Only a path that has a backslash (or slash) and after it a period changes the name, keeping the file
       // stem: "a\\b.tga" gives "b". Update runs either way.
       set
       {
@@ -33,7 +33,7 @@ namespace GartaRa.Tools.SLED.Data
         if (iSlash > -1)
         {
           int iPeriod = value.LastIndexOf('.');
-          if (iPeriod > -1)
+          if (iPeriod > iSlash)
           {
             m_sTextureMaskName = value.Substring(iSlash + 1, (iPeriod - iSlash) - 1);
           }

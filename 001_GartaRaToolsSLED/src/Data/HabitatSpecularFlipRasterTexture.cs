@@ -24,7 +24,7 @@ namespace GartaRa.Tools.SLED.Data
         return m_sTextureMaskName;
       }
 
-      // Only a path that has both a backslash (or slash) and a period changes the stored name, keeping just
+      // Only a path that has a backslash (or slash) and after it a period changes the stored name, keeping just
       // the file stem: "maps\\rock.dds" gives "rock". Anything else leaves the old name, but
       // Update still runs.
       set
@@ -33,7 +33,7 @@ namespace GartaRa.Tools.SLED.Data
         if (iSlash > -1)
         {
           int iPeriod = value.LastIndexOf('.');
-          if (iPeriod > -1)
+          if (iPeriod > iSlash)
           {
             m_sTextureMaskName = value.Substring(iSlash + 1, (iPeriod - iSlash) - 1);
           }

@@ -25,7 +25,7 @@ namespace GartaRa.Tools.SLED.Data
         return m_sTextureMaskName;
       }
 
-      // Keeps only the file stem of a path that has both a backslash (or slash) and a period; other input
+      // Keeps only the file stem of a path that has a backslash (or slash) and after it a period; other input
       // keeps the old name, and Update still runs.
       set
       {
@@ -33,7 +33,7 @@ namespace GartaRa.Tools.SLED.Data
         if (iSlash > -1)
         {
           int iPeriod = value.LastIndexOf('.');
-          if (iPeriod > -1)
+          if (iPeriod > iSlash)
           {
             m_sTextureMaskName = value.Substring(iSlash + 1, (iPeriod - iSlash) - 1);
           }

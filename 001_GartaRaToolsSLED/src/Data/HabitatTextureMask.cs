@@ -102,13 +102,13 @@ namespace GartaRa.Tools.SLED.Data
                 if (m_sFilename.Length > 0)
                 {
                     // TextureName is the part between the last backslash or slash and the last
-                    // dot, e.g. "C:\\masks\\grass.png" gives "grass"; a path with no separator or no dot
+                    // dot, e.g. "C:\\masks\\grass.png" gives "grass"; a path with no separator or no dot after it
                     // leaves TextureName unchanged.
                     int i = m_sFilename.LastIndexOfAny(new char[] { '\\', '/' });
                     if (i > -1)
                     {
                         int j = m_sFilename.LastIndexOf('.');
-                        if (j > -1)
+                        if (j > i)
                         {
                             TextureName = m_sFilename.Substring(i + 1, j - i - 1);
                         }

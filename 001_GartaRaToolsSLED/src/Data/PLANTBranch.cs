@@ -82,7 +82,7 @@ namespace GartaRa.Tools.SLED.Data
 				m_sTextureName = value;
 
 				// A full path is cut down to the bare file name with no extension, e.g.
-				// "C:\\tex\\bark.dds" becomes "bark". A name with no dot is kept as typed and is
+				// "C:\\tex\\bark.dds" becomes "bark". A file name with no dot is kept as typed and is
 				// not sent to the remote.
 				if( m_sTextureName != null && m_sTextureName.Length > 0 )
 				{
@@ -90,7 +90,7 @@ namespace GartaRa.Tools.SLED.Data
 					if( startAt > -1 )
 					{
 						int endAt = m_sTextureName.LastIndexOf( '.' );
-						if( endAt > -1 )
+						if( endAt >= startAt )
 						{
 							m_sTextureName = m_sTextureName.Substring( startAt, endAt - startAt);
 							

@@ -63,9 +63,9 @@ namespace GartaRa.Tools.SLED.Data
 					{
 						// Example: "C:\tex\leaf.dds" gives iIndex 7 and iExtensionIndex 11,
 						// leaving "leaf". A dot inside a folder name with none in the file name
-						// puts the dot before iIndex and makes the length negative, which throws.
+						// lies before iIndex, and the name is then kept as typed.
 						int iExtensionIndex = m_sTextureName.LastIndexOf('.');
-						if (iExtensionIndex > -1)
+						if (iExtensionIndex >= iIndex)
 						{
 							m_sTextureName = m_sTextureName.Substring(iIndex, iExtensionIndex - iIndex);
 							// The remote is only updated when the name was trimmed; a null, empty

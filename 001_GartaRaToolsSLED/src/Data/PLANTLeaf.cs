@@ -78,7 +78,7 @@ namespace GartaRa.Tools.SLED.Data
 					if (iIndex > -1)
 					{
 						int iExtensionIndex = m_sTextureName.LastIndexOf('.');
-						if (iExtensionIndex > -1)
+						if (iExtensionIndex >= iIndex)
 						{
 							// Unlike the foliage version, no change event is raised, and a name
 							// left untrimmed is never pushed.

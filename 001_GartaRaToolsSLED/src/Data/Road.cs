@@ -109,7 +109,7 @@ namespace GartaRa.Tools.SLED.Data
 					if (i > -1) 
 					{
 						int	j = s.LastIndexOf('.');
-						if (j > -1) 
+						if (j > i) 
 						{
 							m_sTextureName = s.Substring(i + 1, j - i - 1);
 						} 
@@ -144,7 +144,7 @@ namespace GartaRa.Tools.SLED.Data
 					if (i > -1) 
 					{
 						int	j = s.LastIndexOf('.');
-						if (j > -1) 
+						if (j > i) 
 						{
 							m_sDetailTextureName = s.Substring(i + 1, j - i - 1);
 						} 
