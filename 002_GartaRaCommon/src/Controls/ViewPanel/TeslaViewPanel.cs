@@ -425,6 +425,12 @@ namespace GartaRa.Common.Controls.ViewPanel
             TeslaCamera kCamera = RealParent.theCamera;
             TeslaWorld kWorld = RealParent.TeslaWorld;
 
+            // Without focus no key-up can arrive, so the held-key flags are dropped.
+            if (!RealParent.ContainsFocus)
+            {
+                m_bUp = m_bDown = m_bBack = m_bForward = m_bRight = m_bLeft = false;
+            }
+
             // Checked first so the timer turns off on the first tick after every key is released.
             if (!(m_bUp || m_bDown || m_bForward || m_bBack || m_bLeft || m_bRight ))
             {
