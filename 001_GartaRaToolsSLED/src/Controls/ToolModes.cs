@@ -48,17 +48,18 @@ namespace GartaRa.Tools.SLED.Controls
 				if (( BinaryMaskLayer != -1 ) && ( Brush != null )) {
 					// Get the X and Z coordinates
 					Vector3D v;
-					RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out v );
+					if ( RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out v ) ) {
 
-					// Paint at this point.
-					TeslaClientSLED.SLEDInstance.BinaryMaskPaint( RealParent.World.Terrain,
-															BinaryMaskLayer,
-															Brush,
-															v.x, 
-															v.z );
+						// Paint at this point.
+						TeslaClientSLED.SLEDInstance.BinaryMaskPaint( RealParent.World.Terrain,
+																BinaryMaskLayer,
+																Brush,
+																v.x, 
+																v.z );
 
-					// Refresh the window.
-					RealParent.Refresh();
+						// Refresh the window.
+						RealParent.Refresh();
+					}
 				}
 				return true;
 			}
@@ -69,10 +70,10 @@ namespace GartaRa.Tools.SLED.Controls
 		{
 			// Get the X and Z coordinates
 			Vector3D v;
-			RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out v );
+			bool bOnGround = RealParent.SLEDCamera.GetGroundPoint( e.X, e.Y, out v );
 			
 			if ( e.Button == MouseButtons.Left ) {
-				if (( BinaryMaskLayer != -1 ) && ( Brush != null )) {
+				if (( BinaryMaskLayer != -1 ) && ( Brush != null ) && bOnGround ) {
 					// Paint at this point.
 					TeslaClientSLED.SLEDInstance.BinaryMaskPaint( RealParent.World.Terrain,
 						BinaryMaskLayer,

@@ -74,7 +74,10 @@ namespace GartaRa.Tools.SLED.Controls
 				if( VegetationLayer != null )
 				{
 					Vector3D pos;
-					((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos );
+					if( !((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos ) )
+					{
+						return true;
+					}
 
 					TeslaClientSLED.SLEDInstance.AddTrees( VegetationLayer, Brush, pos.x, pos.z );
 					RealParent.World.RenderAllCameras();
@@ -94,7 +97,7 @@ namespace GartaRa.Tools.SLED.Controls
 		public override bool HandleMouseMove( MouseEventArgs e, Point delta )
 		{
 			Vector3D pos;
-			((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos );
+			bool bOnGround = ((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos );
 
 			if( VegetationLayer != null )
 			{
@@ -124,7 +127,7 @@ namespace GartaRa.Tools.SLED.Controls
 					Vector2D curPos = new Vector2D( pos.x, pos.z );
 
 					// add a tree if we're a certain distance away from the last placed tree
-					if( ( curPos - m_kLastSinglePlacement ).GetMagnitude() > Density )
+					if( bOnGround && ( curPos - m_kLastSinglePlacement ).GetMagnitude() > Density )
 					{
 						TeslaClientSLED.SLEDInstance.AddTrees( VegetationLayer, Brush, pos.x, pos.z );
 						m_kLastSinglePlacement = curPos;
@@ -252,10 +255,11 @@ namespace GartaRa.Tools.SLED.Controls
 				if( VegetationLayer != null && Brush != null )
 				{
 					Vector3D pos;
-					((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos );
-
-					TeslaClientSLED.SLEDInstance.RemoveTrees( VegetationLayer, Brush, pos.x, pos.z );
-					RealParent.World.RenderAllCameras();
+					if( ((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos ) )
+					{
+						TeslaClientSLED.SLEDInstance.RemoveTrees( VegetationLayer, Brush, pos.x, pos.z );
+						RealParent.World.RenderAllCameras();
+					}
 				}
 
 				return true;
@@ -267,7 +271,7 @@ namespace GartaRa.Tools.SLED.Controls
 		public override bool HandleMouseMove( MouseEventArgs e, Point delta )
 		{
 			Vector3D pos;
-			((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos );
+			bool bOnGround = ((SLEDCamera)RealParent.theCamera).GetGroundPoint( e.X, e.Y, out pos );
 
 			if( VegetationLayer != null )
 			{
@@ -290,7 +294,7 @@ namespace GartaRa.Tools.SLED.Controls
 				{
 					// Painting uses the left mouse button to ignore the rotate lock caused by the
 					//	middle and right mouse button.
-					if( Brush != null )
+					if( Brush != null && bOnGround )
 					{
 						// Unlike placing, removal has no spacing check and runs on every move
 						// while the left button is held.
