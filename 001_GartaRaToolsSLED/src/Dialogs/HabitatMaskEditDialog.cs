@@ -189,6 +189,13 @@ namespace GartaRa.Tools.SLED.Dialogs
 			if (dlg.ShowDialog(this) == DialogResult.OK)
 			{
 				FilenameTB.Text = dlg.FileName;
+				// A preview loaded here earlier is released; the mask's own texture is not ours.
+				if (Preview.Image != null && Preview.Image != m_kMask.Texture)
+				{
+					Image kOldImage = Preview.Image;
+					Preview.Image = null;
+					kOldImage.Dispose();
+				}
 				Preview.Image = new Bitmap(dlg.FileName);
 			}
 		}
