@@ -145,13 +145,16 @@ namespace GartaRa.Tools.SLED
 				kNodeList = kParent.SelectNodes(DataLabel.AllowedWeapons+"/"+DataLabel.Weapon);
 				foreach (XmlElement e in kNodeList)
 				{
-					AllowedWeapons.Add(e.FirstChild.Value);
+					// A Weapon element with no text is skipped, as in MissionProperties' file lists.
+					if (e.FirstChild != null)
+						AllowedWeapons.Add(e.FirstChild.Value);
 				}
 
 				kNodeList = kParent.SelectNodes(DataLabel.AllowedAlternateWeapons+"/"+DataLabel.Weapon);
 				foreach (XmlElement e in kNodeList)
 				{
-					AlternateAllowedWeapons.Add(e.FirstChild.Value);
+					if (e.FirstChild != null)
+						AlternateAllowedWeapons.Add(e.FirstChild.Value);
 				}
 
 
