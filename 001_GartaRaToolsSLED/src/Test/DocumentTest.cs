@@ -6,6 +6,7 @@ using System.Xml;
 using NUnit.Framework;
 
 using Belief.Math3D;
+using GartaRa.Common.Asset;
 using GartaRa.Tools.SLED.Data;
 using GartaRa.Tools.SLED.Data.Logic;
 
@@ -283,6 +284,41 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
+	/// A plain save of an old bundle, with no strings and so no .tgl member to pack, fails and
+	/// leaves the bundle as it was.
+	/// </summary>
+	public void TestBundleKeptWhenMemberMissing()
+	{
+		string bundle = m_sFolder + "Old.sld";
+		Settings.AdvancedMode = false;
+		Settings.OpenFromTemplate = true;
+		SLEDDoc doc = OpenBundle( m_sTemplate );
+		doc.RemoveSLDFiles();
+		Assertion.Assert( doc.Serialize( bundle ) );
+		Settings.OpenFromTemplate = false;
+		doc.RemoveSLDFiles();
+		doc.World.Cleanup();
+
+		SLEDDoc again = OpenBundle( bundle );
+		again.MissionProperties.TGLDatabase = null;
+		File.Delete( "Old.tgl" );
+		Assertion.Assert( !again.Serialize( bundle ) );
+		again.RemoveSLDFiles();
+		again.World.Cleanup();
+
+		SLEDDoc third = OpenBundle( bundle );
+		try
+		{
+			Assertion.AssertEquals( 8, third.World.Objects.Count );
+		}
+		finally
+		{
+			third.RemoveSLDFiles();
+			third.World.Cleanup();
+		}
+	}
+
+	/// <summary>
 	/// A1/A8: File > New in plain mode opens the shipped template with no file name; closing it
 	/// removes the files extracted from the bundle.
 	/// </summary>
@@ -371,6 +407,21 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
+	/// A mission's strings in a version 1.0 .tgl, as the shipped Global.tgl that old missions get
+	/// as their bundle's strings, load back after a save writes them.
+	/// </summary>
+	public void TestOldTGLSavesLoadable()
+	{
+		string sTGL = m_sFolder + "Old.tgl";
+		File.Copy( App.TeslaDir + "Missions/Global.tgl", sTGL );
+		LocalizationDatabase db = LocalizationDatabase.Create( sTGL );
+		db.Save( false );
+		LocalizationDatabase read = LocalizationDatabase.Create( sTGL );
+		Assertion.AssertEquals( 3, read.Items.Count );
+		Assertion.AssertEquals( db.Items[2].Value, read.GetItem( db.Items[2].Key ).Value );
+	}
+
+	/// <summary>
 	/// Each mode opens only its own kinds of file: the rest are refused with a message and the
 	/// open document stays.
 	/// </summary>
@@ -419,7 +470,8 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A6: a save whose logic fails validation lists the errors and writes nothing.
+	/// A6: a save whose logic fails validation lists the errors and writes nothing, and a close
+	/// whose save prompt is answered Yes keeps the document.
 	/// </summary>
 	public void TestInvalidLogicWritesNothing()
 	{
@@ -437,6 +489,26 @@ public class DocumentTest : TestCase
 			Assertion.Assert( doc.Logic.ErrorList.Count > 0 );
 			Assertion.Assert( !File.Exists( file ) );
 			Assertion.Assert( !File.Exists( m_sFolder + "Invalid.mhx" ) );
+
+			// Yes at the close prompt runs the same failing save, so the document stays open.
+			bool bClosed = true;
+			Ticking( delegate
+			{
+				foreach ( Form f in Application.OpenForms )
+				{
+					if ( f.GetType().Name != "MessageBoxForm" )
+						continue;
+					foreach ( Control c in f.Controls )
+					{
+						if ( c is Button && c.Text == "Yes" )
+							((Button)c).PerformClick();
+					}
+					f.Close();
+					break;
+				}
+			}, delegate { bClosed = (bool)Call( "DestroyDocument", doc ); } );
+			Assertion.Assert( !bClosed );
+			Assertion.Assert( doc == MainForm.ActiveSLEDDoc );
 		}
 		finally
 		{

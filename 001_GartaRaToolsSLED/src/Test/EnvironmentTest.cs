@@ -294,6 +294,37 @@ public class EnvironmentTest : EnvironmentFileTestCase
 		Assertion.AssertEquals( 1, ((TerrainRiverMesh)Terrain.RiverMeshes[0]).AnchorCollection.Count );
 	}
 
+	/// <summary>
+	/// Choosing another river in the Layer Manager while an anchor of the first is selected: the
+	/// grid keeps the river chosen, and a right click appends the new anchor to it.
+	/// </summary>
+	public void TestRiverSwitchDropsAnchorSelection()
+	{
+		TerrainRiverMesh kFirst = new TerrainRiverMesh();
+		kFirst.CreateRemote();
+		kFirst.QueryRemote();
+		Terrain.AddRiverMesh( kFirst );
+		TerrainRiverMesh kSecond = new TerrainRiverMesh();
+		kSecond.CreateRemote();
+		kSecond.QueryRemote();
+		Terrain.AddRiverMesh( kSecond );
+
+		RiverMeshEditMode kMode = new RiverMeshEditMode();
+		Panel.PushMode( kMode );
+		kMode.River = kSecond;
+		kMode.HandleMouseUp( Mouse( MouseButtons.Right, 100, 80 ) );
+		kMode.River = kFirst;
+		kMode.HandleMouseUp( Mouse( MouseButtons.Right, 120, 80 ) );
+		// As HabitatLayerManager does when the river's node is clicked.
+		MainForm.SetEditObject( kSecond );
+		kMode.River = kSecond;
+		Assertion.AssertEquals( "edited river", kSecond, MainForm.GetEditObject() );
+		kMode.HandleMouseUp( Mouse( MouseButtons.Right, 140, 80 ) );
+		kMode.River = null;
+		Panel.PopMode();
+		Near( Ground( 140, 80 ), ((CurveAnchor)kSecond.AnchorCollection[1]).Location );
+	}
+
 	public void TestShadowGenerated()
 	{
 		GameObject kObject = m_kDoc.World.CreateObject( "P40", App.GameSchema.GetObjectTypeByName( "P40" ), new Vector3D( 0.0f, 0.0f, 0.0f ) );

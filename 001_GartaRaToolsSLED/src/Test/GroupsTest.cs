@@ -194,6 +194,29 @@ public class GroupsTest : TestCase
 	}
 
 	/// <summary>
+	/// Names holding an apostrophe, as the user may type them for an object, a group, a target
+	/// group and a variable, are saved and read back.
+	/// </summary>
+	public void TestNamesWithQuotesSaved()
+	{
+		GameObject o = doc.World.CreateObject( "O'Hare", App.GameSchema.GetObjectTypeByName("P40"), Vector3D.CreateVector3D(300.0f, 0.0f, 200.0f) );
+		TraitHolderGroup g = doc.Groups.CreateNewGroup( "O'Hare's flight" );
+		g.Add( o );
+		TargetGroup tg = new TargetGroup();
+		tg.Name = "Bob's targets";
+		doc.TargetGroups.Add( tg );
+		tg.Add( new TargetGroupEntry( g, 0 ) );
+		doc.Variables.Add( new Variable( "Bob's score", "" ) );
+
+		SaveAndReopen();
+
+		Assertion.AssertEquals( o.Name, readDoc.Groups[g.Name][0].Name );
+		Assertion.AssertNotNull( readDoc.World.GetObject( o.Name ) );
+		Assertion.AssertEquals( g.Name, ((TargetGroupEntry)readDoc.TargetGroups[tg.Name][0]).Name );
+		Assertion.AssertNotNull( readDoc.Variables["Bob's score"] );
+	}
+
+	/// <summary>
 	/// E4: the members are placed around the leader at the formation's offsets, in units of the
 	/// largest member radius.
 	/// </summary>

@@ -151,6 +151,16 @@ public class PlacementTest : TestCase
 		GameObject o = Drop( "Destroyer", 100, 50 );
 		Near( 0.0f, o.Position.y );
 		Assertion.Assert( Drop( "Destroyer", 120, 50 ).Name != o.Name );
+		float fSea = m_kWorld.SeaLevel;
+		m_kWorld.SeaLevel = 30.0f;
+		try
+		{
+			Near( 30.0f, Drop( "Destroyer", 140, 50 ).Position.y );
+		}
+		finally
+		{
+			m_kWorld.SeaLevel = fSea;
+		}
 	}
 
 	/// <summary>
@@ -258,6 +268,30 @@ public class PlacementTest : TestCase
 		float x, y, z;
 		o.Rotation.ToXYZAngles( out x, out y, out z );
 		Assertion.AssertEquals( -45.0, Math.Round( Math3D.RadToDeg( x ) ) );
+	}
+
+	/// <summary>
+	/// Placement Settings: a spacing set while the grid is hidden leaves it hidden and is used
+	/// once it is shown; a fractional spacing such as 11.29 builds the grid.
+	/// </summary>
+	public void TestGridSpacing()
+	{
+		GridControl kGrid = m_kWorld.GridController;
+		try
+		{
+			kGrid.Visible = false;
+			kGrid.GridSpacing = 50.0f;
+			Assertion.Assert( !kGrid.Visible );
+			Assertion.AssertNull( TestHelpers.Field( kGrid, "GridLineGroup" ) );
+			kGrid.Visible = true;
+			Assertion.AssertNotNull( TestHelpers.Field( kGrid, "GridLineGroup" ) );
+			kGrid.GridSpacing = (float)11.29m;
+		}
+		finally
+		{
+			kGrid.Visible = true;
+			kGrid.GridSpacing = 100.0f;
+		}
 	}
 
 	/// <summary>
