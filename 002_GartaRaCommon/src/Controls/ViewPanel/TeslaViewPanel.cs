@@ -1,478 +1,357 @@
-using System;
-using System.Drawing;
-
-using System.Windows.Forms;
-
-
-using Belief.Math3D;
-
-using GartaRa.Common.Utils;
-
 namespace GartaRa.Common.Controls.ViewPanel
 {
+    using Belief.Math3D;
+    using System;
+    using System.Collections;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Windows.Forms;
+
     /// <summary>
-    /// Base for interchangeable input modes of a view; each handler returns true when it consumed
-    /// the event, and the defaults consume nothing.
+    /// Viewport that renders through its camera's client and forwards input to a stack of tool
+    /// modes, with the top mode at index 0.
     /// </summary>
-    public abstract class ToolMode
+    public class TeslaViewPanel : Panel, ToolModeParent
     {
-        private ToolModeParent m_kParent;
+        private Container components;
+        private TeslaWorld m_TeslaWorld;
+        private TeslaCamera m_kCamera;
+        private IPropertyHolder m_kRenderObject;
+        private ArrayList m_kModeList = new ArrayList();
 
-        public ToolMode(ToolModeParent kParent)
+        public TeslaViewPanel()
         {
-            m_kParent = kParent;
+            InitializeComponent();
         }
 
-        public ToolMode()
+        protected override void Dispose(bool disposing)
         {
-            m_kParent = null;
-        }
-
-        virtual public ToolModeParent Parent
-        {
-            get
+            if (disposing && (components != null))
             {
-                return m_kParent;
+                components.Dispose();
             }
-            set
-            {
-                m_kParent = value;
-            }
+            base.Dispose(disposing);
         }
 
-        virtual public bool HandleMouseDown(MouseEventArgs e)
+        private void InitializeComponent()
         {
-            return false;
+            components = new Container();
         }
 
-        virtual public bool HandleMouseUp(MouseEventArgs e)
+        public TeslaWorld TeslaWorld
         {
-            return false;
+            get { return m_TeslaWorld; }
         }
 
-        virtual public bool HandleMouseMove(MouseEventArgs e, Point Delta)
+        public TeslaCamera theCamera
         {
-            return false;
-        }
-
-        virtual public bool HandleMouseWheel(MouseEventArgs e)
-        {
-            return false;
-        }
-
-        virtual public bool HandleDoubleClick(System.EventArgs e)
-        {
-            return false;
-        }
-
-        virtual public bool HandleKeyDown(KeyEventArgs e)
-        {
-            return false;
-        }
-
-        virtual public bool HandleKeyUp(KeyEventArgs e)
-        {
-            return false;
-        }
-
-        virtual public bool HandleDragEnter(DragEventArgs e)
-        {
-            return false;
-        }
-
-        virtual public bool HandleDragDrop(DragEventArgs e)
-        {
-            return false;
-        }
-
-        virtual public void HandlePaint(PaintEventArgs e)
-        {
-            return;
-        }
-
-        virtual public void HandleLostFocus()
-        {
-        }
-
-        virtual public void HandleGotFocus()
-        {
-        }
-
-        virtual public void HandleMouseEnter()
-        {
-        }
-
-        virtual public void HandleMouseLeave()
-        {
-        }
-
-        virtual public void HandlePushed()
-        {
-        }
-
-        virtual public void HandlePopped()
-        {
+            get { return m_kCamera; }
         }
 
         /// <summary>
-        /// Normalises two corner points in any order, for example (10,5) and (2,8) give X 2, Y 5,
-        /// width 8, height 3.
+        /// Must run before painting or input, since the camera and the mode list are used from then
+        /// on.
         /// </summary>
-        public static Rectangle RectangleFromPoints(Point p1, Point p2)
+        public virtual void Init(TeslaWorld world)
         {
-            int iX = (p1.X < p2.X) ? p1.X : p2.X;
-            int iWidth = Math.Abs(p1.X - p2.X);
-
-            int iY = (p1.Y < p2.Y) ? p1.Y : p2.Y;
-            int iHeight = Math.Abs(p1.Y - p2.Y);
-
-            return new Rectangle(iX, iY, iWidth, iHeight);
-        }
-    }
-
-
-    /// <summary>
-    /// Camera navigation: middle drag pans, Ctrl plus middle drag orbits around Center, the wheel
-    /// zooms, and W/S/A/D/R/F fly the camera on a 50 ms timer.
-    /// </summary>
-    public class BasicCameraMode : ToolMode
-    {
-        public BasicCameraMode(TeslaViewPanel kParent)
-            : base(kParent)
-        {
-            m_kFreeMoveTimer = new System.Windows.Forms.Timer();
-            m_kFreeMoveTimer.Interval = 50;
-            m_kFreeMoveTimer.Enabled = false;
-            m_kFreeMoveTimer.Tick += new EventHandler(FreeMoveTimerCallback);
-
-            m_bUp = m_bDown = m_bBack = m_bForward = m_bRight = m_bLeft = false;
+            m_TeslaWorld = world;
+            m_kRenderObject = world;
+            m_kCamera = world.CreateCamera();
+            theCamera.Owner = this;
+            // The default camera sits 5000 units up the Y axis, looks down negative Y, and has Z
+            // as up and X as right.
+            theCamera.Position = new Vector3D(0f, 5000f, 0f);
+            theCamera.Up = Vector3D.ZAxis;
+            theCamera.Right = Vector3D.XAxis;
+            theCamera.Direction = Vector3D.NegYAxis;
+            // Update is called after every camera field has been set.
+            theCamera.Update();
+            // Reads the view matrix back, which labels for a loaded document's objects need
+            // before the first paint.
+            theCamera.RefreshWorldToScreen();
         }
 
-        public BasicCameraMode()
+        public IPropertyHolder RenderObject
         {
-            m_kFreeMoveTimer = new System.Windows.Forms.Timer();
-            m_kFreeMoveTimer.Interval = 50;
-            m_kFreeMoveTimer.Enabled = false;
-            m_kFreeMoveTimer.Tick += new EventHandler(FreeMoveTimerCallback);
-
-            m_bUp = m_bDown = m_bBack = m_bForward = m_bRight = m_bLeft = false;
+            set { m_kRenderObject = value; }
+            get { return m_kRenderObject; }
         }
 
         /// <summary>
-        /// Throws InvalidCastException if the parent is not a TeslaViewPanel; the parameterless
-        /// constructor leaves Parent null until it is set.
+        /// Each mode gets HandlePopped in stack order before the list is emptied.
         /// </summary>
-        public TeslaViewPanel RealParent
+        public void ClearModeStack()
         {
-            get
+            foreach (ToolMode mode in m_kModeList)
             {
-                return (TeslaViewPanel)Parent;
+                // Parent is set again before each callback, so a mode always reports to the panel
+                // that is calling it.
+                mode.Parent = this;
+                mode.HandlePopped();
             }
+            m_kModeList.Clear();
         }
 
-
-        public Vector3D Center
+        public void PushMode(ToolMode m)
         {
-            get
-            {
-                return m_kCenter;
-            }
-
-            set
-            {
-                m_kCenter = value;
-            }
+            // Index 0 is the top of the stack, so a new mode sees input before the modes already
+            // pushed.
+            m_kModeList.Insert(0, m);
+            m.Parent = this;
+            m.HandlePushed();
         }
 
-        override public bool HandleMouseMove(MouseEventArgs e, Point Delta)
+        public ToolMode PopMode()
         {
-            TeslaCamera kCamera = RealParent.theCamera;
-            TeslaWorld kWorld = RealParent.TeslaWorld;
-
-            bool bHandled = false;
-            if (kCamera != null)
+            if (m_kModeList.Count > 0)
             {
-                switch (e.Button)
+                ToolMode ret = m_kModeList[0] as ToolMode;
+                m_kModeList.RemoveAt(0);
+                ret.Parent = this;
+                ret.HandlePopped();
+                return ret;
+            }
+            // Popping an empty stack gives null and raises no error.
+            return null;
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            if (!base.DesignMode)
+            {
+                if (theCamera != null)
                 {
-                    case MouseButtons.Middle:
+                    // The engine renders first and the world-to-screen mapping is refreshed after
+                    // it, so modes paint with the current projection.
+                    theCamera.TheClient.Render(m_kRenderObject, theCamera);
+                    theCamera.RefreshWorldToScreen();
+                }
+                foreach (ToolMode mode in m_kModeList)
+                {
+                    mode.Parent = this;
+                    mode.HandlePaint(e);
+                }
+            }
+            base.OnPaint(e);
+        }
+
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            // Outside the designer the background is left unpainted, so the rendered frame is not
+            // cleared and does not flicker.
+            if (base.DesignMode)
+            {
+                base.OnPaintBackground(e);
+            }
+        }
+
+        protected override void OnLostFocus(EventArgs e)
+        {
+            base.OnLostFocus(e);
+            // The loop reads the list count on every pass because a handler may pop modes while it
+            // runs.
+            if (m_kModeList.Count > 0)
+            {
+                for (int i = 0; i < m_kModeList.Count; i++)
+                {
+                    int oldc = m_kModeList.Count;
+                    ToolMode kTm = m_kModeList[i] as ToolMode;
+                    kTm.Parent = this;
+                    kTm.HandleLostFocus();
+                    if (oldc != m_kModeList.Count)
                     {
-                        float fDeltaX;
-                        float fDeltaY;
+                        // When the count changes, the index steps back by one so the item that
+                        // moved into this slot is not skipped.
+                        i--;
+                    }
+                }
+            }
+        }
 
-                        // The delta is a fraction of the panel size, so dragging across the full
-                        // width orbits one full turn.
-                        fDeltaX = (float)Delta.X / (float)RealParent.Width;
-                        fDeltaY = (float)Delta.Y / (float)RealParent.Height;
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (m_kModeList.Count > 0)
+            {
+                for (int i = 0; i < m_kModeList.Count; i++)
+                {
+                    int oldc = m_kModeList.Count;
+                    ToolMode kTm = m_kModeList[i] as ToolMode;
+                    kTm.Parent = this;
+                    kTm.HandleGotFocus();
+                    if (oldc != m_kModeList.Count)
+                    {
+                        i--;
+                    }
+                }
+            }
+        }
 
-                        if ((System.Windows.Forms.Control.ModifierKeys & Keys.Control) == Keys.Control)
-                        {
-                            // Orbiting is refused for plane-locked views, so orthographic views
-                            // keep their axis.
-                            if (!kCamera.LockedToPlane)
-                            {
-                                kCamera.RotateAroundPoint(-2.0f * (float)Math.PI * fDeltaX, Vector3D.YAxis, Center);
-                                kCamera.RotateAroundPoint(2.0f * (float)Math.PI * fDeltaY, kCamera.Right, Center);
-                                kCamera.Update();
-                            }
-                        }
-                        else
-                        {
-                            // Panning drags along a plane: the axis plane for fixed views, or for
-                            // a free view the plane through Center facing the camera.
-                            Plane kPlane = Plane.Zero;
-                            
-                            switch (kCamera.ViewType)
-                            {
-                                case ViewType.XY:
-                                    kPlane = new Plane(Vector3D.ZAxis, Vector3D.Zero);
-                                    break;
-                                case ViewType.XZ:
-                                    kPlane = new Plane(Vector3D.YAxis, Vector3D.Zero);
-                                    break;
-                                case ViewType.YZ:
-                                    kPlane = new Plane(Vector3D.XAxis, Vector3D.Zero);
-                                    break;
-                                case ViewType.FREE:
-                                    kPlane = new Plane(kCamera.Direction, Center);
-                                    break;
-                            }
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            base.OnMouseEnter(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                mode.HandleMouseEnter();
+            }
+        }
 
-                            Vector3D kOrigin;
-                            Vector3D kDirection;
-                            // Both the previous and current cursor rays are cast onto the plane;
-                            // moving by their difference keeps the grabbed world point under the
-                            // cursor.
-                            kCamera.GetCameraRay(e.X - Delta.X, e.Y - Delta.Y, out kOrigin, out kDirection);
-                            // The far endpoint makes the segment long enough to reach the plane
-                            // for any practical view distance.
-                            Vector3D kStart = kPlane.GetIntersection(kOrigin, kOrigin + kDirection * 1000000.0f);
-                            kCamera.GetCameraRay(e.X, e.Y, out kOrigin, out kDirection);
-                            Vector3D kEnd = kPlane.GetIntersection(kOrigin, kOrigin + kDirection * 1000000.0f);
-                            kCamera.Position += kStart - kEnd;
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                mode.HandleMouseLeave();
+            }
+        }
 
-                            kCamera.Update();
-                        }
-                        bHandled = true;
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            // Modes are tried from the top of the stack down; the first one that returns true
+            // consumes the event.
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleKeyDown(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            base.OnKeyUp(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleKeyUp(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        protected override void OnDragEnter(DragEventArgs e)
+        {
+            base.OnDragEnter(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleDragEnter(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        protected override void OnDragDrop(DragEventArgs e)
+        {
+            base.OnDragDrop(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleDragDrop(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleMouseWheel(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        public bool MouseHasMovedSinceMouseDown
+        {
+            get { return m_bMouseHasMovedSinceMouseDown; }
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+
+            // Focus is taken on click so that the key events that follow reach the modes.
+            base.Focus();
+            m_bMouseHasMovedSinceMouseDown = false;
+
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleMouseDown(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            foreach (ToolMode mode in m_kModeList)
+            {
+                mode.Parent = this;
+                if (mode.HandleMouseUp(e))
+                {
+                    break;
+                }
+            }
+        }
+
+        private bool m_bMouseHasMovedSinceMouseDown = false;
+        private Point m_LastPoint;
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+
+            Point kPoint = new Point(e.X, e.Y);
+            Point kDelta = new Point(
+                kPoint.X - m_LastPoint.X, 
+                kPoint.Y - m_LastPoint.Y);
+
+            // Moves of zero pixels are dropped, which filters out repeated move messages at the
+            // same spot.
+            if(kDelta.X != 0 || kDelta.Y != 0)
+            {
+                m_bMouseHasMovedSinceMouseDown = true;
+                foreach (ToolMode mode in m_kModeList)
+                {
+                    mode.Parent = this;
+                    if (mode.HandleMouseMove(e, kDelta))
+                    {
                         break;
                     }
                 }
             }
-
-            return bHandled;
+            // The last point is updated even when nothing moved, so the next delta is measured
+            // from here.
+            m_LastPoint = kPoint;
         }
 
-        override public bool HandleMouseWheel(MouseEventArgs e)
+        protected override void OnDoubleClick(EventArgs e)
         {
-            TeslaCamera kCamera = RealParent.theCamera;
-            TeslaWorld kWorld = RealParent.TeslaWorld;
-
-            if (kCamera != null)
+            base.OnDoubleClick(e);
+            foreach (ToolMode mode in m_kModeList)
             {
-                if (kCamera.ParallelProjection == false)
+                mode.Parent = this;
+                if (mode.HandleDoubleClick(e))
                 {
-                    float fIncrement = (float)e.Delta / 120.0f;
-                    // Only the wheel direction counts, so one notch and a fast multi-notch event
-                    // zoom by the same step.
-                    fIncrement = (fIncrement>0.0f)?1.0f:-1.0f;
-
-                    Vector3D kCenter = Center;
-                    Vector3D kAim = kCenter - kCamera.Position;
-                    float fMag = kAim.GetMagnitude();
-
-                    if (fMag < 1.0f)
-                    {
-                        fMag = 1.0f;
-                    }
-
-                    // The step is the power of ten at or below the distance, capped at 1000; for
-                    // example a distance of 350 moves by 100 and 5000 by 1000.
-                    float fIncrementMag = (float)Math.Pow(10.0f,Math.Floor(Math.Log10(fMag)));
-                    if (fIncrementMag > 1000.0f)
-                    {
-                        fIncrementMag = 1000.0f;
-                    }
-
-                    float fNewMag = fMag + fIncrement * fIncrementMag;
-
-                    // Stepping inward across a decade boundary uses the smaller decade, for
-                    // example from 10 the step becomes 1 to reach 9 instead of 0.
-                    if ((fIncrement < 0.0f)&&(Math.Abs(fNewMag) < fMag))
-                    {
-                        float fNewIncrementMag = (float)Math.Pow(10,Math.Floor(Math.Log10(fNewMag)));
-                        if (fNewIncrementMag < fIncrementMag)
-                        {
-                            fIncrementMag /= 10;
-                            fNewMag = fMag + fIncrement * fIncrementMag;
-                            
-                        }
-                    }
-
-                    // at some point, nearing the limit, it stops being the case that 
-                    // NewMag = Mag + fIncrementMag.  There seems to be some loss of precision.
-
-                    Vector3D kNewPosition = kCamera.Position;
-                    // The camera is placed back along its own direction from Center, so the zoom
-                    // also re-aims it at that distance.
-                    kNewPosition = kCenter + kCamera.Direction * (-fNewMag);
-                    kCamera.Position = kNewPosition;
-                    kCamera.Update();
-                }
-                else
-                {
-                    float fIncrement = (float)e.Delta / 120.0f;
-                    fIncrement = (fIncrement>0.0f)?1.0f:-1.0f;
-
-                    // don't go below the 1.0f, unless the scroll direction is towards zero
-                    if ( (kCamera.ViewWindow.x < 1.0f) || (((kCamera.ViewWindow.x + fIncrement) < 1.0f)) )
-                    {
-                        fIncrement *= 0.1f;
-                    }
-
-                    float fNewSize = kCamera.ViewWindow.x + fIncrement;
-
-                    // The size never drops below 0.1, and the height always keeps a 4:3 ratio to
-                    // the width.
-                    fNewSize = (fNewSize<0.1f)?0.1f:fNewSize;
-                    kCamera.ViewWindow = new Vector2D(fNewSize, fNewSize*0.75f);
-                    
-                    kCamera.Update();
+                    break;
                 }
             }
-
-            return true;
         }
-
-
-        /// <summary>
-        /// Key down sets a direction flag and starts the timer; the timer stops itself once every
-        /// flag has been cleared.
-        /// </summary>
-        override public bool HandleKeyDown(KeyEventArgs e)
-        {
-            bool bHandled = false;
-
-            switch (e.KeyCode)
-            {
-            case System.Windows.Forms.Keys.W:     m_bForward = true; m_kFreeMoveTimer.Enabled = true; bHandled = true; break;
-            case System.Windows.Forms.Keys.F:     m_bDown = true; m_kFreeMoveTimer.Enabled = true;	bHandled = true; break;
-            case System.Windows.Forms.Keys.D:     m_bLeft = true; m_kFreeMoveTimer.Enabled = true;	bHandled = true; break;
-            // A sets m_bRight and D sets m_bLeft; the timer callback moves along these flags as
-            // they are named.
-            case System.Windows.Forms.Keys.A:     m_bRight = true; m_kFreeMoveTimer.Enabled = true;	bHandled = true; break;
-            case System.Windows.Forms.Keys.S:     m_bBack = true; m_kFreeMoveTimer.Enabled = true; bHandled = true; break;
-            case System.Windows.Forms.Keys.R:     m_bUp = true; m_kFreeMoveTimer.Enabled = true; bHandled = true; break;
-
-            case System.Windows.Forms.Keys.OemCloseBrackets:   AdjustMoveSpeed(1);  bHandled = true; break;
-            case System.Windows.Forms.Keys.OemOpenBrackets:      AdjustMoveSpeed(-1);   bHandled = true; break;
-            }
-            return bHandled;
-        }
-
-        override public bool HandleKeyUp(KeyEventArgs e)
-        {
-            bool bHandled = false;
-
-            switch (e.KeyCode)
-            {
-            case System.Windows.Forms.Keys.W:     m_bForward = false; bHandled = true; break;
-            case System.Windows.Forms.Keys.F:     m_bDown = false;	bHandled = true; break;
-            case System.Windows.Forms.Keys.D:     m_bLeft = false;	bHandled = true; break;
-            case System.Windows.Forms.Keys.A:     m_bRight = false;	bHandled = true; break;
-            case System.Windows.Forms.Keys.S:     m_bBack = false; bHandled = true; break;
-            case System.Windows.Forms.Keys.R:     m_bUp = false; bHandled = true; break;
-            }
-            return bHandled;
-        }
-
-
-        /// <summary>
-        /// Speed steps by twice its power of ten, for example 10 becomes 30 and 100 becomes 300,
-        /// and is clamped to at least 1.
-        /// </summary>
-        protected void AdjustMoveSpeed(int steps)
-        {
-            float fIncrementMag = (float)Math.Pow(10.0f,Math.Floor(Math.Log10(m_fMoveSpeed)));
-            float fNewMag = m_fMoveSpeed + steps * fIncrementMag * 2.0f;
-
-            if (fNewMag < 1.0f)
-            {
-                fNewMag = 1.0f;
-            }
-
-            // this code checks to see if we must move between 10-scale increments.
-            if (fNewMag < m_fMoveSpeed)
-            {
-                float fNewIncrementMag = (float)Math.Pow(10,Math.Floor(Math.Log10(fNewMag)));
-                if (fNewIncrementMag < fIncrementMag)
-                {
-                    fIncrementMag /= 10;
-                    fNewMag = m_fMoveSpeed + steps * fIncrementMag * 2.0f;
-                }
-            }
-
-            if (fNewMag < 1.0f)
-            {
-                fNewMag = 1.0f;
-            }
-
-            m_fMoveSpeed = fNewMag;
-
-        }
-
-
-        protected void FreeMoveTimerCallback( object source, EventArgs e )
-        {
-            TeslaCamera kCamera = RealParent.theCamera;
-            TeslaWorld kWorld = RealParent.TeslaWorld;
-
-            // Without focus no key-up can arrive, so the held-key flags are dropped.
-            if (!RealParent.ContainsFocus)
-            {
-                m_bUp = m_bDown = m_bBack = m_bForward = m_bRight = m_bLeft = false;
-            }
-
-            // Checked first so the timer turns off on the first tick after every key is released.
-            if (!(m_bUp || m_bDown || m_bForward || m_bBack || m_bLeft || m_bRight ))
-            {
-                m_kFreeMoveTimer.Enabled = false;
-                return;
-            }
-                
-            Vector3D kTranslate = new Vector3D(0.0f,0.0f,0.0f);
-            if (m_bUp)	    {  kTranslate += Vector3D.YAxis; }
-            if (m_bDown)	{  kTranslate += Vector3D.NegYAxis; }
-            // Plane-locked views move in screen Up for forward and back, because moving along the
-            // view direction would not change a 2D view.
-            if (m_bForward)	{  if (kCamera.LockedToPlane) { kTranslate += kCamera.Up; } else { kTranslate += kCamera.Direction; } }
-            if (m_bBack)	{  if (kCamera.LockedToPlane) { kTranslate += -kCamera.Up; } else { kTranslate += -kCamera.Direction; } }
-            if (m_bRight)	{  kTranslate += kCamera.Right; }
-            if (m_bLeft)	{  kTranslate += -kCamera.Right; }
-                
-            // Zero-sum test skips normalising a null vector, but opposing components such as
-            // (1,-1,0) also sum to zero and then stay unnormalised.
-            if (kTranslate.x + kTranslate.y + kTranslate.z != 0.0f)
-            {
-                kTranslate.Normalize();
-            }
-
-            // Each tick moves m_fMoveSpeed units, so the default 10 gives 200 units per second at
-            // 50 ms.
-            kCamera.Position += kTranslate * m_fMoveSpeed;
-            kCamera.Update();
-        }
-
-        
-
-        private float m_fMoveSpeed = 10.0f;
-
-        private System.Windows.Forms.Timer m_kFreeMoveTimer;
-        private bool m_bUp;
-        private bool m_bDown;
-        private bool m_bLeft;
-        private bool m_bRight;
-        private bool m_bForward;
-        private bool m_bBack;
-
-        private Vector3D m_kCenter = Vector3D.Zero;
-    };
+    }
 }
