@@ -23,9 +23,9 @@ namespace GartaRa.Tools.SLED.Tesla.CustomProperties
 
 		public PropertyChangeCollection Changes 
 		{
-			get{return m_StubHolder;}
+			get{return m_Changes;}
 		}
-		private PropertyChangeCollection m_StubHolder = new PropertyChangeCollection();
+		private PropertyChangeCollection m_Changes = new PropertyChangeCollection();
 
 		#region ICloneable implementation
 		public object Clone() 
