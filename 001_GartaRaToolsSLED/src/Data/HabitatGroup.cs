@@ -123,10 +123,9 @@ namespace GartaRa.Tools.SLED.Data
     {
       t.CreateRemote();
 
-      HabitatTexture c = (HabitatTexture)t;
-      c.Layer = TextureCount;
-      Layers.Add(c);
-      c.Parent = this;
+      t.Layer = TextureCount;
+      Layers.Add(t);
+      t.Parent = this;
       if (LayerAdded != null)
       {
         LayerAdded(this, new HabitatEventArgs(t));

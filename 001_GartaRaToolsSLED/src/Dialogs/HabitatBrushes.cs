@@ -856,7 +856,7 @@ namespace GartaRa.Tools.SLED.Dialogs
 			foreach(HabitatBrushListItem kItem in HeightBrushView.Items)
 			{
 				TerrainHeightBrush kTerrainBrush = (TerrainHeightBrush)kItem.Brush;
-				kTerrainBrush.Strength = (float)fStrength;
+				kTerrainBrush.Strength = fStrength;
 			}
 		}
 

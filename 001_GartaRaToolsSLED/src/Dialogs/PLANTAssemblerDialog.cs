@@ -1135,7 +1135,7 @@ namespace GartaRa.Tools.SLED.Dialogs
                     if (kNode is PLANTNodeTreeNode)
                     {
                         PLANTNodeComponent kNewPLANTNodeComponent = new PLANTNodeComponent();
-                        kNewPLANTNodeComponent.Component = (PLANTNode)kDragNode;
+                        kNewPLANTNodeComponent.Component = kDragNode;
                         ((PLANTNodeTreeNode)kNode).PLANTNode.AddComponent(kNewPLANTNodeComponent);
                     }
                     else if (kNode is PLANTNodeComponentTreeNode)

@@ -27,7 +27,7 @@ namespace GartaRa.Common.TypeEditors
 
 		protected override void ExtractControlValues()
 		{
-			m_EditValue = (string) EditControl.Text;
+			m_EditValue = EditControl.Text;
 
 			// The property is only assigned when the text really differs, so an unchanged edit
 			// does not set the value again; a null value is always replaced.

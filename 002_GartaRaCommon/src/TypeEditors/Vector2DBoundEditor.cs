@@ -96,7 +96,7 @@ namespace GartaRa.Common.TypeEditors
 		{
 			// Replaces the property value with a new vector from the control instead of changing
 			// the old one.
-			EditProperty.Value = (object) m_EditControl.Value;
+			EditProperty.Value = m_EditControl.Value;
     	}
 
         private void EditingDone( object sender, EventArgs args )

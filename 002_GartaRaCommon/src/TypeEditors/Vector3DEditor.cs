@@ -94,7 +94,7 @@ namespace GartaRa.Common.TypeEditors
 
 		protected virtual void ExtractControlValue()
 		{
-			EditProperty.Value = (object) m_EditControl.Value;
+			EditProperty.Value = m_EditControl.Value;
     	}
 
         private void EditingDone( object sender, EventArgs args )

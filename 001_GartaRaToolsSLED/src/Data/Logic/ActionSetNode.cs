@@ -112,7 +112,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 				else // Make sure none of the SetPlayer stuff is screwed
 				if(st.StartsWith( "Set Player" ))
 				{
-					object oVal = (object)s.Parameters["target"];
+					object oVal = s.Parameters["target"];
 					// For Set Player actions the target must name an existing world object; Set
 					// Player Target may also name a group when any groups exist.
 					bool bValid = oVal != null && MainForm.ActiveSLEDDoc.World.GetObject( oVal.ToString() ) != null;

@@ -31,9 +31,7 @@ namespace GartaRa.Tools.SLED.Data.Logic
 		/// </summary>
 		public override bool Add( Joint thatJoint )
 		{
-			bool	b=base.Add(thatJoint);
-			
-			return b;
+			return base.Add(thatJoint);
 		}
 
 		private void RejectInputJoints( object sender, JointAcceptingEventArgs e )

@@ -833,7 +833,7 @@ namespace GartaRa.Common.Controls.ViewPanel
 
 			System.Text.Encoding.ASCII.GetBytes( s, 0, s.Length, data, 0 );
 
-			kWrite.Write( (int)s.Length );
+			kWrite.Write( s.Length );
 			kWrite.Write( data );
 		}
 
