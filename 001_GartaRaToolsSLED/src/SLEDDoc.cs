@@ -42,7 +42,7 @@ namespace GartaRa.Tools.SLED
 		/// Holds the bundle's member file names by slot: 0 .mix, 1 .mhx, 2 .tgl, 3 _desc.tgl, 4
 		/// .xml, 5 the bundle path. The loops in the zip and cleanup methods depend on this order.
 		/// </summary>
-		private string[] m_kSLDFileList = new string[6];
+		private string[] m_kSLDFileList = new string[NUM_SLD_FILES + 1];
 
 		public SLEDDoc()
 		{
@@ -943,7 +943,7 @@ namespace GartaRa.Tools.SLED
 				}
 
 				// Number of files must be five or, if we're missing tgl/_desc.tgl, at most two fewer.
-				if ((iEntryCount != 5) && (iEntryCount + 2 < 5))
+				if ((iEntryCount != NUM_SLD_FILES) && (iEntryCount + 2 < NUM_SLD_FILES))
 				{
 					cResult = false;
 				}
@@ -991,7 +991,7 @@ namespace GartaRa.Tools.SLED
 
 				Zipper.SetLevel(6);
 
-				for ( int i = 0; i < 5; ++i )
+				for ( int i = 0; i < NUM_SLD_FILES; ++i )
 				{
 					FileStream fs = File.OpenRead( m_kSLDFileList[i] );
 
@@ -1042,7 +1042,7 @@ namespace GartaRa.Tools.SLED
 		public void RemoveSLDFiles()
 		{
 			// Delete the temporary versions of these files
-			for ( int i = 0; i < 5; ++i )
+			for ( int i = 0; i < NUM_SLD_FILES; ++i )
 			{
 				try
 				{
@@ -1069,7 +1069,7 @@ namespace GartaRa.Tools.SLED
 		/// </summary>
 		public void RemovePartialSLDFiles()
 		{
-			for ( int i = 3; i < 5; ++i )
+			for ( int i = 3; i < NUM_SLD_FILES; ++i )
 			{
 				try
 				{

@@ -177,7 +177,7 @@ namespace TeslaStandIn
 			case 4: // QUERY_OBJECT
 				Query(Find(r.ReadInt32()), w);
 				break;
-			case 5: // DELETE_OBJECT
+			case Server.DELETE_OBJECT:
 				Delete(r.ReadInt32());
 				break;
 			case 7: // CAMERARAY

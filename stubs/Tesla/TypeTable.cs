@@ -28,7 +28,7 @@ namespace TeslaStandIn
 				switch (Type)
 				{
 				case "bool": return 1;
-				case "char*": return 128;
+				case "char*": return Server.NAME_SIZE;
 				case "RwMatrix3": return 48;
 				case "RwV3d": return 12;
 				case "RwV2d": return 8;
