@@ -1,5 +1,5 @@
 // Stand-in for NUnit 1.x (namespace NUnit.Framework: ITest, TestCase, TestSuite, Assertion), which the
-// first commit's tests are written against. No served NUnit still has this API, so this small copy
+// project's tests are written against. No served NUnit still has this API, so this small copy
 // is written from the tests' calls; Runner.cs holds the console runner.
 using System;
 using System.Collections;

@@ -189,7 +189,7 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A4/A6: an advanced-mode save writes the .mix and .mhx, and every section comes back.
+	/// An advanced-mode save writes the .mix and .mhx, and every section comes back.
 	/// </summary>
 	public void TestMixKeepsEverySection()
 	{
@@ -242,7 +242,7 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A3/A6: a plain-mode bundle made from the template, copied under another name, reopened and
+	/// A plain-mode bundle made from the template, copied under another name, reopened and
 	/// saved in place, keeps all five members under the copy's name, its objects and its strings,
 	/// and names the copy's .tgl as its TGL file.
 	/// </summary>
@@ -319,7 +319,7 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A1/A8: File > New in plain mode opens the shipped template with no file name; closing it
+	/// File > New in plain mode opens the shipped template with no file name; closing it
 	/// removes the files extracted from the bundle.
 	/// </summary>
 	public void TestTemplateOpensWithoutName()
@@ -351,7 +351,7 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A7: advanced Save As .sld converts the mission into a bundle; the document goes on saving
+	/// Advanced Save As .sld converts the mission into a bundle; the document goes on saving
 	/// as the .mix it was, and the bundle stays a zip.
 	/// </summary>
 	public void TestSaveAsBundleGoesOnAsMix()
@@ -379,7 +379,7 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A10: touch mode's re-save of the file opened at start leaves a file that loads.
+	/// Touch mode's re-save of the file opened at start leaves a file that loads.
 	/// </summary>
 	public void TestTouchLeavesLoadableFile()
 	{
@@ -470,7 +470,7 @@ public class DocumentTest : TestCase
 	}
 
 	/// <summary>
-	/// A6: a save whose logic fails validation lists the errors and writes nothing, and a close
+	/// A save whose logic fails validation lists the errors and writes nothing, and a close
 	/// whose save prompt is answered Yes keeps the document.
 	/// </summary>
 	public void TestInvalidLogicWritesNothing()

@@ -86,7 +86,7 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// I1: the ids of teslaobjects, teslagroups, the waypoint links and teslalogic's references
+	/// The ids of teslaobjects, teslagroups, the waypoint links and teslalogic's references
 	/// are the ones idmap gives, every id is given once, and the sections come in the exporter's
 	/// order at the end of the file.
 	/// </summary>
@@ -139,7 +139,7 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// I1: AI groups go to teslaaigroups and not teslagroups; priority groups go to
+	/// AI groups go to teslaaigroups and not teslagroups; priority groups go to
 	/// teslaprioritygroups as well as teslagroups; an object of the environment goes to
 	/// environmentobjects instead of teslaobjects but keeps its id.
 	/// </summary>
@@ -170,7 +170,7 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// I1: gates are numbered from 1 in page and node order (in the document too), a time delay
+	/// Gates are numbered from 1 in page and node order (in the document too), a time delay
 	/// is a Time Delay statement holding its length, and a sequence's start and end share its id.
 	/// </summary>
 	public void TestGateDelayAndSequence()
@@ -279,7 +279,7 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// I1: a Modify Custom Properties action exports its object as the idmap id and its changes.
+	/// A Modify Custom Properties action exports its object as the idmap id and its changes.
 	/// </summary>
 	public void TestCustomPropertiesExport()
 	{
@@ -300,7 +300,7 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// I2/A7: the advanced conversion writes the mission-list XML naming the mix and the bundle,
+	/// The advanced conversion writes the mission-list XML naming the mix and the bundle,
 	/// the .mhx with the goals, and a bundle of five members that plain mode opens.
 	/// </summary>
 	public void TestConvertWritesMissionListAndBundle()
@@ -345,7 +345,7 @@ public class ExportTest : TestCase
 	}
 
 	/// <summary>
-	/// I3: saving an .evx writes the environment file and has the renderer save its terrain.
+	/// Saving an .evx writes the environment file and has the renderer save its terrain.
 	/// </summary>
 	public void TestEnvironmentSavedWithTerrain()
 	{

@@ -82,7 +82,7 @@ public class GroupsTest : TestCase
 	}
 
 	/// <summary>
-	/// E1-E3: members dragged in as Mission Objects drags them; the AI settings and members come
+	/// Members dragged in as Mission Objects drags them; the AI settings and members come
 	/// back from the .mix, and the group is exported with its formation's index.
 	/// </summary>
 	public void TestAIGroupSavedAndReopened()
@@ -125,7 +125,7 @@ public class GroupsTest : TestCase
 	}
 
 	/// <summary>
-	/// E3: the right-click menu turns a group into an AI group, a priority group and back; the
+	/// The right-click menu turns a group into an AI group, a priority group and back; the
 	/// members go along and the logic's references follow the new group.
 	/// </summary>
 	public void TestGroupTypeChanges()
@@ -217,7 +217,7 @@ public class GroupsTest : TestCase
 	}
 
 	/// <summary>
-	/// E4: the members are placed around the leader at the formation's offsets, in units of the
+	/// The members are placed around the leader at the formation's offsets, in units of the
 	/// largest member radius.
 	/// </summary>
 	public void TestMoveIntoFormation()
@@ -240,7 +240,7 @@ public class GroupsTest : TestCase
 	}
 
 	/// <summary>
-	/// E5: an entry's priority, set as the Properties palette sets it, is saved and exported.
+	/// An entry's priority, set as the Properties palette sets it, is saved and exported.
 	/// </summary>
 	public void TestTargetGroupEntryPrioritySaved()
 	{
@@ -260,7 +260,7 @@ public class GroupsTest : TestCase
 	}
 
 	/// <summary>
-	/// E6: an airfield keeps its bound object, waypoints in order and teams, and is exported with
+	/// An airfield keeps its bound object, waypoints in order and teams, and is exported with
 	/// the objects' ids.
 	/// </summary>
 	public void TestAirfieldSavedAndExported()

@@ -160,7 +160,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C1: a new page is active and starts with its root at (0, 200); a renamed page is listed
+	/// A new page is active and starts with its root at (0, 200); a renamed page is listed
 	/// under its new name; a page is deleted, but never the last one.
 	/// </summary>
 	public void TestPages()
@@ -184,7 +184,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C2, C3: nodes made from the menu land on the grid under unique names; dragging the root's
+	/// Nodes made from the menu land on the grid under unique names; dragging the root's
 	/// connector onto one links them.
 	/// </summary>
 	public void TestCreateAndConnect()
@@ -203,7 +203,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C3: a link that would close a loop, a node wired to itself and a root wired to anything but
+	/// A link that would close a loop, a node wired to itself and a root wired to anything but
 	/// a blocking conditional are refused.
 	/// </summary>
 	public void TestRefusedConnections()
@@ -223,7 +223,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C4: a node inserted on a line takes the line's place between both ends, and the far end
+	/// A node inserted on a line takes the line's place between both ends, and the far end
 	/// moves right to make room.
 	/// </summary>
 	public void TestInsertOnLine()
@@ -249,7 +249,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C5, C11: a clicked node shows in the Properties palette; a dragged node lands on the grid;
+	/// A clicked node shows in the Properties palette; a dragged node lands on the grid;
 	/// a rectangle takes every node inside it, and Delete removes them and their lines but never
 	/// the root.
 	/// </summary>
@@ -276,7 +276,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C6: two wired nodes copied and pasted with the keys come back under new names and still
+	/// Two wired nodes copied and pasted with the keys come back under new names and still
 	/// wired to each other.
 	/// </summary>
 	public void TestCopyPaste()
@@ -299,7 +299,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C7: a middle drag scrolls the view, and each page keeps its own scroll position.
+	/// A middle drag scrolls the view, and each page keeps its own scroll position.
 	/// </summary>
 	public void TestScrollKeptPerPage()
 	{
@@ -315,7 +315,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C9: the action set dialog adds the picked action to its node; the time delay and sequence
+	/// The action set dialog adds the picked action to its node; the time delay and sequence
 	/// start dialogs' OK stores the number typed.
 	/// </summary>
 	public void TestNodeDialogs()
@@ -354,7 +354,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C10: values set through the parameter dialogs show in the statement's text, also for the
+	/// Values set through the parameter dialogs show in the statement's text, also for the
 	/// template-less arguments of AI state machines.
 	/// </summary>
 	public void TestParameterDialogs()
@@ -384,7 +384,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C10: the Set AI dialog offers the mission AI file's machines for the target's category,
+	/// The Set AI dialog offers the mission AI file's machines for the target's category,
 	/// each argument typed after its declaration and defaulted from the state it targets.
 	/// </summary>
 	public void TestAIArguments()
@@ -398,7 +398,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C10: the radio chatter editor, chosen by the schema's game-specific type, offers the global
+	/// The radio chatter editor, chosen by the schema's game-specific type, offers the global
 	/// string table's keys and stores the ones added.
 	/// </summary>
 	public void TestRadioChatter()
@@ -413,7 +413,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// C12: a condition left undefined fails validation with an error on its node, and the Debug
+	/// A condition left undefined fails validation with an error on its node, and the Debug
 	/// Task List's jump selects that node, which stays put when the mouse comes back.
 	/// </summary>
 	public void TestValidationFindsNode()
@@ -484,7 +484,7 @@ public class LogicTest : TestCase
 	}
 
 	/// <summary>
-	/// D6: on a shown canvas, a node's tip pops up once the mouse rests on the node while Tool
+	/// On a shown canvas, a node's tip pops up once the mouse rests on the node while Tool
 	/// Tips On is checked; never while it is not, nor after the mouse has only passed over it.
 	/// </summary>
 	public void TestNodeToolTipOnHover()

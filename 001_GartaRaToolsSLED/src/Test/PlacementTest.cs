@@ -130,7 +130,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B1: a type dropped on the view lands on the ground point under the mouse.
+	/// A type dropped on the view lands on the ground point under the mouse.
 	/// </summary>
 	public void TestDropPlacesOnGround()
 	{
@@ -164,7 +164,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B2: Camera > Create to Camera puts the type chosen in Object Types at the camera, turned
+	/// Camera > Create to Camera puts the type chosen in Object Types at the camera, turned
 	/// as the camera is, and selects it; turning the object afterwards leaves the camera alone.
 	/// </summary>
 	public void TestCreateToCamera()
@@ -179,7 +179,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B3: a click selects the object under the mouse alone, and the Properties palette shows it.
+	/// A click selects the object under the mouse alone, and the Properties palette shows it.
 	/// </summary>
 	public void TestClickSelects()
 	{
@@ -195,7 +195,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B4: a left drag from empty ground selects the objects inside the box and no other.
+	/// A left drag from empty ground selects the objects inside the box and no other.
 	/// </summary>
 	public void TestBoxSelects()
 	{
@@ -210,7 +210,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B4: a left drag that starts on an object moves it with the mouse across the grid.
+	/// A left drag that starts on an object moves it with the mouse across the grid.
 	/// </summary>
 	public void TestDragMoves()
 	{
@@ -222,7 +222,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B5: NumPad8 turns the selection 10 degrees about X and + raises it by 50; Delete removes it.
+	/// NumPad8 turns the selection 10 degrees about X and + raises it by 50; Delete removes it.
 	/// </summary>
 	public void TestKeysRotateMoveDelete()
 	{
@@ -255,7 +255,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B6: with the gizmo's X axis under the mouse, a right drag turns the selection about X.
+	/// With the gizmo's X axis under the mouse, a right drag turns the selection about X.
 	/// </summary>
 	public void TestAxisRotation()
 	{
@@ -295,7 +295,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B7: Camera > Move to Camera puts the object chosen in Mission Objects at the camera.
+	/// Camera > Move to Camera puts the object chosen in Mission Objects at the camera.
 	/// </summary>
 	public void TestMoveToCamera()
 	{
@@ -306,7 +306,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B8: Add Next, then a click on another waypoint, links the two, and the link is saved and
+	/// Add Next, then a click on another waypoint, links the two, and the link is saved and
 	/// read back.
 	/// </summary>
 	public void TestWaypointLinkSaved()
@@ -328,7 +328,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B9: a middle drag pans the camera against the ground under the mouse, and the wheel moves
+	/// A middle drag pans the camera against the ground under the mouse, and the wheel moves
 	/// it a step of its distance's power of ten away from the ground point it looks at.
 	/// </summary>
 	public void TestCameraPanAndZoom()
@@ -358,7 +358,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B10, B17: the mark of Camera > Free / Top Down and of Animation's rates moves to the item
+	/// The mark of Camera > Free / Top Down and of Animation's rates moves to the item
 	/// chosen in the menu the main window shows.
 	/// </summary>
 	public void TestCameraAndAnimationMarksFollow()
@@ -376,7 +376,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B13: unchecking a type in Object Types filters its objects: they leave the mission list and
+	/// Unchecking a type in Object Types filters its objects: they leave the mission list and
 	/// a click no longer selects them. Filtering Options shows the category filtered, and its Show
 	/// all clears the filter.
 	/// </summary>
@@ -410,7 +410,7 @@ public class PlacementTest : TestCase
 	}
 
 	/// <summary>
-	/// B15: the mission boundaries are saved with the mission and read back.
+	/// The mission boundaries are saved with the mission and read back.
 	/// </summary>
 	public void TestMissionBoundsSaved()
 	{

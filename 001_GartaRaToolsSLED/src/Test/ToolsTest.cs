@@ -123,7 +123,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D1: a local variable added in Tools > Variables is saved with the document.
+	/// A local variable added in Tools > Variables is saved with the document.
 	/// </summary>
 	public void TestLocalVariableSavedWithDocument()
 	{
@@ -175,7 +175,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D1: a global variable renamed in Tools > Variables is written to Missions/MissVars.xml.
+	/// A global variable renamed in Tools > Variables is written to Missions/MissVars.xml.
 	/// </summary>
 	public void TestGlobalVariableRenamedInMissVars()
 	{
@@ -207,7 +207,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D2: goals moved up in Tools > Goals are saved in that order in the .mix and the .mhx.
+	/// Goals moved up in Tools > Goals are saved in that order in the .mix and the .mhx.
 	/// </summary>
 	public void TestGoalsReorderedInMixAndMhx()
 	{
@@ -272,7 +272,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D3: the player, wingman state, time and music set in Tools > Mission Properties are saved
+	/// The player, wingman state, time and music set in Tools > Mission Properties are saved
 	/// and read back; removing the player's object clears the player.
 	/// </summary>
 	public void TestMissionPropertiesEditedAndReloaded()
@@ -325,7 +325,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D3: saving validates the mission properties: a mission with no Player 1 fails, with the
+	/// Saving validates the mission properties: a mission with no Player 1 fails, with the
 	/// dialog's error in the list, and passes once a player is set.
 	/// </summary>
 	public void TestValidationFailsWithoutPlayer()
@@ -354,7 +354,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D4: the cutaway view reports the distance and angles around the chosen target.
+	/// The cutaway view reports the distance and angles around the chosen target.
 	/// </summary>
 	public void TestCutawayReportsCamera()
 	{
@@ -379,7 +379,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D5: Help > Quick Tips shows the shipped tips, and shows them again after being closed.
+	/// Help > Quick Tips shows the shipped tips, and shows them again after being closed.
 	/// </summary>
 	public void TestQuickTipsShowAgain()
 	{
@@ -396,7 +396,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D6: Help > Tool Tips On flips the setting the logic nodes read.
+	/// Help > Tool Tips On flips the setting the logic nodes read.
 	/// </summary>
 	public void TestToolTipsToggleRemembered()
 	{
@@ -410,7 +410,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D7: Help > About SLED shows the product and its version.
+	/// Help > About SLED shows the product and its version.
 	/// </summary>
 	public void TestAbout()
 	{
@@ -424,7 +424,7 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// D8: the Palettes menu hides a palette, the layout is stored in the preferences and
+	/// The Palettes menu hides a palette, the layout is stored in the preferences and
 	/// brought back from them after the palette was shown again.
 	/// </summary>
 	public void TestPaletteLayoutStoredAndRestored()
