@@ -231,8 +231,7 @@ namespace GartaRa.Common.TypeEditors
 			if( this.MinBar.Value > this.MaxBar.Value )
 			{
 				this.MaxBar.Value = this.MinBar.Value;
-				m_kRange.Max = this.MaxBar.Value * m_fStep + m_kRange.Clamp.Min;
-				this.MaxTextBox.Text = m_kRange.Max.ToString();
+				MaxBar_Scroll(sender, e);
 			}
 
 			// This reverses the setter's mapping, so values snap to whole steps: bar 25 with step
@@ -246,8 +245,7 @@ namespace GartaRa.Common.TypeEditors
 			if( this.MaxBar.Value < this.MinBar.Value )
 			{
 				this.MinBar.Value = this.MaxBar.Value;
-				m_kRange.Min = this.MinBar.Value * m_fStep + m_kRange.Clamp.Min;
-				this.MinTextBox.Text = m_kRange.Min.ToString();
+				MinBar_Scroll(sender, e);
 			}
 
 			m_kRange.Max = this.MaxBar.Value * m_fStep + m_kRange.Clamp.Min;

@@ -231,8 +231,7 @@ namespace GartaRa.Common.TypeEditors
 			if( this.MinBar.Value > this.MaxBar.Value )
 			{
 				this.MaxBar.Value = this.MinBar.Value;
-				m_kRange.Max = this.MaxBar.Value;
-				this.MaxTextBox.Text = m_kRange.Max.ToString();
+				MaxBar_Scroll(sender, e);
 			}
 
 			m_kRange.Min = this.MinBar.Value;
@@ -244,8 +243,7 @@ namespace GartaRa.Common.TypeEditors
 			if( this.MaxBar.Value < this.MinBar.Value )
 			{
 				this.MinBar.Value = this.MaxBar.Value;
-				m_kRange.Min = this.MinBar.Value;
-				this.MinTextBox.Text = m_kRange.Min.ToString();
+				MinBar_Scroll(sender, e);
 			}
 			
 			m_kRange.Max = this.MaxBar.Value;
