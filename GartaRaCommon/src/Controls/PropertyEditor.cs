@@ -124,6 +124,9 @@ namespace GartaRa.Common.Controls
                         Properties = new PropertySet();
                     }
 
+                    // Another object's list starts at its top row.
+                    ScrollBar.Value = 0;
+                    PropertyList.Top = 0;
                     RefreshPropertyList();                    
                 }
             }
@@ -307,8 +310,8 @@ namespace GartaRa.Common.Controls
 			// Close any active editor
 			CloseActiveEditor(true);
 
-            // A read-only object opens no editor at all, though the Reset menu in
-            // ResetActiveProperty is not checked against it.
+            // A read-only object opens no editor at all, and ResetActiveProperty resets nothing on
+            // it.
             if (!IsSelectedObjectReadOnly())
             {
 			    Property p = GetSelectedProperty();
@@ -414,7 +417,7 @@ namespace GartaRa.Common.Controls
 		private void ResetActiveProperty()
 		{
 			Property p = GetSelectedProperty();
-			if (p != null)
+			if (p != null && !p.ReadOnly && !IsSelectedObjectReadOnly())
 			{
 				p.Reset();
 				RefreshLastSelectedProperty();
