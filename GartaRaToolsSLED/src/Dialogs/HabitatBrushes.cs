@@ -568,19 +568,22 @@ namespace GartaRa.Tools.SLED.Dialogs
 			{
 				if (Brush != null)
 				{
-					// A new item has ImageIndex -1, so only an item that already has an image
-					// drops it first.
-					if ( this.ImageIndex >= 0)
-					{
-						this.ImageList.Images.RemoveAt(this.ImageIndex);
-					}
 					// ImageList here is the owning view's image list, so the item must already be
 					// in a ListView, and every caller adds the item before calling this. The
 					// Bitmap constructor throws if the file is gone, which is why Unserialize
 					// checks File.Exists first.
 					Bitmap kBitmap = new Bitmap(m_kBrush.ImagePath);
-					this.ImageList.Images.Add(kBitmap);
-					this.ImageIndex = this.ImageList.Images.Count - 1;
+					// A new item has ImageIndex -1 and adds its image; an item that already has one
+					// replaces it in place, so the other items keep their indices.
+					if ( this.ImageIndex >= 0)
+					{
+						this.ImageList.Images[this.ImageIndex] = kBitmap;
+					}
+					else
+					{
+						this.ImageList.Images.Add(kBitmap);
+						this.ImageIndex = this.ImageList.Images.Count - 1;
+					}
 					this.Text = Brush.WorldSizeX.ToString() + "x" + Brush.WorldSizeZ.ToString();
 				}
 			}
@@ -842,7 +845,10 @@ namespace GartaRa.Tools.SLED.Dialogs
 				}
 				MinHeightLabel.Text = "0.0";
 				MaxHeightLabel.Text = "1.0";
-				StrengthTB.Text = (StrengthTrack.Value / Document.World.Terrain.VerticalSize).ToString();
+				if (Document != null && Document.World.Terrain != null)
+				{
+					StrengthTB.Text = (StrengthTrack.Value / Document.World.Terrain.VerticalSize).ToString();
+				}
 			}
 			StrengthTrack.Value = StrengthTrack.Value;
 		}
@@ -891,12 +897,12 @@ namespace GartaRa.Tools.SLED.Dialogs
 					// swallowed, and the track and brushes keep their last values.
 					float fVal = float.Parse(StrengthTB.Text);
 					// Values outside the current mode's range are ignored. Absolute rejects
-					// negatives, and both Relative and Absolute reject anything above
-					// VerticalSize.
+					// negatives, Relative anything below -VerticalSize, and both reject anything
+					// above VerticalSize.
 					if (	ApplyModeCB.SelectedIndex == 0 || 
 						(ApplyModeCB.SelectedIndex == 1 && fVal >= 0) )
 					{
-						if (fVal <= Document.World.Terrain.VerticalSize)
+						if (fVal >= -Document.World.Terrain.VerticalSize && fVal <= Document.World.Terrain.VerticalSize)
 						{
 							StrengthTrack.Value = (int)fVal;
 							ApplyStrength(fVal);

@@ -259,6 +259,71 @@ public class VegetationTest : EnvironmentFileTestCase
 	}
 
 	/// <summary>
+	/// The Brushes palette: an apply mode picked while no document is open, a Relative strength
+	/// typed below the range, and a brush edited as ItemActivate's OK button leaves it, which keeps
+	/// the icons of the brushes after it.
+	/// </summary>
+	public void TestBrushesPaletteEdits()
+	{
+		HabitatBrushes kBrushes = (HabitatBrushes)((TabPage)TestHelpers.Field( TestHelpers.Palette( "Brushes" ), "m_page" )).Controls[0];
+		ComboBox kApplyMode = (ComboBox)TestHelpers.Field( kBrushes, "ApplyModeCB" );
+		TextBox kStrength = (TextBox)TestHelpers.Field( kBrushes, "StrengthTB" );
+		TrackBar kTrack = (TrackBar)TestHelpers.Field( kBrushes, "StrengthTrack" );
+		ListView kView = (ListView)TestHelpers.Field( kBrushes, "BrushView" );
+		SLEDDoc kShown = kBrushes.Document;
+		ListViewItem kFirst = null, kSecond = null;
+		try
+		{
+			kBrushes.Document = null;
+			kApplyMode.SelectedIndex = 2;
+			kBrushes.Document = m_kDoc;
+			kApplyMode.SelectedIndex = 0;
+			kStrength.Text = "-100";
+			Assertion.AssertEquals( -100, kTrack.Value );
+			kStrength.Text = ( -2 * Terrain.VerticalSize ).ToString();
+			Assertion.AssertEquals( -100, kTrack.Value );
+
+			kFirst = BrushItem( kView, Color.Red );
+			kSecond = BrushItem( kView, Color.Blue );
+			HabitatBrush kBrush = (HabitatBrush)kFirst.GetType().GetProperty( "Brush" ).GetValue( kFirst, null );
+			kBrush.ImagePath = BrushImage( "edited", Color.Green );
+			kFirst.GetType().GetMethod( "UpdateFromBrush" ).Invoke( kFirst, null );
+			Assertion.AssertEquals( Color.Green.ToArgb(), ((Bitmap)kView.LargeImageList.Images[kFirst.ImageIndex]).GetPixel( 4, 4 ).ToArgb() );
+			Assertion.AssertEquals( Color.Blue.ToArgb(), ((Bitmap)kView.LargeImageList.Images[kSecond.ImageIndex]).GetPixel( 4, 4 ).ToArgb() );
+		}
+		finally
+		{
+			kView.Items.Remove( kFirst );
+			kView.Items.Remove( kSecond );
+			kBrushes.Document = kShown;
+		}
+	}
+
+	private string BrushImage( string sName, Color c )
+	{
+		string sImage = Path.Combine( m_sFolder, sName + ".png" );
+		Bitmap kImage = new Bitmap( 8, 8 );
+		Graphics.FromImage( kImage ).Clear( c );
+		kImage.Save( sImage, ImageFormat.Png );
+		return sImage;
+	}
+
+	/// <summary>
+	/// A brush listed as the palette's Add item lists it once the brush edit dialog is closed.
+	/// </summary>
+	private ListViewItem BrushItem( ListView kView, Color c )
+	{
+		HabitatBrush kBrush = new HabitatBrush();
+		kBrush.ImagePath = BrushImage( c.Name, c );
+		kBrush.WorldSizeX = kBrush.WorldSizeZ = 64;
+		Type kItemType = typeof(HabitatBrushes).GetNestedType( "HabitatBrushListItem", System.Reflection.BindingFlags.NonPublic );
+		ListViewItem kItem = (ListViewItem)Activator.CreateInstance( kItemType, new object[] { kBrush } );
+		kView.Items.Add( kItem );
+		kItemType.GetMethod( "UpdateFromBrush" ).Invoke( kItem, null );
+		return kItem;
+	}
+
+	/// <summary>
 	/// A water plane's height is edited with the terrain height editor; its "Select from terrain"
 	/// mode writes the height under the click into the property when the editor closes.
 	/// </summary>
