@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections;
+using System.Globalization;
 
 using GartaRa.Common;
 using GartaRa.Common.Collections;
@@ -83,16 +84,16 @@ namespace GartaRa.Tools.SLED.Data
         {
             XmlHelper.SafeReplaceValue(parent, DataLabel.Name, m_sName);
             XmlHelper.SafeReplaceValue(parent, DataLabel.Description, m_sDescription);
-            // Written with the current culture's number format, so a file saved and loaded under
-            // different cultures can read a different value.
-            XmlHelper.SafeReplaceValue(parent, DataLabel.Value, m_fValue.ToString());
+            // Written and read in the invariant number format, so the value is the same under
+            // every culture.
+            XmlHelper.SafeReplaceValue(parent, DataLabel.Value, m_fValue.ToString(CultureInfo.InvariantCulture));
         }
 
         public void Unserialize(XmlNode parent)
         {
             m_sName = XmlHelper.GetTextValue(parent, DataLabel.Name);
             m_sDescription = XmlHelper.GetTextValue(parent, DataLabel.Description);
-            m_fValue = XmlHelper.GetFloatValue(parent, DataLabel.Value);
+            m_fValue = Single.Parse(XmlHelper.GetTextValue(parent, DataLabel.Value), CultureInfo.InvariantCulture);
         }
         #endregion
 

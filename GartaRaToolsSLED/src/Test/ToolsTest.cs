@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -123,7 +124,8 @@ public class ToolsTest : TestCase
 	}
 
 	/// <summary>
-	/// A local variable added in Tools > Variables is saved with the document.
+	/// A local variable added in Tools > Variables is saved with the document. Its value, saved
+	/// under a culture that writes decimal commas, reads back the same under another.
 	/// </summary>
 	public void TestLocalVariableSavedWithDocument()
 	{
@@ -146,6 +148,24 @@ public class ToolsTest : TestCase
 			readDoc.World.Cleanup();
 			RemoveLocal( "ToolsTestVar" );
 		}
+
+		XmlDocument x = new XmlDocument();
+		x.LoadXml( "<Variable/>" );
+		Variable kSaved = new Variable( "ratio", "" );
+		kSaved.Value = 1.5f;
+		CultureInfo kCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		try
+		{
+			System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo( "de-DE" );
+			kSaved.Serialize( x.DocumentElement );
+		}
+		finally
+		{
+			System.Threading.Thread.CurrentThread.CurrentCulture = kCulture;
+		}
+		Variable kRead = new Variable();
+		kRead.Unserialize( x.DocumentElement );
+		Assertion.AssertEquals( 1.5f, kRead.Value );
 	}
 
 	/// <summary>
