@@ -418,6 +418,8 @@ namespace GartaRa.Tools.SLED.Controls
 				ControlList.Add( newPointerEnd );
 				newPointerEnd.EndCurve = e.Curve;
 				newPointerEnd.ControlVisible = m_bVisible;
+				// A new road takes the edit mode that Visible gave the roads already there.
+				road.EditMode = m_bVisible;
 			}
 		}
 

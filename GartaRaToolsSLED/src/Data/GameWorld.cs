@@ -873,11 +873,14 @@ namespace GartaRa.Tools.SLED.Data {
 		
 		public void SerializeEnvironmentFile( string sFilename ) {
 
-			// A read-only file is not rewritten, but the terrain is still saved afterwards.
-			if ( ( File.GetAttributes( sFilename ) & FileAttributes.ReadOnly ) == 0 ) {
+			// A read-only file is not rewritten, but the terrain is still saved afterwards. A new
+			// file starts from an empty environment.
+			if ( !File.Exists( sFilename ) || ( File.GetAttributes( sFilename ) & FileAttributes.ReadOnly ) == 0 ) {
 				XmlDocument doc = new XmlDocument();
 				if ( File.Exists( sFilename )) {
 					doc.Load( sFilename );
+				} else {
+					doc.AppendChild( doc.CreateElement( "Environment" ) );
 				}
 
 				// Names listed here are treated as known by RearrangeChildren; settings such as

@@ -96,6 +96,7 @@ namespace GartaRa.Tools.SLED.Data
 	{
 		public HabitatTexture() : base()
 		{
+			m_kHandleTemplateUpdated = new HabitatEventHandler( HandleTemplateUpdated );
 		}
 
 		public override void CreateRemote()
@@ -497,8 +498,7 @@ namespace GartaRa.Tools.SLED.Data
 		public virtual ClampModes DisplayClampMode
 		{
 			get { return (ClampModes)m_iClampMode; }
-			// Unlike the other setters this writes the field directly, so no Update is sent.
-			set { m_iClampMode = (int)value; }
+			set { ClampMode = (int)value; }
 		}
 		
 		/// <summary>
@@ -660,6 +660,17 @@ namespace GartaRa.Tools.SLED.Data
 			HabitatFlipRasterTexture kTemplate = (HabitatFlipRasterTexture)Template;
 			kTemplate.FrameAdded += new FrameEventHandler( HandleTemplateFrameAdded );
 			kTemplate.FrameRemoved += new FrameEventHandler( HandleTemplateFrameRemoved );
+		}
+
+		public override void UnhookTemplate()
+		{
+			base.UnhookTemplate();
+			if( Template != null )
+			{
+				HabitatFlipRasterTexture kTemplate = (HabitatFlipRasterTexture)Template;
+				kTemplate.FrameAdded -= new FrameEventHandler( HandleTemplateFrameAdded );
+				kTemplate.FrameRemoved -= new FrameEventHandler( HandleTemplateFrameRemoved );
+			}
 		}
 
 		public override void Fixup()

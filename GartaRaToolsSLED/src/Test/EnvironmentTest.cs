@@ -157,6 +157,33 @@ public class EnvironmentTest : EnvironmentFileTestCase
 		Assertion.AssertNotNull( kGroup.GetLayer( 1 ).Texture );
 	}
 
+	/// <summary>
+	/// A template texture's edits, Clamp Mode set as the Properties palette sets it among them,
+	/// reach the layer cloned from it; a flip layer's frames stop reaching a clone that was taken
+	/// off the terrain.
+	/// </summary>
+	public void TestTemplateEditsReachClones()
+	{
+		HabitatTemplate kTemplate = AddTemplate( "Grass" );
+		HabitatGroup kGroup = (HabitatGroup)kTemplate.Template;
+		HabitatFlipRasterTexture kFlip = new HabitatFlipRasterTexture();
+		kGroup.AddLayer( kFlip );
+		HabitatGroup kClone = (HabitatGroup)kTemplate.Clone();
+		Terrain.AddLayer( kClone );
+
+		kGroup.GetLayer( 0 ).DisplayClampMode = ClampModes.MIRROR;
+		Assertion.AssertEquals( (int)ClampModes.MIRROR, kClone.GetLayer( 0 ).ClampMode );
+
+		HabitatFlipRasterTexture kFlipClone = (HabitatFlipRasterTexture)kClone.GetLayer( 1 );
+		Terrain.RemoveLayer( kClone );
+		HabitatFlipRasterTexture.Frame kFrame = new HabitatFlipRasterTexture.Frame();
+		kFrame.Filename = Image( "frame" );
+		kFrame.CreateRemote();
+		kFlip.AddFrame( kFrame );
+		Assertion.AssertEquals( 1, kFlip.FrameContainer.Count );
+		Assertion.AssertEquals( 0, kFlipClone.FrameContainer.Count );
+	}
+
 	public void TestSizedLayerByDrag()
 	{
 		HabitatLayerEditor kLayer = DragSizedLayer();
@@ -209,9 +236,10 @@ public class EnvironmentTest : EnvironmentFileTestCase
 		Panel.PushMode( kMode );
 		kMode.HandleMouseDown( Mouse( MouseButtons.Left, 100, 80 ) );
 		kMode.HandleMouseMove( Mouse( MouseButtons.Left, 160, 120 ), new Point( 60, 40 ) );
+		Road kRoad = (Road)new ArrayList( m_kDoc.World.RoadManager.Roads )[0];
+		Assertion.Assert( "a road drawn in road mode can be edited", kRoad.EditMode );
 		Panel.PopMode();
 
-		Road kRoad = (Road)new ArrayList( m_kDoc.World.RoadManager.Roads )[0];
 		RoadCurve kCurve = ((RoadSegment)kRoad.Segments[0]).Curve;
 		Assertion.AssertEquals( "dirt", kRoad.TextureName );
 		Near( Ground( 100, 80 ), kCurve.Start );
@@ -429,7 +457,8 @@ public class EnvironmentTest : EnvironmentFileTestCase
 	}
 
 	/// <summary>
-	/// A read-only .evx keeps its text; the terrain is still saved.
+	/// A read-only .evx keeps its text; the terrain is still saved. Saved as a new .evx, the
+	/// environment is written there and opens again.
 	/// </summary>
 	public void TestReadOnlyEvxNotWritten()
 	{
@@ -439,6 +468,14 @@ public class EnvironmentTest : EnvironmentFileTestCase
 		m_kDoc.Serialize( m_sFilename );
 		Assertion.AssertEquals( sBefore, File.ReadAllText( m_sFilename ) );
 		Assertion.Assert( File.Exists( m_sFolder + "/env.ter" ) );
+
+		File.SetAttributes( m_sFilename, FileAttributes.Normal );
+		m_kDoc.World.SeaLevel = 12.0f;
+		m_sFilename = Path.Combine( m_sFolder, "copy.evx" );
+		m_kDoc.Filename = m_sFilename;
+		SaveAndReopen();
+		Assertion.AssertEquals( 12.0f, m_kDoc.World.SeaLevel );
+		Assertion.AssertEquals( "EnvTest/env.ter", m_kDoc.World.TerrainPath );
 	}
 }
 }
