@@ -64,9 +64,8 @@ namespace GartaRa.Tools.SLED
 			MemoryStream memStream = new MemoryStream();
 			dockingManager.SaveConfigToStream(memStream, System.Text.Encoding.ASCII);
 			
-			// GetBuffer returns the whole internal buffer, which can be longer than the written
-			// data, so the XML loaded here may carry trailing unused bytes.
-			MemoryStream newMemStream = new MemoryStream(memStream.GetBuffer());
+			// ToArray holds the written bytes alone, without the buffer's unused capacity.
+			MemoryStream newMemStream = new MemoryStream(memStream.ToArray());
 			XmlDocument inDoc = new XmlDocument();
 			inDoc.Load(newMemStream);
 
