@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 
 using NUnit.Framework;
 
@@ -75,6 +76,15 @@ public abstract class EnvironmentFileTestCase : TestCase
 	protected Terrain Terrain
 	{
 		get { return m_kDoc.World.Terrain; }
+	}
+
+	/// <summary>
+	/// A palette as MainForm.OnLoad docked it under its title.
+	/// </summary>
+	protected static Control Palette( string sTitle )
+	{
+		TabPage kPage = (TabPage)TestHelpers.Field( TestHelpers.Palette( sTitle ), "m_page" );
+		return kPage.Controls[0];
 	}
 
 	/// <summary>

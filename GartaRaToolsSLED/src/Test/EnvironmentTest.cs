@@ -133,15 +133,6 @@ public class EnvironmentTest : EnvironmentFileTestCase
 		return Terrain.SelectedLayer;
 	}
 
-	/// <summary>
-	/// A palette as MainForm.OnLoad docked it under its title.
-	/// </summary>
-	private static Control Palette( string sTitle )
-	{
-		TabPage kPage = (TabPage)TestHelpers.Field( TestHelpers.Palette( sTitle ), "m_page" );
-		return kPage.Controls[0];
-	}
-
 	public void TestTemplateWithLayers()
 	{
 		HabitatTemplate kTemplate = AddTemplate( "Grass" );

@@ -77,9 +77,7 @@ public class VegetationTest : EnvironmentFileTestCase
 	/// </summary>
 	private HabitatBrush Brush( HabitatBrush kBrush, float fSize )
 	{
-		string sImage = Path.Combine( m_sFolder, "brush.png" );
-		new Bitmap( 8, 8 ).Save( sImage, ImageFormat.Png );
-		kBrush.ImagePath = sImage;
+		kBrush.ImagePath = BrushImage( "brush", Color.Empty );
 		kBrush.WorldSizeX = fSize;
 		kBrush.WorldSizeZ = fSize;
 		kBrush.CreateRemote();
@@ -265,7 +263,7 @@ public class VegetationTest : EnvironmentFileTestCase
 	/// </summary>
 	public void TestBrushesPaletteEdits()
 	{
-		HabitatBrushes kBrushes = (HabitatBrushes)((TabPage)TestHelpers.Field( TestHelpers.Palette( "Brushes" ), "m_page" )).Controls[0];
+		HabitatBrushes kBrushes = (HabitatBrushes)Palette( "Brushes" );
 		ComboBox kApplyMode = (ComboBox)TestHelpers.Field( kBrushes, "ApplyModeCB" );
 		TextBox kStrength = (TextBox)TestHelpers.Field( kBrushes, "StrengthTB" );
 		TrackBar kTrack = (TrackBar)TestHelpers.Field( kBrushes, "StrengthTrack" );
@@ -299,6 +297,9 @@ public class VegetationTest : EnvironmentFileTestCase
 		}
 	}
 
+	/// <summary>
+	/// A small picture of one colour in the test folder.
+	/// </summary>
 	private string BrushImage( string sName, Color c )
 	{
 		string sImage = Path.Combine( m_sFolder, sName + ".png" );
